@@ -1,0 +1,189 @@
+using MelreMex.Model;
+using MelreMex.Sqlite;
+using MelreMex.Utilities;
+using System;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.Text;
+
+namespace MelreMex.NetworkService
+{
+    class HttpClientManager
+    {
+        #region 属性
+
+        private HttpClient httpClient;
+        public string TagId { get; set; }
+
+        public IHttpClientDelegate HttpClientDelegate { get; set; }
+
+        #endregion
+
+        /// <summary>
+        /// 统一接入发送请求方法
+        /// </summary>
+        /// <param name="uri">统一接入地址</param>
+        /// <param name="operation">操作类型</param>
+        /// <param name="data">上传数据包</param>
+        /// <param name="collection">表单参数集</param>
+        /// <param name="paramId">复合参数Id集</param>
+        /// <param name="isTokenNeed">是否需要用令牌，未登陆前获取token不需要使用AppData.Token令牌，true 需要；false 不需要</param>
+        /// <returns></returns>
+        public bool CreateHttpClientForResponse(Uri uri, HttpClientOperation operation, string data = null, NameValueCollection collection = null, List<string> paramId=null, bool isTokenNeed = true)
+        {
+            bool isSuccessful = false;
+            // The using block disposes the client right after the async call is started, before
+            // the completed handler runs; the handler still uses this.httpClient.
+            using (HttpClient client = this.httpClient = new HttpClient())
+            {
+                switch (operation)
+                {                
+                    case HttpClientOperation.UploadStringAsync:
+                        {
+                            this.httpClient.UploadStringCompleted += (sender, e) =>
+                            {
+                                if (this.HttpClientDelegate != null)
+                                {
+                                    if (e.Error == null)
+                                    {
+                                        // Every substring "null" is replaced, including inside
+                                        // string values, so a value such as "nullable" is changed
+                                        // too.
+                                        string receivedData = e.Result.Replace("null", "\"\"");
+                                        // A token-expiry reply triggers a re-login and then a
+                                        // fresh request with the same arguments; the retried
+                                        // request reads AppData.Token when it is built, which may
+                                        // happen before the login completes.
+                                        if (isTokenNeed && IsTokenUnInvalid(receivedData))
+                                        {
+                                            // The form collection is passed as null on this retry,
+                                            // which is harmless for string uploads since they send
+                                            // data only.
+                                            CreateHttpClientForResponse(uri, HttpClientOperation.UploadStringAsync, data, null, paramId, isTokenNeed);
+                                        }
+                                        else
+                                        {
+                                            this.HttpClientDelegate.ReceiveResponse(receivedData, this.TagId, paramId);
+                                        }
+                                    }
+                                    else
+                                    {
+                                        Util.WriteLog(uri.AbsolutePath + "," + e.Error.Message);
+                                        // Transport errors are reported once and are not retried.
+                                        this.HttpClientDelegate.HandleFailureResponse(e.Error, this.TagId);
+                                    }
+                                }
+                            };
+                            if (isTokenNeed) {
+                                this.httpClient.Headers["token"] = AppData.Token;
+                            }
+                            this.httpClient.UploadStringAsync(uri, data);
+                            break;
+                        }
+
+                    case HttpClientOperation.DownloadStringAsync:
+                        {
+                            this.httpClient.DownloadStringCompleted += (sender, e) =>
+                            {
+                                if (this.HttpClientDelegate != null)
+                                {
+                                    if (e.Error == null)
+                                    {
+                                        string receivedData = e.Result.Replace("null", "\"\"");
+                                        if (isTokenNeed && IsTokenUnInvalid(receivedData))
+                                        {
+                                            CreateHttpClientForResponse(uri, HttpClientOperation.DownloadStringAsync, data, null, paramId, isTokenNeed);
+                                        }
+                                        else
+                                        {
+                                            this.HttpClientDelegate.ReceiveResponse(receivedData, this.TagId, paramId);
+                                        }
+                                    }
+                                    else
+                                    {
+                                        Util.WriteLog(uri.AbsolutePath + "," + e.Error.Message);
+                                        this.HttpClientDelegate.HandleFailureResponse(e.Error, this.TagId);
+                                    }
+                                }
+                            };
+                            if (isTokenNeed)
+                            {
+                                this.httpClient.Headers["token"] = AppData.Token;
+                            }
+                            this.httpClient.DownloadStringAsync(uri);
+                            break;
+                        }
+                    case HttpClientOperation.UploadValueAsync:
+                        {
+                            this.httpClient.UploadValuesCompleted += (sender, e) =>
+                            {
+                                if (this.HttpClientDelegate != null)
+                                {
+                                    if (e.Error == null)
+                                    {
+                                        string receivedData = System.Text.Encoding.UTF8.GetString(e.Result).Replace("null", "\"\"");
+                                        if (isTokenNeed && IsTokenUnInvalid(receivedData))
+                                        {
+                                            CreateHttpClientForResponse(uri, HttpClientOperation.UploadValueAsync, null, collection, paramId, isTokenNeed);
+                                        }
+                                        else
+                                        {
+                                            this.HttpClientDelegate.ReceiveResponse(receivedData, this.TagId, paramId);
+                                        }
+                                    }
+                                    else
+                                    {
+                                        Util.WriteLog(uri.AbsolutePath + "," + e.Error.Message);
+
+                                        this.HttpClientDelegate.HandleFailureResponse(e.Error, this.TagId);
+                                    }
+                                }
+                            };
+                            if (isTokenNeed)
+                            {
+                                this.httpClient.Headers["token"] = AppData.Token;
+                            }
+                            this.httpClient.UploadValuesAsync(uri, collection);
+                            break;
+                        }
+                    default:
+                        break;
+                }
+            }
+            // Always returns false; results arrive only through HttpClientDelegate.
+            return isSuccessful;
+        }
+
+        /// <summary>
+        /// Returns true when the server reports one of the two expired-session codes, after
+        /// starting a login with the last stored user.
+        /// </summary>
+        private bool IsTokenUnInvalid(string json) {
+            bool ifLogin = false;
+
+            ResponseBase response = JsonSerializer.Deserialize<ResponseBase>(json);
+            if (response != null && !response.success && !string.IsNullOrEmpty(response.errCode)) {
+                if (response.errCode == "00020000005" || response.errCode == "00020000008") {
+                    UserInfo user = DALSQLiteFactory.Instance.CreateUserStorageInstance().GetLastUser();
+                    LogonService logon = new LogonService();
+                    logon.LoginCompleted += (sender, e) =>
+                    {
+                        Util.WriteLog("登录成功。");
+                        // Updates the header of the client this manager last created, not the
+                        // client used by the retry.
+                        this.httpClient.Headers["token"] = AppData.Token;
+                    };
+                    
+                    // The stored password is decrypted before logging in; if no user is stored,
+                    // LoginName and Password are null.
+                    logon.Logon(user.LoginName, Util.Decrypt(user.Password));
+
+                    ifLogin = true;
+                }
+            }
+
+            return ifLogin;
+        }
+    }
+
+}
