@@ -76,12 +76,22 @@ namespace DalmeVel.Utilities
   {
     FISCAL,
     INIT,
-    CHONGQING
+    CHONGQING,
+    Ent,
+    Windows,
+    小规模,
+    一般纳税人,
+    公共服务平台,
+    Fiscal = FISCAL,
+    Init = INIT,
+    CQSoftware = CHONGQING
   }
   public enum Mode
   {
     DEBUG,
-    RELEASE
+    RELEASE,
+    Test,
+    Development
   }
   public enum RunEnvironment
   {
@@ -90,11 +100,24 @@ namespace DalmeVel.Utilities
     PRE,
     TEST,
     TESTB,
-    PROD
+    PROD,
+    Release,
+    Develop,
+    Dev = DEV,
+    Demo = DEMO,
+    Pre = PRE,
+    Test = TEST,
+    TestB = TESTB,
+    Product = PROD
   }
   public enum TabControlType
   {
     NOTAB,
-    HAVETAB
+    HAVETAB,
+    Hidden,
+    Normal,
+    单TAB页,
+    多TAB页,
+    CallatorAccounting
   }
 }

@@ -10,6 +10,15 @@ namespace DalmeVel.Utilities
   {
     Debug,
     Info,
-    Exception
+    Exception,
+    WARN,
+    Error,
+    FATAL,
+    Force,
+    NetError,
+    Quiet,
+    DEBUG = Debug,
+    INFO = Info,
+    ERROR = Error
   }
 }

@@ -44,10 +44,9 @@ namespace Repositories.Sqlite
             // yet.
             connectionStrings = "Data Source=|DataDirectory|\\" + DataBase + ";Version=3;Pooling=true;FailIfMissing=false;";
             connectionString = "Data Source=|DataDirectory|\\" + DataBase + ";Version=3;Pooling=true;FailIfMissing=false;Password=" + sqlitepassword;
-            // The file is checked and created beside the running executable, while the connection
-            // opens it through |DataDirectory|; the two paths point to the same file only when the
-            // data directory is that folder.
-            localFilePath = Path.GetDirectoryName(System.Diagnostics.Process.GetCurrentProcess().MainModule.FileName) + "\\";
+            // The file is checked and created in the program's folder, the folder that
+            // |DataDirectory| names when no data directory is set.
+            localFilePath = AppDomain.CurrentDomain.BaseDirectory.TrimEnd('\\', '/') + "\\";
         }  
 
         /// <summary>
