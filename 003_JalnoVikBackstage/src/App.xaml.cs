@@ -1,3 +1,4 @@
+using DalmeVel.Utilities;
 using JalnoVikBackstage.Service;
 using System;
 

@@ -436,17 +436,17 @@ namespace DalmeVel.Services
             httpClientManager.TagId = ASYNC_GET_KHXX_HAVEZT_TAG;
 
             NameValueCollection parameters = new NameValueCollection();
-            // pageSize and pageIndex are always sent with these values.
+            // pageSize and pageIndex default to 10 and 1; a value given by the caller replaces them.
             parameters.Add("pageSize", "10");
             parameters.Add("pageIndex", "1");
             if (!string.IsNullOrEmpty(pageSize))
             {
-                parameters.Add("pageSize", "10");
+                parameters["pageSize"] = pageSize;
             }
 
             if (!string.IsNullOrEmpty(pageIndex))
             {
-                parameters.Add("pageIndex", "1");
+                parameters["pageIndex"] = pageIndex;
             }
             if (!string.IsNullOrEmpty(nameOrCode))
             {

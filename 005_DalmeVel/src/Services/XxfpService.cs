@@ -105,7 +105,7 @@ namespace DalmeVel.Services
                                         // its parent.
                                         xxfp.mxList[i].fpHm = xxfp.fpHm;
                                         xxfp.mxList[i].ssQj = xxfp.ssQj;
-                                        xxfp.mxList[i].zjZjxxId = xxfp.jzjtLx;
+                                        xxfp.mxList[i].jzjtLx = xxfp.jzjtLx;
                                         xxfp.mxList[i].zfZt = xxfp.zfZt;
                                         xxfp.mxList[i].jsLx = xxfp.jsLx;
 
