@@ -151,7 +151,7 @@ namespace DalmeVel.UI.Views
                 {
                     this.txbWrongMsg.Text = "请输入密码";
                     this.txtPassword.password.SelectAll();
-                    this.txtPassword.Focus();
+                    this.txtPassword.password.Focus();
                     return;
                 }
                 if (string.IsNullOrEmpty(txtValid.Text.Trim()))

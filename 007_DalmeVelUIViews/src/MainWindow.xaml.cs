@@ -519,6 +519,7 @@ namespace DalmeVel.UI.Views
             catch (Exception ex)
             {
                 ResultMsgWindow win = new ResultMsgWindow(ex.ToString());
+                win.ShowDialog();
             }
         }
 
