@@ -173,7 +173,7 @@ namespace MelreMex
             else
             {
                 LogonService LS = new LogonService();
-                LS.LoginCompleted += ((object sender, ServiceEventArgs<string> e) =>
+                LS.LoginCompleted += ((object sender, MelreMex.NetworkService.ServiceEventArgs<string> e) =>
                 {
                     Util.WriteLog("登录成功。");
 
@@ -269,7 +269,7 @@ namespace MelreMex
         private void InitializeComponent()
         {
             this.components = new System.ComponentModel.Container();
-            this.ServiceName = "Service1";
+            this.ServiceName = "InvoiceExtractionService";
         }
 
         #endregion

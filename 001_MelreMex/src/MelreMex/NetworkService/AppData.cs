@@ -173,8 +173,7 @@ namespace MelreMex.NetworkService
         /// </summary>
         private static void InitAPIURL()
         {
-            // Expected to set Environment; if it leaves the default value, the switch falls to the
-            // production address.
+            // Sets Environment from the local setting, production when there is none.
             Util.GetEnvironmentFromLocal();
 
             switch (Environment)
@@ -200,6 +199,11 @@ namespace MelreMex.NetworkService
                 default:
                     baseUrl = "https://invoice-platform.example/api/";
                     break;
+            }
+            // 服务端地址：.exe.config 中有 BaseUrl 时代替按运行环境选定的地址
+            if (!string.IsNullOrEmpty(System.Configuration.ConfigurationManager.AppSettings["BaseUrl"]))
+            {
+                baseUrl = System.Configuration.ConfigurationManager.AppSettings["BaseUrl"];
             }
         }
 

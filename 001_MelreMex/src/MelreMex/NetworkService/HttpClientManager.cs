@@ -1,6 +1,6 @@
 using MelreMex.Model;
 using MelreMex.Sqlite;
-using MelreMex.Utilities;
+using DalmeVel.Utilities;
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;

@@ -5,7 +5,7 @@ using System.Linq;
 using MelreMex.Model;
 using MelreMex.NetworkService;
 using MelreMex.Sqlite;
-using MelreMex.Utilities;
+using DalmeVel.Utilities;
 
 namespace MelreMex.NetworkService
 {

@@ -15,11 +15,10 @@ namespace MelreMex.Sqlite
     public static class SQLiteHelper
     {
         /// <summary>
-        /// Built from the running executable's folder, while the connection string uses
-        /// |DataDirectory|, so both must point at the same folder for the file checks to agree with
-        /// the database actually opened.
+        /// The program's folder, the folder that |DataDirectory| in the connection string names, so
+        /// the file checks agree with the database actually opened.
         /// </summary>
-        private static string localFilePath = Path.GetDirectoryName(Process.GetCurrentProcess().MainModule.FileName) + "\\";
+        private static string localFilePath = AppDomain.CurrentDomain.BaseDirectory + "\\";
         private const string DataBase = "Obnelix.db";
         private static string sqlitepassword;
         /// <summary>
@@ -49,8 +48,6 @@ namespace MelreMex.Sqlite
             // run first.
             sqlitepassword = Util.MD5Encrypt16("SQLITE_PASSWORD_PLACEHOLDER", new UTF8Encoding());
             SetConnectionString();
-            // This check uses the AppDomain base directory while the create uses localFilePath, so
-            // the two paths can differ when the process was started from another host executable.
             if (!File.Exists(AppDomain.CurrentDomain.BaseDirectory + "\\" + DataBase))
             {
                 SQLiteConnection.CreateFile(localFilePath + DataBase);

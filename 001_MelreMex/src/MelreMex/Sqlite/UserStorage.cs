@@ -1,7 +1,6 @@
 using System.Data;
 using System.Data.SQLite;
 using MelreMex.Model;
-using MelreMex.Sqlite.Logic;
 using System;
 using System.Linq;
 using System.Text;
