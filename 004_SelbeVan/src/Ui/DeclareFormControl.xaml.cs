@@ -40,10 +40,27 @@ namespace SelbeVan.Ui
 
         private void ExportBtn_PdfClicked(object sender, ServiceEventArgs<bool> e)
         {
+            ExportBgd(true);
         }
 
         private void ExportBtn_XlsClicked(object sender, ServiceEventArgs<bool> e)
         {
+            ExportBgd(false);
+        }
+
+        /// <summary>
+        /// 导出报关单：按列表的列导出最近一次查询的全部报关单（不只是当前页）
+        /// </summary>
+        /// <param name="isPdf">true为PDF格式，false为Excel格式</param>
+        private void ExportBgd(bool isPdf)
+        {
+            exportBtn.Popup.IsOpen = false;
+            ExportBgdWindow exportWindow = new ExportBgdWindow(DataInitialzationView, bgdxxs);
+            exportWindow.txtTitle.Text = "导出报关单列表";
+            exportWindow.rbPdf.IsChecked = isPdf;
+            exportWindow.rbExcel.IsChecked = !isPdf;
+            exportWindow.Owner = InitData.CurrentWindow;
+            exportWindow.ShowDialog();
         }
 
         /// <summary>
@@ -249,7 +266,6 @@ namespace SelbeVan.Ui
             catch (Exception ex)
             {
                 ResultMsgWindow resultMsg = new ResultMsgWindow(ex);
-                resultMsg.ShowDialog();
             }
         }
 
@@ -293,7 +309,6 @@ namespace SelbeVan.Ui
             catch (Exception ex)
             {
                 ResultMsgWindow resultMsg = new ResultMsgWindow(ex);
-                resultMsg.ShowDialog();
             }
         }
 

@@ -1,7 +1,5 @@
 using SelbeVan.Busines;
-using SelbeVan.UC;
 using SelbeVan.Utils;
-using DalmeVel.HttpPostDataClient;
 using DalmeVel.Services;
 using DalmeVel.Services.Models;
 using DalmeVel.UI;

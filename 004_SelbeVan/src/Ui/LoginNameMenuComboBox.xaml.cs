@@ -112,7 +112,6 @@ namespace SelbeVan.Ui
             catch (Exception ex)
             {
                 ResultMsgWindow win = new ResultMsgWindow(ex);
-                win.ShowDialog();
             }
         }
 
@@ -134,7 +133,6 @@ namespace SelbeVan.Ui
             catch (Exception ex)
             {
                 ResultMsgWindow win = new ResultMsgWindow(ex);
-                win.ShowDialog();
             }
         }
     }

@@ -7,7 +7,7 @@ using DalmeVel.Services;
 using DalmeVel.Utilities;
 using MelreMex;
 using MelreMex.Model;
-using MelreMex.NetworkService;
+using UploadService = MelreMex.NetworkService.UploadService;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -95,6 +95,11 @@ namespace SelbeVan.Ui
                     }
 
                     Util.WriteLog("当前提取税号：" + sharenode.sh);
+
+                    // 客户端的登录会话交给MelreMex的提取与上传
+                    MelreMex.NetworkService.AppData.UserName = DalmeVel.Services.AppData.UserName;
+                    MelreMex.NetworkService.AppData.Token = DalmeVel.Services.AppData.Token;
+                    MelreMex.NetworkService.AppData.BaseUrl = DalmeVel.Services.AppData.BaseUrl;
 
                     //提取发票
                     Extract extract = new Extract(sharenode, true, true);
@@ -341,11 +346,11 @@ namespace SelbeVan.Ui
         /// <param name="errorType">发票提取错误信息类型</param>
         /// <param name="softwarensrsbh">开票软件所在目录下的纳税人识别号</param>
         /// <returns>发票提取错误信息</returns>
-        private InvoiceExtractionErrorInfo GetExtractionErrorInfo(ExtractionErrorType errorType, string softwarensrsbh)
+        private Common.Model.ExtractionInvoiceErrorInfo GetExtractionErrorInfo(ExtractionErrorType errorType, string softwarensrsbh)
         {
             // errortype is the enum's numeric value as text, and systemversion is always empty.
             // softwarensrsbh is empty for errors raised before a directory is matched.
-            InvoiceExtractionErrorInfo info = new InvoiceExtractionErrorInfo();
+            Common.Model.ExtractionInvoiceErrorInfo info = new Common.Model.ExtractionInvoiceErrorInfo();
             info.appversion = DalmeVel.Utilities.SystemInfoManager.systemInfo.LocalVersion;
             info.errortype = ((int)errorType).ToString();
             info.systemversion = "";
