@@ -6,6 +6,7 @@ using SelbeVan.Ui;
 using SelbeVan.Utils;
 using DalmeVel.Utilities;
 using DalmeVel.UI.Views;
+using SystemInfo = Common.SystemInfo;
 
 namespace ObnelixWindowsClient
 {

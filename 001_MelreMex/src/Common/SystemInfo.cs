@@ -59,9 +59,9 @@ namespace Common
         }
 
         /// <summary>
-        /// 运行环境
+        /// 运行环境（即 ISystemInfo.RunEnvironment，LoadingWindow、LogonWindow 读到的就是这一个值）
         /// </summary>
-        public RunEnvironment RunEnvironment { get; set; }
+        public DalmeVel.Utilities.RunEnvironment RunEnvironment { get; set; }
 
         /// <summary>
         /// 解决TabControl问题（由于BUG太多，最好就是Tab单开，stackpanel从新布局）
@@ -98,11 +98,5 @@ namespace Common
             get { return _windowsWidth; }
             set { _windowsWidth = value; }
         }
-
-        /// <summary>
-        /// This explicit implementation is separate storage from the public RunEnvironment, so
-        /// setting one does not change the other.
-        /// </summary>
-        DalmeVel.Utilities.RunEnvironment DalmeVel.Utilities.ISystemInfo.RunEnvironment { get; set; }
     }
 }
