@@ -188,7 +188,7 @@ namespace DalmeVel.UI.Views
                             PluginManager.MainWindows[0].LoadDataAsync(null);
                         }
                     }
-                    else if (SystemInfoManager.systemInfo.ProductType == ProductType.小规模 || SystemInfoManager.systemInfo.ProductType == ProductType.一般纳税人)
+                    else if (SystemInfoManager.systemInfo.ProductType == ProductType.小规模 || SystemInfoManager.systemInfo.ProductType == ProductType.一般纳税人 || SystemInfoManager.systemInfo.ProductType == ProductType.Fiscal)
                     {
                         //增加自动更新监听
                         foreach (var mainWindow in PluginManager.MainWindows)
