@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Configuration;
 using System.IO;
-using System.Security.Cryptography;
 using System.Text;
 using DalmeVel.Services;
 using DalmeVel.Utilities;
@@ -127,16 +126,7 @@ namespace MelreMex
         /// </summary>
         public static string GetMd5Hash(string input)
         {
-            var md5Hash = new StringBuilder();
-            using (MD5 md5Hasher = MD5.Create())
-            {
-                byte[] data = md5Hasher.ComputeHash(Encoding.Default.GetBytes(input));
-                for (int i = 0; i < data.Length; i++)
-                {
-                    md5Hash.Append(data[i].ToString("x2"));
-                }
-            }
-            return md5Hash.ToString();
+            return LoginService.GetMd5Hash(input);
         }
 
         /// <summary>

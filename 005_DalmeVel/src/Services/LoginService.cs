@@ -702,7 +702,7 @@ namespace DalmeVel.Services
 
 
 
-        private string GetMd5Hash(string input)
+        public static string GetMd5Hash(string input)
         {
             var md5Hash = new StringBuilder();
             using (MD5 md5Hasher = MD5.Create())
