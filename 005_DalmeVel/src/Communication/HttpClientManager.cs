@@ -173,9 +173,14 @@ namespace DalmeVel.Communication
                         this.HttpClientDelegate.ReceiveResponse(json, this.TagId, paramId);
                     };
 
-                    // Logs on with the name and password of this session; the remember-password
-                    // choice stored for the user is kept.
-                    logon.LoginAsync(AppData.UserName, AppData.PassWord, user != null && user.IsRememberPassword == "0");
+                    // Logs on with the name of this session and its password, or, where this
+                    // process never logged on itself (the service hands on only name and token),
+                    // the password saved for that user; the remember-password choice is kept.
+                    // A token refresh is not a first logon, so Debut stays as it was.
+                    bool debut = LoginService.Debut;
+                    string password = string.IsNullOrEmpty(AppData.PassWord) && user != null ? LoginService.Decrypt(user.Password) : AppData.PassWord;
+                    logon.LoginAsync(AppData.UserName, password, user != null && user.IsRememberPassword == "0");
+                    LoginService.Debut = debut;
 
                     ifLogin = true;
                 }
