@@ -185,12 +185,12 @@ namespace MelreMex.Sqlite
         }
 
         /// <summary>
-        /// 发票作废：发票及其明细的金额、税额置零
+        /// 发票作废：标记作废，发票及其明细的金额、税额置零
         /// </summary>
         public bool InvoiceCancellation(InvoiceInfo invoice)
         {
             SQLiteHelper.ExecuteNonQuery("update invoice_details set spje = '0', spse = '0' where invoice_id in (select id from invoices where fpdm = @fpdm and fphm = @fphm)", InvoiceKey(invoice));
-            return SQLiteHelper.ExecuteNonQuery("update invoices set kpje = '0', kpse = '0' where fpdm = @fpdm and fphm = @fphm", InvoiceKey(invoice)) > 0;
+            return SQLiteHelper.ExecuteNonQuery("update invoices set kpje = '0', kpse = '0', zfbz = '1' where fpdm = @fpdm and fphm = @fphm", InvoiceKey(invoice)) > 0;
         }
 
         /// <summary>
