@@ -38,6 +38,12 @@ namespace DalmeVel.UI.Upgrade
                         continue;
                     }
                     Directory.CreateDirectory(Path.GetDirectoryName(path));
+                    // 运行中的程序文件不能覆盖，但可以改名：旧文件改名后再解压新文件
+                    if (File.Exists(path))
+                    {
+                        File.Delete(path + ".old");
+                        File.Move(path, path + ".old");
+                    }
                     entry.ExtractToFile(path, true);
                 }
             }
