@@ -95,9 +95,9 @@ namespace Obnelix.Tests
         /// <summary>
         /// One invoice of the stand-in's data file, with one detail line.
         /// </summary>
-        public static string Invoice(string seller, string fphm, DateTime kprq, string zfbz = "0", string kpje = "100.00", string kpse = "13.00")
+        public static string Invoice(string seller, string fphm, DateTime kprq, string zfbz = "0", string kpje = "100.00", string kpse = "13.00", string fplx = "0")
         {
-            return "<invoice><billCode>DJ" + fphm + "</billCode><fpdm>3100201130</fpdm><fphm>" + fphm + "</fphm><fplx>0</fplx>" +
+            return "<invoice><billCode>DJ" + fphm + "</billCode><fpdm>3100201130</fpdm><fphm>" + fphm + "</fphm><fplx>" + fplx + "</fplx>" +
                 "<gfmc>上海甲贸易有限公司</gfmc><gfsh>91310101MA1GFA0001</gfsh><kpje>" + kpje + "</kpje><kpsl>0.13</kpsl><kpse>" + kpse + "</kpse>" +
                 "<kprq>" + kprq.ToString("yyyy-MM-dd HH:mm:ss") + "</kprq><kpr>张开</kpr><xfmc>上海示例科技有限公司</xfmc><xfsh>" + seller + "</xfsh>" +
                 "<kpjh>0</kpjh><zfbz>" + zfbz + "</zfbz><qdbz>0</qdbz>" +

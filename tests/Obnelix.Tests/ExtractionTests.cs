@@ -29,7 +29,7 @@ namespace Obnelix.Tests
             DateTime firstOfLastMonth = new DateTime(DateTime.Today.Year, DateTime.Today.Month, 1).AddMonths(-1);
             Env.InstallInvoiceSoftware(sh,
                 Env.Invoice(sh, "10000001", DateTime.Today.AddHours(9)),
-                Env.Invoice(sh, "10000002", firstOfLastMonth.AddHours(9), zfbz: "1"),
+                Env.Invoice(sh, "10000002", firstOfLastMonth.AddHours(9), zfbz: "1", fplx: "2"),
                 Env.Invoice(sh, "10000003", firstOfLastMonth.AddDays(-1).AddHours(9)),
                 Env.Invoice(other, "10000004", DateTime.Today.AddHours(9)));
             try
@@ -48,6 +48,8 @@ namespace Obnelix.Tests
                 Assert.Equal("100.00", stored[0].kpje);
                 Assert.Equal("13.00", stored[0].invoiceList.Single().spse);
                 Assert.Equal("-1", stored[0].status);
+                // The invoicing program's 专票 (0) is stored as the client's list names it (1); 普票 stays 2.
+                Assert.Equal(new[] { "1", "2" }, stored.Select(i => i.fplx));
                 // The voided invoice is kept with its amounts set to zero.
                 Assert.Equal("1", stored[1].zfbz);
                 Assert.Equal("0", stored[1].kpje);

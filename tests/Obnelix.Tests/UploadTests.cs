@@ -15,12 +15,12 @@ namespace Obnelix.Tests
     [Collection("Obnelix.db")]
     public class UploadTests
     {
-        private static void Store(string seller, string fphm)
+        private static void Store(string seller, string fphm, string fplx = "0")
         {
             string id = Guid.NewGuid().ToString();
             MelreMex.Sqlite.DALSQLiteFactory.Instance.CreateInvoiceStorageInstance().Create(new InvoiceInfo
             {
-                Id = id, billCode = "DJ" + fphm, fpdm = "3100201130", fphm = fphm, fplx = "0", gfmc = "上海甲贸易有限公司", gfsh = "91310101MA1GFA0001",
+                Id = id, billCode = "DJ" + fphm, fpdm = "3100201130", fphm = fphm, fplx = fplx, gfmc = "上海甲贸易有限公司", gfsh = "91310101MA1GFA0001",
                 kpje = "100.00", kpsl = "0.13", kpse = "13.00", kprq = DateTime.Today.ToString("yyyy-MM-dd 09:00:00"), xfmc = "上海示例科技有限公司", xfsh = seller,
                 zfbz = "0", qdbz = "0", createdDate = DateTime.Now.ToString(), status = "-1",
                 invoiceList = new List<InvoiceDetailInfo>
@@ -37,7 +37,7 @@ namespace Obnelix.Tests
             string sh = Env.NewTaxpayer();
             Env.LogOn(Env.AddServerUser("pw-upload", sh), "pw-upload");
             Store(sh, "20000001");
-            Store(sh, "20000002");
+            Store(sh, "20000002", "2");
             try
             {
                 new UploadService().UploadInvoice();
@@ -45,7 +45,7 @@ namespace Obnelix.Tests
                 Assert.True(Env.WaitFor(() => Env.Statuses(sh).Values.All(s => s == "2")));
                 InvoiceRequest[] received = server.ReceivedInvoices.Where(i => i.xfSbh == sh).OrderBy(i => i.fpHm).ToArray();
                 Assert.Equal(new[] { "20000001", "20000002" }, received.Select(i => i.fpHm));
-                Assert.Equal("blueinv", received[0].fplxCode);
+                Assert.Equal(new[] { "blueinv", "vatinv" }, received.Select(i => i.fplxCode));
                 Assert.Equal(DateTime.Today.ToString("yyyyMM"), received[0].ssQj);
                 Assert.Equal("打印纸", received[0].mxList.Single().name);
             }

@@ -151,13 +151,13 @@ namespace MelreMex
         }
 
         /// <summary>
-        /// 开票软件的发票种类代码对应的上传发票类型
+        /// 发票表中的发票种类代码（专票为 1，其余同开票软件）对应的上传发票类型
         /// </summary>
         public static Dictionary<int, string> GetInvoiceType()
         {
             return new Dictionary<int, string>
             {
-                { 0, "blueinv" },
+                { 1, "blueinv" },
                 { 2, "vatinv" },
                 { 3, "goods" },
                 { 4, "bluenovatnotax" },

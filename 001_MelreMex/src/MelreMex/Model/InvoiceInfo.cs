@@ -25,6 +25,7 @@ namespace MelreMex.Model
         /// <summary>
         /// 发票类型0:专票、2:卷票、12:通行费
         /// 特别注明0:增值税专票、2:增值税普票（纸质）、12:通行费（卷式）
+        /// 保存到发票表（invoices）时专票存为 1，与客户端的发票列表一致
         /// </summary>
         public string fplx { get; set; }
 

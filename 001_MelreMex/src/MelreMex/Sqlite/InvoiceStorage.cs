@@ -104,7 +104,8 @@ namespace MelreMex.Sqlite
                 new SQLiteParameter("@id", invoice.Id),
                 new SQLiteParameter("@fpdm", invoice.fpdm),
                 new SQLiteParameter("@fphm", invoice.fphm),
-                new SQLiteParameter("@fplx", invoice.fplx),
+                // The invoicing program's 专票 is 0; the client's invoice list names it 1.
+                new SQLiteParameter("@fplx", invoice.fplx == "0" ? "1" : invoice.fplx),
                 new SQLiteParameter("@gfmc", invoice.gfmc),
                 new SQLiteParameter("@gfsh", invoice.gfsh),
                 new SQLiteParameter("@gfdz", invoice.gfdz),
