@@ -1,3 +1,5 @@
+using System;
+
 namespace JalnoVik
 {
     /// <summary>
@@ -29,5 +31,33 @@ namespace JalnoVik
         /// 是否强制升级
         /// </summary>
         public static bool IsForcibly { get; set; }
+
+        /// <summary>
+        /// 读取启动参数。参数是一个以 '&amp;' 连接的字符串，更新内容中有空格时 Windows 把它拆成几个参数，所以先以空格连回一个字符串。
+        /// </summary>
+        public static void ReadArgs(string[] args)
+        {
+            // Fields are '&'-separated: download URL, server version, change notes, local
+            // version, then an optional forced-update flag.
+            string[] m_Args = string.Join(" ", args).Split('&');
+            AppData.ServerUpgradeFileUrl = m_Args[0];
+            AppData.ServerVersion = m_Args[1];
+            AppData.UpdateLog = m_Args[2];
+            AppData.LocalVersion = m_Args[3];
+            AppData.IsForcibly = false;//是否强制升级
+            if (m_Args.Length > 4)
+            {
+                try
+                {
+                    // Convert.ToBoolean accepts only "true" or "false" in any case. Other text
+                    // throws FormatException and leaves IsForcibly false.
+                    AppData.IsForcibly = Convert.ToBoolean(m_Args[4]);
+                }
+                catch (FormatException ex)
+                {
+                    System.IO.File.AppendAllText("Obnelix.log", string.Format("{0},{1}", "转换失败," + ex.Message, Environment.NewLine), System.Text.Encoding.UTF8);
+                }                  
+            }
+        }
     }
 }
