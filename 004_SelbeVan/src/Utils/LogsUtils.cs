@@ -1,11 +1,39 @@
+using Common.Model;
+using DalmeVel.Services;
+using DalmeVel.Utilities;
+using SelbeVan.Models;
+
 namespace SelbeVan.Utils
 {
     /// <summary>
-    /// 日志工具：与MelreMex.Common的Common.Utilities.LogUtli是同一个写日志功能，
-    /// WriteLog(logLevel, message, isNeedUpload, logRecordTypeCode, errorInfo)由LogUtli提供
-    /// （本地写日志，isNeedUpload为true时上传到服务器）
+    /// 日志工具：本地写日志，isNeedUpload为true时通过LogRecordService上传日志记录。
+    /// 记录内容：崩溃（ApplicationCrashCode）为CrashInfo（崩溃信息、客户端版本）的JSON；
+    /// 发票提取错误（InvoiveExtractionErrorCode）为errorInfo的JSON；未指定类型时按内部错误（InnerErrorCode）上传日志信息。
     /// </summary>
-    public class LogsUtils : Common.Utilities.LogUtli
+    public class LogsUtils
     {
+        public static void WriteLog(LogLevel logLevel, string message, bool isNeedUpload = false, LogRecordTypeCode logRecordTypeCode = null, ExtractionInvoiceErrorInfo errorInfo = null)
+        {
+            Logger.WriteLog(logLevel, message);
+            if (!isNeedUpload)
+            {
+                return;
+            }
+            string content = message;
+            if (logRecordTypeCode == LogRecordTypeCode.ApplicationCrashCode)
+            {
+                content = JsonSerializer.Serialize(new CrashInfo { crash = message, appversion = SystemInfoManager.systemInfo.LocalVersion });
+            }
+            else if (logRecordTypeCode == LogRecordTypeCode.InvoiveExtractionErrorCode)
+            {
+                content = string.Empty;
+                if (errorInfo != null)
+                {
+                    errorInfo.message = message;
+                    content = JsonSerializer.Serialize(errorInfo);
+                }
+            }
+            new LogRecordService().InsertLogRecordRequest(logRecordTypeCode ?? LogRecordTypeCode.InnerErrorCode, content);
+        }
     }
 }
