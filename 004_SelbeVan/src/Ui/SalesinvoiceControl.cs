@@ -255,7 +255,9 @@ namespace SelbeVan.Ui
                 if (Is_Load && GetSumInvoices != null)
                 {
                     dpStartPeriod.SelectedDate = Convert.ToDateTime(GetSumInvoices.Kpksrq);
-                    dpStopPeriod.SelectedDate = Convert.ToDateTime(GetSumInvoices.Kpjsrq);
+                    // The statistics' end bound is the day after the last day counted; the picker
+                    // holds that last day, as Searchparameter adds the day again.
+                    dpStopPeriod.SelectedDate = Convert.ToDateTime(GetSumInvoices.Kpjsrq).AddDays(-1);
                     txtgfdf.Text = GetSumInvoices.Gfmc;
                     txtspmc.Text = GetSumInvoices.Spmc;
                     // The invoice type arrives here as a name, while Searchparameter sends codes.

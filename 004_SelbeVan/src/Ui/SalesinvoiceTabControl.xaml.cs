@@ -212,6 +212,11 @@ namespace SelbeVan.Ui
                     if (NetworkDetection.IsConnectInternet() && NetworkDetection.IsConnectIPAddress("115.239.211.112"))
                     {
                         window.Close();
+                        // 客户端的登录会话交给MelreMex，上传未上传的发票
+                        MelreMex.NetworkService.AppData.UserName = DalmeVel.Services.AppData.UserName;
+                        MelreMex.NetworkService.AppData.Token = DalmeVel.Services.AppData.Token;
+                        MelreMex.NetworkService.AppData.BaseUrl = DalmeVel.Services.AppData.BaseUrl;
+                        new UploadService().UploadInvoice();
                         // The count is read from SearchInvoices when the dialog opens.
                         UploadMessageWindow win = new UploadMessageWindow(fplb.SearchInvoices().Count, "发票");
                         win.txtTitle.Text = "上传发票（共" + fplb.SearchInvoices().Count + "项）";

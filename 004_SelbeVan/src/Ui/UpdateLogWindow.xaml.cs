@@ -1,3 +1,4 @@
+using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -17,6 +18,8 @@ namespace SelbeVan.Ui
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
             txtTitle.Text = "关于优企财税助手（当前版本V" + AppData.LocalVersion + "）";
+            // 版本检查取得的更新内容，一条一行
+            lbUpdateLog.ItemsSource = (AppData.VersionContent ?? string.Empty).Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
         }
         private void btnCls_Click(object sender, RoutedEventArgs e)
         {
