@@ -96,10 +96,7 @@ namespace SelbeVan.Ui
 
                     Util.WriteLog("当前提取税号：" + sharenode.sh);
 
-                    // 客户端的登录会话交给MelreMex的提取与上传
-                    MelreMex.NetworkService.AppData.UserName = DalmeVel.Services.AppData.UserName;
-                    MelreMex.NetworkService.AppData.Token = DalmeVel.Services.AppData.Token;
-                    MelreMex.NetworkService.AppData.BaseUrl = DalmeVel.Services.AppData.BaseUrl;
+                    HandOverSession();
 
                     //提取发票
                     Extract extract = new Extract(sharenode, true, true);
@@ -192,6 +189,16 @@ namespace SelbeVan.Ui
         }
         #endregion
 
+        /// <summary>
+        /// 客户端的登录会话交给MelreMex的提取与上传
+        /// </summary>
+        private static void HandOverSession()
+        {
+            MelreMex.NetworkService.AppData.UserName = DalmeVel.Services.AppData.UserName;
+            MelreMex.NetworkService.AppData.Token = DalmeVel.Services.AppData.Token;
+            MelreMex.NetworkService.AppData.BaseUrl = DalmeVel.Services.AppData.BaseUrl;
+        }
+
         #region 上传发票
         /// <summary>
         /// 异步上传发票
@@ -212,10 +219,8 @@ namespace SelbeVan.Ui
                     if (NetworkDetection.IsConnectInternet() && NetworkDetection.IsConnectIPAddress("115.239.211.112"))
                     {
                         window.Close();
-                        // 客户端的登录会话交给MelreMex，上传未上传的发票
-                        MelreMex.NetworkService.AppData.UserName = DalmeVel.Services.AppData.UserName;
-                        MelreMex.NetworkService.AppData.Token = DalmeVel.Services.AppData.Token;
-                        MelreMex.NetworkService.AppData.BaseUrl = DalmeVel.Services.AppData.BaseUrl;
+                        // 上传未上传的发票
+                        HandOverSession();
                         new UploadService().UploadInvoice();
                         // The count is read from SearchInvoices when the dialog opens.
                         UploadMessageWindow win = new UploadMessageWindow(fplb.SearchInvoices().Count, "发票");
