@@ -230,11 +230,12 @@ namespace DalmeVel.UI.Views
             {
                 for (int i = 120; i > 0; i--)
                 {
-                    // BeginInvoke is asynchronous, so the lambda may read i after it has already
-                    // decremented; the shown number can lag by one.
+                    // BeginInvoke is asynchronous, so the lambda takes its own copy of i; a
+                    // late update still shows the second it was queued for.
+                    int seconds = i;
                     lblGetCode.Dispatcher.BeginInvoke((Action)(() =>
                     {
-                        lblGetCode.Content = i + "秒重新获取验证码";
+                        lblGetCode.Content = seconds + "秒重新获取验证码";
                     }));
                     Thread.Sleep(1000);
                 }

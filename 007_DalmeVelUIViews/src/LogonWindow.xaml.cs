@@ -9,6 +9,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media.Imaging;
 using System.Linq;
+using System.Configuration;
 using DalmeVel.Services;
 
 namespace DalmeVel.UI.Views
@@ -87,7 +88,7 @@ namespace DalmeVel.UI.Views
 
             LoginService loginService = new LoginService();
             // In Test run mode, input checks and the picture code are skipped entirely, and the
-            // fixed account is logged in.
+            // test account from the program's appSettings (TestUserName, TestPassword) is logged in.
             if (SystemInfoManager.systemInfo.RunMode == Mode.Test)
             {
                 LoadingControlVisibility(true);
@@ -125,7 +126,7 @@ namespace DalmeVel.UI.Views
                     this.imgValid.Source = BitmapFrame.Create(validCode.CreateCheckCodeImage());
                     checkCode = validCode.CheckCode;
                 };
-                loginService.LoginAsync("tester@company.example", "<test-password>", IsRememberPassword.IsChecked.Value);
+                loginService.LoginAsync(ConfigurationManager.AppSettings["TestUserName"], ConfigurationManager.AppSettings["TestPassword"], IsRememberPassword.IsChecked.Value);
             }
             else
             {

@@ -140,10 +140,9 @@ namespace DalmeVel.UI.Views
                         //加载对应Menu
                         if (mainWindow.MenuItems != null && mainWindow.MenuItems.Count > 0)
                         {
-                            // Each module sets the menu column width to 85 pixels per menu item
-                            // and overwrites the previous value. marginLeftGrid keeps growing
-                            // across modules, so the column is sized from the last module only.
-                            MenuColumnDef.Width = new GridLength(85 * mainWindow.MenuItems.Count, GridUnitType.Pixel);
+                            // The menu column is 85 pixels per menu item across all modules so
+                            // far. marginLeftGrid already holds the width of earlier modules' items.
+                            MenuColumnDef.Width = new GridLength(marginLeftGrid + 85 * mainWindow.MenuItems.Count, GridUnitType.Pixel);
                             foreach (var menuItem in mainWindow.MenuItems)
                             {
                                 menuItem.Margin = new Thickness(0, 12, marginLeftGrid, 0);
@@ -397,10 +396,15 @@ namespace DalmeVel.UI.Views
             waittingControl.Visibility = Visibility.Visible;
             gridSynchControl.Visibility = Visibility.Hidden;
             CustomerInfoService custService = new CustomerInfoService();
+            // A failed sync, or one that returns no customers, comes back through WebErrorOccurred:
+            // the waiting overlay is hidden and the sync button shown again, so the user can retry.
+            custService.WebErrorOccurred += (sender1, e1) =>
+            {
+                waittingControl.Visibility = Visibility.Hidden;
+                gridSynchControl.Visibility = Visibility.Visible;
+            };
             custService.SyncCustomerCompleted += (sender1, e1) =>
             {
-                // If the sync returns no customers, the waiting overlay stays visible and the sync
-                // button stays hidden.
                 if (e1.Result.Count > 0)
                 {
                     // The last module is skipped here as well, since the last tab loads its own
@@ -447,10 +451,11 @@ namespace DalmeVel.UI.Views
                     if (customer != null)
                     {
                         customer.id = item.id;
-                        // A new pair of handlers is attached to the same service for every local
-                        // customer. Every completion event then runs all the handlers attached so
-                        // far, and the flags above keep the result windows from repeating.
-                        service.UpdateCustomerBaseInfoCompleted += (sender2, e2) =>
+                        // Each local customer gets its own service, so its handlers see only the
+                        // replies for this customer. The flags above keep the result windows from
+                        // repeating across customers.
+                        var customerService = new CustomerInfoService();
+                        customerService.UpdateCustomerBaseInfoCompleted += (sender2, e2) =>
                             {
                                 if (!e2.Result)
                                 {
@@ -462,16 +467,16 @@ namespace DalmeVel.UI.Views
                                     }
                                 }
                             };
-                        service.UpLoadCustomerBaseInfoAsync(customer);
-                        service.UpdateTaxesInfoCompleted += (sender2, e2) =>
+                        customerService.UpLoadCustomerBaseInfoAsync(customer);
+                        customerService.UpdateTaxesInfoCompleted += (sender2, e2) =>
                         {
                             if (e2.Result.success)
                             {
                                 if (hasShowRightMsg)
                                 {
-                                    // On success the state is written only for the first reported
-                                    // success, because hasShowRightMsg is cleared here. A failure
-                                    // writes "未同步" every time it is reported.
+                                    // The service has already stored "已同步" for this customer;
+                                    // it is written here again with the first success, which
+                                    // clears hasShowRightMsg. A failure writes "未同步" for it.
                                     item.KhxxState = "已同步";
                                     hasShowRightMsg = false;
                                     service.Update(item);
@@ -491,7 +496,7 @@ namespace DalmeVel.UI.Views
                                 }
                             }
                         };
-                        service.UpLoadTaxesInfoAsync(customer);
+                        customerService.UpLoadTaxesInfoAsync(customer);
                     }
 
                 }
