@@ -57,9 +57,9 @@ namespace SelbeVan.Busines
         /// 根据条件查询输出发票抓取明细
         /// </summary>
         /// <returns></returns>
-        public List<Invoicesxx> GetInvoicessDetailByCondition(string fphm)
+        public List<Invoicesxx> GetInvoicessDetailByCondition(string fpdm, string fphm)
         {
-            return SQLiteManager.CreateLocalInvoicesStorageInstance().GetInvoicessDetailByCondition(fphm);
+            return SQLiteManager.CreateLocalInvoicesStorageInstance().GetInvoicessDetailByCondition(fpdm, fphm);
         }
         /// <summary>
         /// 根据发票类型分类统计

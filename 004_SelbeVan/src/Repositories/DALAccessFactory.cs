@@ -66,6 +66,7 @@ namespace SelbeVan.Repositories
                 // throws.
                 string setupPathkingdee = rkKingdee.GetValue("Path").ToString();
                 lsPathKingdee.Add(setupPathkingdee);
+                rkKingdee.Close();
             }
             else
             {
@@ -75,6 +76,7 @@ namespace SelbeVan.Repositories
                 {
                     string setupPathkingdee = rkKingdee.GetValue("Path").ToString();
                     lsPathKingdee.Add(setupPathkingdee);
+                    rkKingdee.Close();
                 }
             }
 
@@ -84,6 +86,7 @@ namespace SelbeVan.Repositories
             {
                 string setupPathkis = rkKis.GetValue("Path").ToString();
                 lsPathKingdee.Add(setupPathkis);
+                rkKis.Close();
             }
             else
             {
@@ -92,6 +95,7 @@ namespace SelbeVan.Repositories
                 {
                     string setupPathkis = rkKis.GetValue("Path").ToString();
                     lsPathKingdee.Add(setupPathkis);
+                    rkKis.Close();
                 }
             }
 
@@ -132,8 +136,8 @@ namespace SelbeVan.Repositories
             {
                 LogsUtils.WriteLog(LogLevel.Error, ex.Message + ex.StackTrace);
             }
-            // The comparison is case-sensitive, so ".XLSX" stays on the Jet provider.
-            if (!string.IsNullOrEmpty(extensionName)&& extensionName.Equals(".xlsx"))
+            // The comparison ignores case, so ".XLSX" also takes the ACE provider.
+            if (!string.IsNullOrEmpty(extensionName)&& extensionName.Equals(".xlsx", StringComparison.OrdinalIgnoreCase))
                 this.connectionString = "Provider = Microsoft.ACE.OLEDB.12.0;Data Source=" + fullName + ";Extended Properties='Excel 12.0;HDR=Yes;IMEX=1'";
 
             return this.connectionString;

@@ -28,6 +28,7 @@ namespace SelbeVan.Repositories
                 {
                     lock (LockHelper)
                     {
+                        if (instance == null)
                         {
                             instance = new DALSqlServerFactory();
                         }
@@ -44,6 +45,7 @@ namespace SelbeVan.Repositories
             // from index 1. Six parts mean a named instance, with server and instance joined by a
             // backslash. For example "x\srv\sa\pw\db" gives Data Source=srv.
             string[] _strArr = fullName.Split('\\');
+            this.connectionString = string.Empty;
            
             if (_strArr != null && _strArr.Length == 5)
             {
@@ -55,7 +57,7 @@ namespace SelbeVan.Repositories
                 this.connectionString = "Data Source =" + _strArr[1] + "\\" + _strArr[2] + ";User ID= " + _strArr[3] + ";Password=" + _strArr[4] + ";Initial Catalog =" + _strArr[5] + ";";
 
             }
-            // Any other part count leaves the connection string unset, so only the timeout tag
+            // Any other part count leaves the connection string empty, so only the timeout tag
             // gets appended.
             this.connectionString += CONNECTION_TIMEOUT_TAG;
            
@@ -69,6 +71,7 @@ namespace SelbeVan.Repositories
         {
 
             string[] _strArr = fullName.Split('\\');
+            this.connectionString = string.Empty;
 
             if (_strArr != null && _strArr.Length == 4)
             {

@@ -40,7 +40,7 @@ namespace SelbeVan.Repositories
         /// 根据条件查询输出发票抓取明细信息
         /// </summary>
         /// <returns></returns>
-        List<Invoicesxx> GetInvoicessDetailByCondition(string fphm);
+        List<Invoicesxx> GetInvoicessDetailByCondition(string fpdm, string fphm);
         /// <summary>
         /// 根据发票类型分类统计
         /// </summary>

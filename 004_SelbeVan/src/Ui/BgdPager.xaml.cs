@@ -40,8 +40,7 @@ namespace SelbeVan.Ui
         /// </summary>
         List<Bgdxx> thisInvoicesxx = new List<Bgdxx>();
         /// <summary>
-        /// Used for the page count and the caption only. The displayed slice and every fetch always
-        /// use 10 rows.
+        /// Rows per page: the page count, the caption, the displayed slice and every fetch use it.
         /// </summary>
         int pageNum=10;
         int pIndex = 1;
@@ -109,6 +108,10 @@ namespace SelbeVan.Ui
             {
                 pageGo.IsReadOnly = false;
             }
+            else
+            {
+                pageGo.IsReadOnly = true;
+            }
         }
 
         /// <summary>
@@ -124,15 +127,14 @@ namespace SelbeVan.Ui
                 thisInvoicesxx = new List<Bgdxx>(thisInvoicesxx.OrderBy(t => t.XhId));
                 List<Bgdxx> thisInvoicesTmp = new List<Bgdxx>();
                 int len = 0;
-                // At most ten rows are shown whatever pageNum is, matching the page size sent to
-                // the service.
-                if (thisInvoicesxx.Count < 10)
+                // At most pageNum rows are shown, matching the page size sent to the service.
+                if (thisInvoicesxx.Count < pageNum)
                 {
                     len = thisInvoicesxx.Count;
                 }
                 else
                 {
-                    len = 10;
+                    len = pageNum;
                 }
                 for (int j = 0; j < len; j++)
                 {
@@ -440,11 +442,12 @@ namespace SelbeVan.Ui
             //回车确认
             if (e.Key == Key.Return)
             {
-                // Numbers above the page count jump to the last page. 0 does nothing while there
-                // is at least one page. The box is emptied after every Enter, valid or not.
+                // Numbers above the page count, however long, jump to the last page. 0 does nothing
+                // while there is at least one page. The box is emptied after every Enter, valid or
+                // not.
                 if (IsNumber(pageGo.Text))
                 {
-                    int index = int.Parse(pageGo.Text);
+                    int index = int.TryParse(pageGo.Text, out index) ? index : int.MaxValue;
                     if (index > 0 && index <= maxIndex)
                     {
                         pIndex = index;
@@ -466,14 +469,15 @@ namespace SelbeVan.Ui
             {
                 // Requires showPages to have run, since metro and queryCondition come from it. A
                 // new service object is made for each call, so handlers never pile up on one
-                // instance.
+                // instance. Page changes are ignored until the reply or the error arrives.
+                isRequesting = true;
                 this.metro.Start();
                 FiscalAssistantService service = new FiscalAssistantService();
                 service.SyncCksBgdListCompleted += (sender1, e1) =>
                 {
                     List<Bgdxx> bdxx = new List<Bgdxx>();
-                    // A failed or empty result changes nothing. The previous rows stay, and metro
-                    // is not stopped here.
+                    // A failed or empty result shows the requested page with no rows; metro is
+                    // stopped either way.
                     if (e1.Result.success && e1.Result.data != null
                         && e1.Result.data.list != null && e1.Result.data.list.Count > 0)
                     {
@@ -515,32 +519,35 @@ namespace SelbeVan.Ui
                             bdxx.Add(bgd);
                             i++;
                         }
-
-                        // Only the rows change. The total and the page count stay as showPages set
-                        // them.
-                        thisInvoicesxx = bdxx;
-                        ReadDataTable();
-
-                        metro.Stop();
-
                     }
 
+                    // Only the rows change. The total and the page count stay as showPages set
+                    // them.
+                    thisInvoicesxx = bdxx;
+                    ReadDataTable();
+
+                    metro.Stop();
+                    isRequesting = false;
                 };
                 service.WebErrorOccurred += (sender2,e2) =>
                 {
                     metro.Stop();
+                    isRequesting = false;
                     ResultMsgWindow w = new ResultMsgWindow(e2.Result);
                     w.ShowDialog();
                 };
-                // The page size is fixed at 10 here, and pIndex is the 1-based page to fetch.
+                // pageNum is the page size, and pIndex is the 1-based page to fetch.
                 service.AsyncCksBgdList(InitData.CurKhxxId,
                     queryCondition.BgdNo, "",
                     queryCondition.Kssj,
                     queryCondition.Jssj,
-                    queryCondition.SbztDm, 10, pIndex);
+                    queryCondition.SbztDm, pageNum, pIndex);
             }
             catch (Exception ex)
             {
+                isRequesting = false;
+                metro?.Stop();
+                // The window shows itself and logs the exception.
                 new ResultMsgWindow(ex);
             }
 

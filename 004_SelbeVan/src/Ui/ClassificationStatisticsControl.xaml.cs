@@ -287,8 +287,9 @@ namespace SelbeVan.Ui
         {
             Invoicesxx invoices = GetInvoices();
             // When the selected row has void invoices, the query asks for voided invoices of every
-            // kind; when its void count is "0", the query keeps the screen's current void flag.
-            if (Invoicesxx.Zffs != "0")
+            // kind; when its void count is "0", or no row is selected, the query keeps the screen's
+            // current void flag.
+            if (Invoicesxx != null && Invoicesxx.Zffs != "0")
             {
                 invoices.Zfbz = "1";
                 invoices.Bz = "全部";
@@ -331,8 +332,10 @@ namespace SelbeVan.Ui
         private void RunMetro()
         {
             // The progress bar stops two seconds after it starts, whether or not the query has
-            // finished.
+            // finished. A timer left from an earlier start is released first, so it cannot stop
+            // this run early.
             metrobar.Start();
+            timer?.Dispose();
             timer = new System.Windows.Forms.Timer();
             timer.Tick += new EventHandler(StopMetro);
             timer.Interval = 2000;

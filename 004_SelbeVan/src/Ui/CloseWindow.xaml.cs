@@ -85,7 +85,14 @@ namespace SelbeVan.Ui
 		/// <param name="e"></param>
 		private void btnConfig_Click(object sender, RoutedEventArgs e)
 		{
-			// The application shuts down whichever constructor built the window.
+			// Built with a value, the window returns to sign-in: it closes and raises ExitClicked
+			// for its caller to log out. Otherwise the application shuts down.
+			if (!string.IsNullOrEmpty(this.value))
+			{
+				this.Close();
+				ExitClicked?.Invoke(this, new ServiceEventArgs<bool>(true));
+				return;
+			}
 			System.Windows.Application.Current.Shutdown();
 		}
 

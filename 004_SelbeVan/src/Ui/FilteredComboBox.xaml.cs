@@ -259,10 +259,12 @@ namespace SelbeVan.Ui
         private void Popup_Closed(object sender, EventArgs e)
         {
             this.txtmsg.Visibility = System.Windows.Visibility.Collapsed;
-            // The cursor is re-synced only when a PopupCloseClicked handler is attached.
+            // The cursor is re-synced, and the close reported, only when a PopupCloseClicked
+            // handler is attached.
             if (PopupCloseClicked != null)
             {
                 currentItemIndex = ListViewKmxx.SelectedIndex;
+                PopupCloseClicked(this, new ServiceEventArgs<bool>(true));
             }
 
         }

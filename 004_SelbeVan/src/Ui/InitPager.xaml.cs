@@ -101,6 +101,10 @@ namespace SelbeVan.Ui
             {
                 pageGo.IsReadOnly = false;
             }
+            else
+            {
+                pageGo.IsReadOnly = true;
+            }
         }
         /// <summary>
         /// 将数据显示到DataGrid之中
@@ -110,19 +114,19 @@ namespace SelbeVan.Ui
 
             try
             {
-                // Rows are sorted by Id and at most the first 8 are shown. For example, 20 loaded
-                // records show only the 8 lowest Ids.
+                // Rows are sorted by Id and at most the first pageNum are shown. For example, 20
+                // loaded records with pageNum 8 show only the 8 lowest Ids.
                 thisInvoicesxx = new List<Invoicesxx>(thisInvoicesxx.OrderBy(t => t.Id));
                 List<Invoicesxx> tempHelpExcelPurchases = new List<Invoicesxx>();
 
                 int endRow = 0;
-                if (thisInvoicesxx.Count < 8)
+                if (thisInvoicesxx.Count < pageNum)
                 {
                     endRow = thisInvoicesxx.Count;
                 }
                 else
                 {
-                    endRow = 8;
+                    endRow = pageNum;
                 }
                 for (int i = 0; i < endRow; i++)
                 {
@@ -450,13 +454,13 @@ namespace SelbeVan.Ui
                 return;
             }
 
-            // Only Return acts. A number above maxIndex jumps to the last page, while 0 or
-            // non-digit text does nothing. The box is cleared after every Return.
+            // Only Return acts. A number above maxIndex, however long, jumps to the last page,
+            // while 0 or non-digit text does nothing. The box is cleared after every Return.
             if (e.Key == Key.Return)
             {
                 if (IsNumber(pageGo.Text))
                 {
-                    int textG = int.Parse(pageGo.Text);
+                    int textG = int.TryParse(pageGo.Text, out textG) ? textG : int.MaxValue;
 
                     if (textG > 0 && textG <= maxIndex)
                     {
@@ -481,10 +485,10 @@ namespace SelbeVan.Ui
             try
             {
                 Pagerxx billPager = new Pagerxx();
-                // Always fetches 8 rows starting at row (pIndex - 1) * 8, whatever pageNum is. For
-                // example, page 3 starts at row 16.
-                billPager.Rownum = (pIndex - 1) * 8; //rownum
-                billPager.Pagenum = 8;//pagenum
+                // Fetches pageNum rows starting at row (pIndex - 1) * pageNum. For example, with
+                // pageNum 8 page 3 starts at row 16.
+                billPager.Rownum = (pIndex - 1) * pageNum; //rownum
+                billPager.Pagenum = pageNum;//pagenum
 
 
                 InvoicesxxManager manager = new InvoicesxxManager();

@@ -248,8 +248,8 @@ namespace SelbeVan.Ui
         #region 客户切换后同步数据
         private void btnSearch_Click(object sender, RoutedEventArgs e)
         {
-            string s = null;
-            s.ToString();
+            // Syncs the selected customer again, as choosing it in the list does.
+            xzZtCbx_SelectionChanged(xzZtCbx, null);
         }
         #endregion 客户切换后同步数据
     }

@@ -418,6 +418,8 @@ namespace SelbeVan.Ui
         private void RunMetro()
         {
             metrobar.Start();
+            // A timer left from an earlier query is released, so it cannot stop this run early.
+            timer?.Dispose();
             timer = new Timer();
             timer.Tick += new EventHandler(StopMetro);
             // The progress bar stops after 2000 ms no matter how long the query takes. StopMetro
@@ -564,8 +566,8 @@ namespace SelbeVan.Ui
             if (this.Invoicesxx != null)
             {
                 InvoicesxxManager managers = new InvoicesxxManager();
-                // Line items are looked up by invoice number alone.
-                DataDetailView.ItemsSource = managers.GetInvoicessDetailByCondition(this.Invoicesxx.Fphm);
+                // Line items are looked up by invoice code and number.
+                DataDetailView.ItemsSource = managers.GetInvoicessDetailByCondition(this.Invoicesxx.Fpdm, this.Invoicesxx.Fphm);
                 // The arrow image changes only when the panel was closed, and then the panel is
                 // opened.
                 if (!isDropTable)

@@ -164,6 +164,10 @@ namespace SelbeVan.Ui
                     // 提取完成后，点击发票列表刷新票表格
                     this.fplb.TabChangeEvent();
                 }
+                else
+                {
+                    this.btnRefresh.IsEnabled = true;
+                }
             }
             catch (Exception ex)
             {

@@ -81,9 +81,8 @@ where T : DependencyObject
                 var child = VisualTreeHelper.GetChild(parent, i);
                 // If the child is not of the request child type child
                 T childType = child as T;
-                // Only children that are not of type T are searched further. A T child with a
-                // different name ends that branch, so a matching element nested inside it is never
-                // found.
+                // Children that are not of type T, and T children with a different name, are
+                // searched further, so a match nested inside another T is found.
                 if (childType == null)
                 {
                     // recursively drill down the tree
@@ -102,6 +101,8 @@ where T : DependencyObject
                         foundChild = (T)child;
                         break;
                     }
+                    foundChild = FindChild<T>(child, childName);
+                    if (foundChild != null) break;
                 }
                 else
                 {

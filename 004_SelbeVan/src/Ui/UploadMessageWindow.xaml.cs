@@ -56,12 +56,14 @@ namespace SelbeVan.Ui {
                 while (_continue) {
                     System.Threading.Thread.Sleep(1000);
                 }
+                // The updates run later, so each takes its own copy of the step.
+                Int32 step = i;
                 this.Dispatcher.BeginInvoke(new Action(() => {
-                    proBar.Value = i;
+                    proBar.Value = step;
                 }));
 
                 txtStatus.Dispatcher.BeginInvoke(new Action(() => {
-                    txtStatus.Text = String.Format("正在上传：{0}/{1}", i / _multiple, _count / _multiple);
+                    txtStatus.Text = String.Format("正在上传：{0}/{1}", step / _multiple, _count / _multiple);
                 }));
 
                 System.Threading.Thread.Sleep(30);
@@ -121,7 +123,7 @@ namespace SelbeVan.Ui {
         #region 取消上传事件
         /// <summary>
         /// The × button also lands here. Setting _continue first holds Go while the modal dialog is
-        /// open. Continuing clears it, and stopping closes this window.
+        /// open. Continuing or stopping clears it; stopping also closes this window.
         /// </summary>
         private void btnCancel_Click(object sender, RoutedEventArgs e) {
             //停止
@@ -133,6 +135,7 @@ namespace SelbeVan.Ui {
                 if (e1.Result) {
                     _continue = false;
                 } else {
+                    _continue = false;
                     this.Close();
                 }
             };

@@ -26,6 +26,10 @@ namespace SelbeVan.Ui.ControlInherit
         {
             DependencyPropertyDescriptor textPropertyDescriptor = DependencyPropertyDescriptor.FromProperty(TextProperty, typeof(AutoFilteredComboBox));
             textPropertyDescriptor.AddValueChanged(this, new EventHandler(OnTextChanged));
+            // The descriptor holds this control, so the handler is detached while the control is
+            // unloaded and attached again when it is loaded.
+            Unloaded += (sender, e) => textPropertyDescriptor.RemoveValueChanged(this, new EventHandler(OnTextChanged));
+            Loaded += (sender, e) => { textPropertyDescriptor.RemoveValueChanged(this, new EventHandler(OnTextChanged)); textPropertyDescriptor.AddValueChanged(this, new EventHandler(OnTextChanged)); };
         }
 
         /// <summary>
@@ -263,7 +267,8 @@ namespace SelbeVan.Ui.ControlInherit
 
                 // This code replicates the algorithm described at http://msdn.microsoft.com/library/en-us/wpf/html/9a08b814-2570-42ab-88b9-d9c843c65d84.asp
                 // which is working barring the textbox remaining unchanged when backspacing.
-                if (Text.Length > 0)
+                // Without an items source there is no view to complete from.
+                if (Text.Length > 0 && this.ItemsSource != null)
                 {
                     ICollectionView view = CollectionViewSource.GetDefaultView(this.ItemsSource);
                     foreach (object item in view)
@@ -275,7 +280,8 @@ namespace SelbeVan.Ui.ControlInherit
                         SelectedItem = item;
                         ++silenceEvents;
                         EditableTextBox.Text = item.ToString();
-                        EditableTextBox.Select(caret, fullLength - caret);
+                        // Typed pinyin longer than the item leaves nothing selected.
+                        EditableTextBox.Select(caret, Math.Max(0, fullLength - caret));
                         --silenceEvents;
                         break;
                     }

@@ -24,13 +24,15 @@ namespace SelbeVan.Ui.ControlInherit
 
         /// <summary>
         /// Hooks Text changes through a property descriptor because ComboBox raises no TextChanged
-        /// event. The value-changed handler holds this control, so the handler is never detached
-        /// here.
+        /// event. The descriptor holds this control, so its handlers are detached while the
+        /// control is unloaded and attached again when it is loaded.
         /// </summary>
         public AutoFilteredComboBoxKmdy() : base()
         {
             DependencyPropertyDescriptor textPropertyDescriptor = DependencyPropertyDescriptor.FromProperty(TextProperty, typeof(AutoFilteredComboBoxKmdy));
             textPropertyDescriptor.AddValueChanged(this, new EventHandler(OnTextChanged));
+            Unloaded += (sender, e) => textPropertyDescriptor.RemoveValueChanged(this, new EventHandler(OnTextChanged));
+            Loaded += (sender, e) => { textPropertyDescriptor.RemoveValueChanged(this, new EventHandler(OnTextChanged)); textPropertyDescriptor.AddValueChanged(this, new EventHandler(OnTextChanged)); };
             // Must run before any IsCaseSensitive change is expected to refilter; only changes
             // after this call reach OnIsCaseSensitiveChanged.
             RegisterIsCaseSensitiveChangeNotification();
@@ -96,6 +98,8 @@ namespace SelbeVan.Ui.ControlInherit
         {
             DependencyPropertyDescriptor isCaseSensitivePropertyDescriptor = DependencyPropertyDescriptor.FromProperty(IsCaseSensitiveProperty, typeof(AutoFilteredComboBoxKmdy));
             isCaseSensitivePropertyDescriptor.AddValueChanged(this, new EventHandler(OnIsCaseSensitiveChanged));
+            Unloaded += (sender, e) => isCaseSensitivePropertyDescriptor.RemoveValueChanged(this, new EventHandler(OnIsCaseSensitiveChanged));
+            Loaded += (sender, e) => { isCaseSensitivePropertyDescriptor.RemoveValueChanged(this, new EventHandler(OnIsCaseSensitiveChanged)); isCaseSensitivePropertyDescriptor.AddValueChanged(this, new EventHandler(OnIsCaseSensitiveChanged)); };
         }
 
         #endregion
@@ -296,7 +300,8 @@ namespace SelbeVan.Ui.ControlInherit
 
                 // This code replicates the algorithm described at http://msdn.microsoft.com/library/en-us/wpf/html/9a08b814-2570-42ab-88b9-d9c843c65d84.asp
                 // which is working barring the textbox remaining unchanged when backspacing.
-                if (Text.Length > 0)
+                // Without an items source there is no view to complete from.
+                if (Text.Length > 0 && ItemsSource != null)
                 {
                     ICollectionView view = CollectionViewSource.GetDefaultView(ItemsSource);
                     // Takes only the first item left after filtering. The loop breaks after one
@@ -312,8 +317,8 @@ namespace SelbeVan.Ui.ControlInherit
                         EditableTextBox.Text = item.ToString();
                         // Selects the completed tail after what was typed. Example: typing "10"
                         // with item "1001 库存现金" (12 characters) selects 10 characters from index
-                        // 2.
-                        EditableTextBox.Select(caret, fullLength - caret);
+                        // 2. Typed pinyin longer than the item leaves nothing selected.
+                        EditableTextBox.Select(caret, Math.Max(0, fullLength - caret));
                         --silenceEvents;
                         break;
                     }
@@ -510,11 +515,11 @@ namespace SelbeVan.Ui.ControlInherit
         }
 
         /// <summary>
-        /// Empty override: the base handler is never called, so the base selection-change handling
-        /// never runs.
+        /// The base handler raises SelectionChanged, so listeners learn the new choice.
         /// </summary>
         protected override void OnSelectionChanged(SelectionChangedEventArgs e)
         {
+            base.OnSelectionChanged(e);
         }
 
         /// <summary>

@@ -184,12 +184,12 @@ namespace SelbeVan.Repositories.Sqlite.Storages
 
         #region public List<Invoicesxx> GetInvoicessByCondition(Invoicesxx invoice,Pagerxx pager)
         /// <summary>
-        /// Returns one page of invoices, one row per invoice number, matching the same filters as
-        /// GetAllInvoicess. The details join is collapsed by "group by a.fphm": distinct tax rates
-        /// and goods names are concatenated with group_concat, while the other b.* columns come
-        /// from an arbitrary detail row of the group. Pager.Pagenum is the page size (LIMIT) and
-        /// Pager.Rownum the number of rows skipped (OFFSET); with Pagenum 20 and Rownum 40 the
-        /// third page of 20 is returned.
+        /// Returns one page of invoices, one row per invoice (code and number), matching the same
+        /// filters as GetAllInvoicess. The details join is collapsed by "group by a.fpdm,a.fphm":
+        /// distinct tax rates (as percentages) and goods names are concatenated with group_concat,
+        /// while the other b.* columns come from an arbitrary detail row of the group.
+        /// Pager.Pagenum is the page size (LIMIT) and Pager.Rownum the number of rows skipped
+        /// (OFFSET); with Pagenum 20 and Rownum 40 the third page of 20 is returned.
         /// </summary>
         public List<Invoicesxx> GetInvoicessByCondition(Invoicesxx invoice, Pagerxx pager)
         {
@@ -197,7 +197,7 @@ namespace SelbeVan.Repositories.Sqlite.Storages
             // Column positions stay the same as in GetAllInvoicess up to jshj, so the same
             // index-based mapping can be used. This query selects no bz or spse columns after
             // jshj.
-            string strSql = @"select a.id,a.fpdm,a.fphm,a.fplx,a.gfmc,a.gfsh,a.gfdz,a.gfyh, a.kpje,group_concat(distinct a.kpsl*100+'%') as kpsl, a.kpse,a.kprq,a.skr,a.fhr,a.kpr,a.mw,a.xfmc,a.xfsh,a.xfdz,a.xfyh,
+            string strSql = @"select a.id,a.fpdm,a.fphm,a.fplx,a.gfmc,a.gfsh,a.gfdz,a.gfyh, a.kpje,group_concat(distinct printf('%g%%',a.kpsl*100)) as kpsl, a.kpse,a.kprq,a.skr,a.fhr,a.kpr,a.mw,a.xfmc,a.xfsh,a.xfdz,a.xfyh,
             a.kpjh,(case when (a.kpje + a.kpse)>0 then '蓝字' else '红字' end) as zt,a.zfbz,a.qdbz,a.billcode,a.createddate,a.status,a.extracteddate,
             b.spbm,group_concat(distinct b.spmc) as spmc,b.spgg,b.spdw,b.spsm,b.spsl,b.spslv,b.spje,b.spdj,b.hsjbj,b.zkhbj,b.flbm,(kpje+kpse) as jshj
             from invoices a left join invoice_details b on  a.id=b.invoice_id
@@ -206,8 +206,8 @@ namespace SelbeVan.Repositories.Sqlite.Storages
             and (case when @fphm='' then 1=1 else a.fphm like '%' || @fphm || '%' end) and (case when @fplx='-1' then 1=1 else a.fplx=@fplx end) 
             and (case when @kpsl='-1' then 1=1 else a.kpsl=@kpsl end)
             and (case when @bz='全部' then 1=1 when @bz='蓝字' then (a.kpje + a.kpse)>0 else (a.kpje + a.kpse)<=0 end)
-            group by a.fphm
-            order by a.fphm desc
+            group by a.fpdm,a.fphm
+            order by a.fphm desc,a.fpdm
             limit @pagenum offset @rownum";
             // Parameters are bound by name, so their order in this array does not matter.
             SQLiteParameter[] paras = new SQLiteParameter[]{
@@ -306,10 +306,10 @@ namespace SelbeVan.Repositories.Sqlite.Storages
         #region public List<InvoicesClassStatisticxx> GetInvoicesSumByCondition(Invoicesxx invoice,Pagerxx pager)
         /// <summary>
         /// Returns a single row of totals for kpje, kpse and their sum over the rows selected by
-        /// the inner query. The LIMIT/OFFSET sits inside the subquery, so it pages joined
-        /// invoice-detail rows, not grouped invoices. An invoice with several detail lines
-        /// therefore contributes its header amounts once per line. With no matching rows, SQLite
-        /// sum() yields NULL and the strings come back as GetDefaultString's default.
+        /// the inner query. The inner query groups and orders as GetInvoicessByCondition does and
+        /// holds the LIMIT/OFFSET, so it totals the same page of invoices that the list shows,
+        /// each invoice's header amounts once. With no matching rows, SQLite sum() yields NULL and
+        /// the strings come back as GetDefaultString's default.
         /// </summary>
         public List<InvoicesClassStatisticxx> GetInvoicesSumByCondition(Invoicesxx invoice, Pagerxx pager)
         {
@@ -317,7 +317,7 @@ namespace SelbeVan.Repositories.Sqlite.Storages
             // The inner select repeats the list filters so that totals match what the list shows,
             // and the parameter names must stay in step with that query.
             string strSql = @"select sum(kpje) as kpje,sum(kpse) as kpse,sum(jshj) as jshj from (
-                            select kpje,kpse,(kpje+kpse) as jshj
+                            select a.kpje,a.kpse,(a.kpje+a.kpse) as jshj
                             from invoices a 
                             left join invoice_details b on a.id = b.invoice_id
                             where kprq>=@kpkssj and kprq<=@kpjssj and (xfmc=@xfmc or (case when @gfsh='' and @tyxydm='' then 1=1 else xfsh in(@gfsh,@tyxydm) end)) and (case when @gfdw='' then 1=1 else gfmc like '%' || @gfdw || '%' end) 
@@ -325,6 +325,8 @@ namespace SelbeVan.Repositories.Sqlite.Storages
                             and (case when @fphm='' then 1=1 else fphm like '%' || @fphm || '%' end) and (case when @fplx='-1' then 1=1 else fplx=@fplx end) 
                             and (case when @kpsl='-1' then 1=1 else kpsl=@kpsl end)
                             and (case when @bz='全部' then 1=1 when @bz='蓝字' then (kpje + kpse)>0 else (kpje + kpse)<=0 end)
+                            group by a.fpdm,a.fphm
+                            order by a.fphm desc,a.fpdm
                             limit @pagenum offset @rownum) t";
             SQLiteParameter[] paras = new SQLiteParameter[]{
                 new SQLiteParameter("@kpkssj",invoice.Kpksrq),
@@ -357,11 +359,11 @@ namespace SelbeVan.Repositories.Sqlite.Storages
         }
         #endregion
 
-        #region public List<Invoicesxx> GetInvoicessDetailByCondition(string fphm)
-        public List<Invoicesxx> GetInvoicessDetailByCondition(string fphm)
+        #region public List<Invoicesxx> GetInvoicessDetailByCondition(string fpdm, string fphm)
+        public List<Invoicesxx> GetInvoicessDetailByCondition(string fpdm, string fphm)
         {
             List<Invoicesxx> invoices = new List<Invoicesxx>();
-            // Lists every detail line of the given invoice number, limited to the current taxpayer
+            // Lists every detail line of the given invoice (code and number), limited to the current taxpayer
             // as seller. The tax rate spslv is multiplied by 100 so that 0.13 is shown as 13. Here
             // jshj is the per-line amount plus tax (spje + spse), not the header total used
             // elsewhere. Numeric fields fall back to "0" so that callers can parse them.
@@ -369,8 +371,9 @@ namespace SelbeVan.Repositories.Sqlite.Storages
             kpjh,bz,zfbz,qdbz,billcode,createddate,status,extracteddate,
             b.spbm,b.spmc,b.spgg,b.spdw,b.spsm,b.spsl,b.spslv*100 as spslv,b.spje,b.spdj,b.hsjbj,b.zkhbj,b.flbm,(spje + spse) as jshj,spse
             from invoices a left join invoice_details b on  a.id=b.invoice_id
-            where fphm=@fphm and (xfmc=@xfmc or (case when @gfsh='' and @tyxydm='' then 1=1 else xfsh in(@gfsh,@tyxydm) end))";
+            where fpdm=@fpdm and fphm=@fphm and (xfmc=@xfmc or (case when @gfsh='' and @tyxydm='' then 1=1 else xfsh in(@gfsh,@tyxydm) end))";
             SQLiteParameter[] paras = new SQLiteParameter[]{
+                new SQLiteParameter("@fpdm",fpdm),
                 new SQLiteParameter("@fphm",fphm),
                 new SQLiteParameter("@xfmc",InitData.CurKhxxName),
                 new SQLiteParameter("@tyxydm",InitData.CurKhxxTyshdm),
