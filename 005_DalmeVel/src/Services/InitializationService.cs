@@ -290,7 +290,10 @@ namespace DalmeVel.Services
                         // The shared chart is replaced only after the codes are converted, so
                         // readers of SapGlaccts always see display text.
                         SapGlaccts = getSearchResponse.data;
-                        SearchGLAcctComplete(this, new ServiceEventArgs<List<SAPKmxx>>(SapGlaccts));
+                        if (SearchGLAcctComplete != null)
+                        {
+                            SearchGLAcctComplete(this, new ServiceEventArgs<List<SAPKmxx>>(SapGlaccts));
+                        }
 
                     }
                     else

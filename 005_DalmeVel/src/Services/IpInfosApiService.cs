@@ -45,10 +45,9 @@ namespace DalmeVel.Services
                         // parsing or logging.
                         if (this.AsyncGetIpInfosCompleted != null)
                         {
-                            // Every occurrence of the text null becomes an empty quoted string
-                            // before parsing, including inside longer words and values, so the
-                            // parsed fields may differ from what the service sent.
-                            string result = e.Result.Replace("null", "\"\"");
+                            // Every null standing as a word of its own becomes an empty quoted
+                            // string before parsing; longer words that contain it are kept.
+                            string result = Regex.Replace(e.Result, @"\bnull\b", "\"\"");
 
                             IpInfo ipInfo = (IpInfo)XmlSerializer.Deserialize<IpInfo>(result);
 
@@ -95,12 +94,11 @@ namespace DalmeVel.Services
                     {
                         if (e.Error == null)
                         {
-                            // Parsing starts if either event has a subscriber, but each branch
-                            // then invokes its own event directly, so if only the other event is
-                            // subscribed that call throws NullReferenceException.
+                            // Parsing starts if either event has a subscriber; each branch raises
+                            // its own event only when that event has a subscriber.
                             if (this.AsyncGetTbIpInfosByModelCompleted != null || this.AsyncGetTbIpInfosByJsonCompleted != null)
                             {
-                                string result = Regex.Unescape(e.Result.Replace("null", "\"\""));
+                                string result = Regex.Unescape(Regex.Replace(e.Result, @"\bnull\b", "\"\""));
 
                                 switch (type)
                                 {
@@ -112,7 +110,7 @@ namespace DalmeVel.Services
                                             string msg = getIpAddressUrlFromTb + ip + "；获取IP地址失败：返回信息（" + result + ")";
                                             UploadErrorLog(IpInfosApiService.LOG_FORMAT_TAG + msg);
                                         }
-                                        else
+                                        else if (AsyncGetTbIpInfosByModelCompleted != null)
                                         {
                                             AsyncGetTbIpInfosByModelCompleted(sender, new ServiceEventArgs<TbIpInfo>(tbIpInfo));
                                         }
@@ -127,7 +125,7 @@ namespace DalmeVel.Services
                                             string msg = getIpAddressUrlFromTb + ip + "；获取IP地址失败：返回信息（" + result + ")";
                                             UploadErrorLog(IpInfosApiService.LOG_FORMAT_TAG + msg);
                                         }
-                                        else
+                                        else if (AsyncGetTbIpInfosByJsonCompleted != null)
                                         {
                                             AsyncGetTbIpInfosByJsonCompleted(sender, new ServiceEventArgs<string>(result));
                                         }

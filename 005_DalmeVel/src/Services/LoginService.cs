@@ -91,6 +91,7 @@ namespace DalmeVel.Services
         private string loginName;
         private string password;
         private bool isRememberPassword;
+        private EventHandler<ServiceEventArgs<UserInfoResponse.UserInfo>> fiscalUserInfoHandler;
 
 
         public void ReceiveResponse(string receivedData, string tagId, List<string> paramId)
@@ -132,7 +133,7 @@ namespace DalmeVel.Services
                                 DALSQLiteFactory.Instance.CreateUserStorageInstance().Create(u);
                             }
 
-                            if (user != null)
+                            if (user != null && res.success)
                             {
                                 if (isRememberPassword)
                                 {
@@ -250,10 +251,14 @@ namespace DalmeVel.Services
 
                             if (res.success)
                             {
-                                GetUseInfoCompleted += (sender, e) =>
+                                GetUseInfoCompleted -= fiscalUserInfoHandler;
+                                fiscalUserInfoHandler = (sender, e) =>
                                 {
-                                    AppData.UserFullName = e.Result.userName;
-                                    AppData.MobilePhone = e.Result.mobilePhone;
+                                    if (e.Result != null)
+                                    {
+                                        AppData.UserFullName = e.Result.userName;
+                                        AppData.MobilePhone = e.Result.mobilePhone;
+                                    }
                                     if (e.Result != null && e.Result.loginCount == "0")
                                     {
                                         LoginCompleted(this, new ServiceEventArgs<string>("初次登录，请先修改密码。"));
@@ -281,6 +286,7 @@ namespace DalmeVel.Services
                                     DALSQLiteFactory.Instance.CreateLogRecordStorageInstance().DeleteLogRecord();
 
                                 };
+                                GetUseInfoCompleted += fiscalUserInfoHandler;
 
                                 
 
@@ -310,7 +316,7 @@ namespace DalmeVel.Services
                 case GET_USER_RULE_TAG:
                     {
                         UserRolesResponse res = JsonSerializer.Deserialize<UserRolesResponse>(receivedData);
-                        if (res != null)
+                        if (res != null && res.data != null)
                         {
                             bool result = false;
                             foreach (var role in res.data)
@@ -408,6 +414,7 @@ namespace DalmeVel.Services
                         else
                         {
                             Logger.WriteLog(LogLevel.Info, LOG_FORMAT_TAG + LOG_GET_USER_RULE_TAG + receivedData);
+                            FailureResponse(null, tagId);
                         }
                     }
                     break;
@@ -416,7 +423,7 @@ namespace DalmeVel.Services
                         ServerDateResponse res = JsonSerializer.Deserialize<ServerDateResponse>(receivedData);
                         if (GetDateCompleted != null && res != null)
                         {
-                            if (string.IsNullOrEmpty(res.data.date))
+                            if (res.data == null || string.IsNullOrEmpty(res.data.date))
                             {
                                 AppData.TaxDate = ConvertDate(DateTime.Now.ToString("yyyyMM"));
                                 GetDateCompleted(this, new ServiceEventArgs<string>(AppData.TaxDate));
@@ -437,7 +444,7 @@ namespace DalmeVel.Services
                 case GET_USER_NAME_TAG:
                     {
                         UserInfoResponse res = JsonSerializer.Deserialize<UserInfoResponse>(receivedData);
-                        if (GetUserNameCompleted != null && res != null)
+                        if (GetUserNameCompleted != null && res != null && res.data != null)
                         {
                             GetUserNameCompleted(this, new ServiceEventArgs<string>(res.data.userName));
                             AppData.CustomerName = res.data.userName;

@@ -91,9 +91,9 @@ namespace DalmeVel.Services
                 case IMPORT_ASYNC_CSYE_TAG:
                     Logger.WriteLog(LogLevel.INFO, LOG_FORMAT_TAG + LOG_IMPORT_ASYNC_CSYE_TAG + receivedData);
                     JxfpResponse resImport = JsonSerializer.Deserialize<JxfpResponse>(receivedData);
-                    // Acceptance needs a non-empty message, not success; success only picks the
+                    // A reply is taken when it succeeded or carries a message; success picks the
                     // stored state and the event argument.
-                    if (resImport != null && !String.IsNullOrEmpty(resImport.message) && ImportCompleted != null)
+                    if (resImport != null && (resImport.success || !String.IsNullOrEmpty(resImport.message)) && ImportCompleted != null)
                     {
                         // paramId carries the customer id supplied by ImportAsync; with none,
                         // nothing is stored and no event is raised.

@@ -62,10 +62,9 @@ namespace DalmeVel.Services
                             // subscribers are left without a reply.
                             if (!string.IsNullOrEmpty(AppData.ServerVersion) && !string.IsNullOrEmpty(AppData.LocalVersion))
                             {
-                                // The comparison is ordinal string comparison, not numeric: "1.10"
-                                // sorts below "1.9", so multi-digit parts must be zero-padded for
-                                // the upgrade check to hold.
-                                resp.NeedUpgrade = AppData.ServerVersion.CompareTo(AppData.LocalVersion) > 0;
+                                // Versions are compared part by part as numbers: "1.10" is newer
+                                // than "1.9".
+                                resp.NeedUpgrade = IsNewerVersion(AppData.ServerVersion, AppData.LocalVersion);
 
                                 // Full-width full stops and semicolons are turned into ASCII ";"
                                 // so the release notes can be split on one separator.
@@ -84,7 +83,7 @@ namespace DalmeVel.Services
                                     // mandatory.
                                     if (resp.Forcibly == "0")
                                     {
-                                        if (resp.apiversion.Replace("v", string.Empty).CompareTo(AppData.LocalVersion) > 0)
+                                        if (IsNewerVersion(resp.apiversion.Replace("v", string.Empty), AppData.LocalVersion))
                                         {
                                             AppData.IsForcibly = true;
                                         }
@@ -144,5 +143,20 @@ namespace DalmeVel.Services
         }
 
         #endregion
+
+        /// <summary>
+        /// True when version is newer than localVersion, part by part as numbers ("1.10.0" is newer
+        /// than "1.9.0"). Text that isn't a version number, such as the "0" written when no local
+        /// version is known, is compared as text.
+        /// </summary>
+        public static bool IsNewerVersion(string version, string localVersion)
+        {
+            Version server, local;
+            if (Version.TryParse(version, out server) && Version.TryParse(localVersion, out local))
+            {
+                return server > local;
+            }
+            return version.CompareTo(localVersion) > 0;
+        }
     }
 }

@@ -62,15 +62,16 @@ namespace DalmeVel.Services
                                     xxfp.sl = "0%";
                                     Logger.WriteLog(LogLevel.ERROR, LOG_FORMAT_TAG + "," + "ReceiveResponse" + "," + e.Message);
                                 }
-                                // Dates are reduced to yyyy-MM-dd; an unparseable date throws out
-                                // of ReceiveResponse because no try surrounds it.
-                                if (!string.IsNullOrEmpty(xxfp.fpDate))
+                                // Dates are reduced to yyyy-MM-dd; an unparseable date is kept as
+                                // sent.
+                                DateTime date;
+                                if (DateTime.TryParse(xxfp.fpDate, out date))
                                 {
-                                    xxfp.fpDate = Convert.ToDateTime(xxfp.fpDate).ToString("yyyy-MM-dd");
+                                    xxfp.fpDate = date.ToString("yyyy-MM-dd");
                                 }
-                                if (!string.IsNullOrEmpty(xxfp.createDate))
+                                if (DateTime.TryParse(xxfp.createDate, out date))
                                 {
-                                    xxfp.createDate = Convert.ToDateTime(xxfp.createDate).ToString("yyyy-MM-dd");
+                                    xxfp.createDate = date.ToString("yyyy-MM-dd");
                                 }
 
 
@@ -92,9 +93,10 @@ namespace DalmeVel.Services
                                     {
                                         // The invoice date has already been reformatted above, so
                                         // this parses a yyyy-MM-dd string again.
-                                        if (!string.IsNullOrEmpty(xxfp.fpDate))
+                                        DateTime date;
+                                        if (DateTime.TryParse(xxfp.fpDate, out date))
                                         {
-                                            xxfp.mxList[i].fpDate = Convert.ToDateTime(xxfp.fpDate).ToString("yyyy-MM-dd");
+                                            xxfp.mxList[i].fpDate = date.ToString("yyyy-MM-dd");
                                         }
                                         else
                                         {
@@ -150,12 +152,9 @@ namespace DalmeVel.Services
                                         }
                                         
 
+                                        xxfp.mxList[i].se = DataConvertHelper.ConvertToDouble(xxfp.mxList[i].se);
+                                        xxfp.mxList[i].je = DataConvertHelper.ConvertToDouble(xxfp.mxList[i].je);
                                     }
-
-                                    // These run even when the line is null, so a null entry throws
-                                    // here.
-                                    xxfp.mxList[i].se = DataConvertHelper.ConvertToDouble(xxfp.mxList[i].se);
-                                    xxfp.mxList[i].je = DataConvertHelper.ConvertToDouble(xxfp.mxList[i].je);
                                 }
                             }
                         }
