@@ -76,6 +76,31 @@ namespace Obnelix.Tests
         }
 
         [Fact]
+        public void ASecondUploadOnTheSameServiceMarksOnlyItsOwnInvoices()
+        {
+            string own = Env.NewTaxpayer(), foreign = Env.NewTaxpayer();
+            Env.LogOn(Env.AddServerUser("pw-upload", own), "pw-upload");
+            UploadService upload = new UploadService();
+            Store(own, "20000031");
+            try
+            {
+                upload.UploadInvoice();
+                Assert.True(Env.WaitFor(() => Env.Statuses(own)["20000031"] == "2"));
+                Store(foreign, "20000032");
+
+                upload.UploadInvoice();
+
+                Assert.True(Env.WaitFor(() => Env.Statuses(foreign)["20000032"] == "3"));
+                Assert.Equal("2", Env.Statuses(own)["20000031"]);
+            }
+            finally
+            {
+                Env.Remove(own);
+                Env.Remove(foreign);
+            }
+        }
+
+        [Fact]
         public void AnExpiredTokenLeadsToANewLogonAsTheSavedUserAndTheUpload()
         {
             RestServer.Server server = Env.Server;
@@ -90,7 +115,9 @@ namespace Obnelix.Tests
                 new UploadService().UploadInvoice();
 
                 Assert.True(Env.WaitFor(() => Env.Statuses(sh)["20000021"] == "2"));
-                Assert.True(server.Logons > logons);
+                // One logon, and the upload is sent again only after it, with its token.
+                System.Threading.Thread.Sleep(1000);
+                Assert.Equal(logons + 1, server.Logons);
                 Assert.Contains(server.ReceivedInvoices.ToArray(), i => i.xfSbh == sh && i.fpHm == "20000021");
                 Assert.Equal(loginName, AppData.UserName);
             }

@@ -87,8 +87,9 @@ namespace Common
             List<InvoiceInfo> result = new List<InvoiceInfo>();
             result = InvoiceResultParser();
 
-            // Result reports only whether any invoice was parsed, not the status code.
-            Result = result.Count > 0;
+            // Result reports only whether any invoice was parsed, not the status code; a -999
+            // retry run inside the parse may already have set it from its own invoices.
+            Result = Result || result.Count > 0;
             //将发票数据写入本地
             foreach (var item in result)
             {

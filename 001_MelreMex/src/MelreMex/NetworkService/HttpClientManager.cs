@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Text;
+using System.Text.RegularExpressions;
 
 namespace MelreMex.NetworkService
 {
@@ -46,20 +47,18 @@ namespace MelreMex.NetworkService
                                 {
                                     if (e.Error == null)
                                     {
-                                        // Every substring "null" is replaced, including inside
-                                        // string values, so a value such as "nullable" is changed
-                                        // too.
-                                        string receivedData = e.Result.Replace("null", "\"\"");
-                                        // A token-expiry reply triggers a re-login and then a
-                                        // fresh request with the same arguments; the retried
-                                        // request reads AppData.Token when it is built, which may
-                                        // happen before the login completes.
-                                        if (isTokenNeed && IsTokenUnInvalid(receivedData))
+                                        // Each JSON null becomes "", while string values are kept
+                                        // as they are.
+                                        string receivedData = NullToEmpty(e.Result);
+                                        // A token-expiry reply triggers a re-login, and once it has
+                                        // completed a fresh request with the same arguments; the
+                                        // retried request reads AppData.Token when it is built.
+                                        // The form collection is passed as null on this retry,
+                                        // which is harmless for string uploads since they send
+                                        // data only.
+                                        if (isTokenNeed && IsTokenUnInvalid(receivedData, () => CreateHttpClientForResponse(uri, HttpClientOperation.UploadStringAsync, data, null, paramId, isTokenNeed)))
                                         {
-                                            // The form collection is passed as null on this retry,
-                                            // which is harmless for string uploads since they send
-                                            // data only.
-                                            CreateHttpClientForResponse(uri, HttpClientOperation.UploadStringAsync, data, null, paramId, isTokenNeed);
+                                            // The request is sent again by the login's completion.
                                         }
                                         else
                                         {
@@ -89,10 +88,10 @@ namespace MelreMex.NetworkService
                                 {
                                     if (e.Error == null)
                                     {
-                                        string receivedData = e.Result.Replace("null", "\"\"");
-                                        if (isTokenNeed && IsTokenUnInvalid(receivedData))
+                                        string receivedData = NullToEmpty(e.Result);
+                                        if (isTokenNeed && IsTokenUnInvalid(receivedData, () => CreateHttpClientForResponse(uri, HttpClientOperation.DownloadStringAsync, data, null, paramId, isTokenNeed)))
                                         {
-                                            CreateHttpClientForResponse(uri, HttpClientOperation.DownloadStringAsync, data, null, paramId, isTokenNeed);
+                                            // The request is sent again by the login's completion.
                                         }
                                         else
                                         {
@@ -121,10 +120,10 @@ namespace MelreMex.NetworkService
                                 {
                                     if (e.Error == null)
                                     {
-                                        string receivedData = System.Text.Encoding.UTF8.GetString(e.Result).Replace("null", "\"\"");
-                                        if (isTokenNeed && IsTokenUnInvalid(receivedData))
+                                        string receivedData = NullToEmpty(System.Text.Encoding.UTF8.GetString(e.Result));
+                                        if (isTokenNeed && IsTokenUnInvalid(receivedData, () => CreateHttpClientForResponse(uri, HttpClientOperation.UploadValueAsync, null, collection, paramId, isTokenNeed)))
                                         {
-                                            CreateHttpClientForResponse(uri, HttpClientOperation.UploadValueAsync, null, collection, paramId, isTokenNeed);
+                                            // The request is sent again by the login's completion.
                                         }
                                         else
                                         {
@@ -155,10 +154,18 @@ namespace MelreMex.NetworkService
         }
 
         /// <summary>
-        /// Returns true when the server reports one of the two expired-session codes, after
-        /// starting a login with the last stored user.
+        /// Each JSON null literal becomes an empty string; text inside string values is kept.
         /// </summary>
-        private bool IsTokenUnInvalid(string json) {
+        private static string NullToEmpty(string json)
+        {
+            return Regex.Replace(json, "\"(?:[^\"\\\\]|\\\\.)*\"|\\bnull\\b", m => m.Value == "null" ? "\"\"" : m.Value);
+        }
+
+        /// <summary>
+        /// Returns true when the server reports one of the two expired-session codes, after
+        /// starting a login with the last stored user; retry runs once that login has completed.
+        /// </summary>
+        private bool IsTokenUnInvalid(string json, Action retry) {
             bool ifLogin = false;
 
             ResponseBase response = JsonSerializer.Deserialize<ResponseBase>(json);
@@ -172,6 +179,8 @@ namespace MelreMex.NetworkService
                         // Updates the header of the client this manager last created, not the
                         // client used by the retry.
                         this.httpClient.Headers["token"] = AppData.Token;
+                        // The request is sent again only now, so it carries the new token.
+                        retry();
                     };
                     
                     // The stored password is decrypted before logging in; if no user is stored,

@@ -111,6 +111,8 @@ namespace MelreMex.NetworkService
 
         private List<InvoiceRequest> ConverterInvoiceRequest(List<InvoiceInfo> invoices) {
             List<InvoiceRequest> iRequests = new List<InvoiceRequest>();
+            // fpmh holds this batch's numbers only, not those of a batch sent earlier.
+            fpmh.Clear();
             foreach (InvoiceInfo i in invoices) {
                 fpmh.Add(i.fphm);
                 InvoiceRequest ir = new InvoiceRequest();

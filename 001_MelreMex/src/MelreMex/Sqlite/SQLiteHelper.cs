@@ -188,12 +188,13 @@ namespace MelreMex.Sqlite
                         }
                     }
                 }
-                catch (SQLiteException)
+                catch (SQLiteException e)
                 {
                     // On a SQL error the disposed table is still returned, so callers see it with
-                    // no rows rather than a null.
+                    // no rows rather than a null; the error is logged.
                     dt.Dispose();
                     tran.Rollback();
+                    Util.WriteLog(e.Message);
                 }
             }
             return dt;
