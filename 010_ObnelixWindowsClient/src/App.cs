@@ -132,11 +132,28 @@ namespace ObnelixWindowsClient
                 {
                     LogsUtils.WriteLog(DalmeVel.Utilities.LogLevel.Error, ex.Message + ex.StackTrace, true);
                 }
+                finally
+                {
+                    process?.Dispose();
+                }
             }
             else
             {
                 Logger.WriteLog(DalmeVel.Utilities.LogLevel.Info, firstOrDefault.DisplayName);
-                if (firstOrDefault.Status != ServiceControllerStatus.Running) firstOrDefault.Start();
+                // A service that is pending, or that this user may not start, is logged and startup
+                // continues.
+                try
+                {
+                    if (firstOrDefault.Status != ServiceControllerStatus.Running) firstOrDefault.Start();
+                }
+                catch (InvalidOperationException ex)
+                {
+                    LogsUtils.WriteLog(DalmeVel.Utilities.LogLevel.Error, ex.Message + ex.StackTrace, true);
+                }
+            }
+            foreach (ServiceController service in services)
+            {
+                service.Dispose();
             }
         }
 

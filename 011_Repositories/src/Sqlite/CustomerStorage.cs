@@ -39,8 +39,7 @@ namespace Repositories.Sqlite
                 customer.JxfpState = dr[6].GetDefaultString(string.Empty).Trim();
                 customer.XxfpState = dr[7].GetDefaultString(string.Empty).Trim();
                 customer.SbState = dr[8].GetDefaultString(string.Empty).Trim();
-                // Column 9 (TaxDate) is skipped here but read in GetCustomerByID, so customers in
-                // this list have no TaxDate.
+                customer.TaxDate = dr[9].GetDefaultString(string.Empty).Trim();
                 customer.code = dr[10].GetDefaultString(string.Empty).Trim();
                 customer.KhxxState = dr[11].GetDefaultString(string.Empty).Trim();
 
@@ -151,10 +150,35 @@ namespace Repositories.Sqlite
         {
             bool flag = false;
 
-            // Delete then Create in two separate transactions: an unknown id fails at Delete and
-            // nothing is written, but if Create fails after a successful Delete the customer is
-            // lost.
-            if (Delete(customer.id) && Create(customer))
+            // One UPDATE in one transaction: an unknown id changes no row and gives false, and a
+            // failed write leaves the stored customer as it was.
+            string sqlNormal = @"UPDATE customers SET name = @Name,
+                                                      gsswdjNo = @gsswdjNo,
+                                                      ExistInLocal = @ExistInLocal,
+                                                      IsApplyByNetwork = @IsApplyByNetwork,
+                                                      BeginDataState = @BeginDataState,
+                                                      InInvoiceState = @InInvoiceState,
+                                                      OutInvoiceState = @OutInvoiceState,
+                                                      DeclarationState = @DeclarationState,
+                                                      TaxDate = @TaxDate,
+                                                      Code = @Code,
+                                                      CustomerState = @CustomerState
+                                 WHERE id = @ID";
+            SQLiteParameter[] para = new SQLiteParameter[] {new SQLiteParameter("@ID", customer.id),
+                                                            new SQLiteParameter("@Name", customer.name),
+                                                            new SQLiteParameter("@gsswdjNo", customer.gsswdjNo),
+                                                            new SQLiteParameter("@ExistInLocal",customer.ExistInLocal),
+                                                            new SQLiteParameter("@IsApplyByNetwork",customer.IsApplyByNetwork),
+                                                            new SQLiteParameter("@BeginDataState",customer.QcyeState),
+                                                            new SQLiteParameter("@InInvoiceState",customer.JxfpState),
+                                                            new SQLiteParameter("@OutInvoiceState",customer.XxfpState),
+                                                            new SQLiteParameter("@DeclarationState",customer.SbState),
+                                                            new SQLiteParameter("@TaxDate",customer.TaxDate),
+                                                            new SQLiteParameter("@Code",customer.code),
+                                                            new SQLiteParameter("@CustomerState",customer.KhxxState)
+                                                        };
+
+            if (1 == SQLiteHelper.ExecuteNonQuery(sqlNormal, para))
             {
                 flag = true;
             }
