@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Text.RegularExpressions;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
@@ -17,6 +18,14 @@ namespace DalmeVel.Utilities
         {
             NullValueHandling = NullValueHandling.Ignore
         };
+
+        /// <summary>
+        /// Each JSON null literal becomes an empty string; text inside string values is kept.
+        /// </summary>
+        public static string NullToEmpty(string json)
+        {
+            return Regex.Replace(json, "\"(?:[^\"\\\\]|\\\\.)*\"|\\bnull\\b", m => m.Value == "null" ? "\"\"" : m.Value);
+        }
 
         /// <summary>
         /// 将对象序列化为JSON字符串

@@ -120,8 +120,8 @@ namespace DalmeVel.Communication
             {
                 return;
             }
-            // Every substring "null" is replaced, including inside string values.
-            string receivedData = result.Replace("null", "\"\"");
+            // Each JSON null becomes "", while string values are kept as they are.
+            string receivedData = JsonSerializer.NullToEmpty(result);
             if (!(isTokenNeed && IsTokenUnInvalid(receivedData, retry, paramId)))
             {
                 this.HttpClientDelegate.ReceiveResponse(receivedData, this.TagId, paramId);

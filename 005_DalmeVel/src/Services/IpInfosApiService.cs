@@ -45,9 +45,9 @@ namespace DalmeVel.Services
                         // parsing or logging.
                         if (this.AsyncGetIpInfosCompleted != null)
                         {
-                            // Every null standing as a word of its own becomes an empty quoted
-                            // string before parsing; longer words that contain it are kept.
-                            string result = Regex.Replace(e.Result, @"\bnull\b", "\"\"");
+                            // Each JSON null becomes an empty quoted string before parsing;
+                            // string values are kept as they are.
+                            string result = JsonSerializer.NullToEmpty(e.Result);
 
                             IpInfo ipInfo = (IpInfo)XmlSerializer.Deserialize<IpInfo>(result);
 
@@ -98,7 +98,7 @@ namespace DalmeVel.Services
                             // its own event only when that event has a subscriber.
                             if (this.AsyncGetTbIpInfosByModelCompleted != null || this.AsyncGetTbIpInfosByJsonCompleted != null)
                             {
-                                string result = Regex.Unescape(Regex.Replace(e.Result, @"\bnull\b", "\"\""));
+                                string result = Regex.Unescape(JsonSerializer.NullToEmpty(e.Result));
 
                                 switch (type)
                                 {

@@ -5,7 +5,6 @@ using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Text;
-using System.Text.RegularExpressions;
 
 namespace MelreMex.NetworkService
 {
@@ -49,7 +48,7 @@ namespace MelreMex.NetworkService
                                     {
                                         // Each JSON null becomes "", while string values are kept
                                         // as they are.
-                                        string receivedData = NullToEmpty(e.Result);
+                                        string receivedData = JsonSerializer.NullToEmpty(e.Result);
                                         // A token-expiry reply triggers a re-login, and once it has
                                         // completed a fresh request with the same arguments; the
                                         // retried request reads AppData.Token when it is built.
@@ -88,7 +87,7 @@ namespace MelreMex.NetworkService
                                 {
                                     if (e.Error == null)
                                     {
-                                        string receivedData = NullToEmpty(e.Result);
+                                        string receivedData = JsonSerializer.NullToEmpty(e.Result);
                                         if (isTokenNeed && IsTokenUnInvalid(receivedData, () => CreateHttpClientForResponse(uri, HttpClientOperation.DownloadStringAsync, data, null, paramId, isTokenNeed)))
                                         {
                                             // The request is sent again by the login's completion.
@@ -120,7 +119,7 @@ namespace MelreMex.NetworkService
                                 {
                                     if (e.Error == null)
                                     {
-                                        string receivedData = NullToEmpty(System.Text.Encoding.UTF8.GetString(e.Result));
+                                        string receivedData = JsonSerializer.NullToEmpty(System.Text.Encoding.UTF8.GetString(e.Result));
                                         if (isTokenNeed && IsTokenUnInvalid(receivedData, () => CreateHttpClientForResponse(uri, HttpClientOperation.UploadValueAsync, null, collection, paramId, isTokenNeed)))
                                         {
                                             // The request is sent again by the login's completion.
@@ -151,14 +150,6 @@ namespace MelreMex.NetworkService
             }
             // Always returns false; results arrive only through HttpClientDelegate.
             return isSuccessful;
-        }
-
-        /// <summary>
-        /// Each JSON null literal becomes an empty string; text inside string values is kept.
-        /// </summary>
-        private static string NullToEmpty(string json)
-        {
-            return Regex.Replace(json, "\"(?:[^\"\\\\]|\\\\.)*\"|\\bnull\\b", m => m.Value == "null" ? "\"\"" : m.Value);
         }
 
         /// <summary>
