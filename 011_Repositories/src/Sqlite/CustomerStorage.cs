@@ -116,20 +116,7 @@ namespace Repositories.Sqlite
                                                           @TaxDate,
                                                           @Code,
                                                           @CustomerState)";
-            SQLiteParameter[] para = new SQLiteParameter[] {new SQLiteParameter("@ID", customer.id),
-                                                            new SQLiteParameter("@Name", customer.name),
-                                                            new SQLiteParameter("@gsswdjNo", customer.gsswdjNo),
-                                                            new SQLiteParameter("@ExistInLocal",customer.ExistInLocal),
-                                                            new SQLiteParameter("@IsApplyByNetwork",customer.IsApplyByNetwork),
-                                                            new SQLiteParameter("@BeginDataState",customer.QcyeState),
-                                                            new SQLiteParameter("@InInvoiceState",customer.JxfpState),
-                                                            new SQLiteParameter("@OutInvoiceState",customer.XxfpState),
-                                                            new SQLiteParameter("@DeclarationState",customer.SbState),
-                                                            new SQLiteParameter("@TaxDate",customer.TaxDate),
-                                                            new SQLiteParameter("@Code",customer.code),
-                                                            new SQLiteParameter("@CustomerState",customer.KhxxState)
-                                                            
-                                                        };
+            SQLiteParameter[] para = Parameters(customer);
 
             int result = SQLiteHelper.ExecuteNonQuery(sqlNormal, para);
             // Only exactly one affected row counts as success; a constraint error comes back as
@@ -141,6 +128,26 @@ namespace Repositories.Sqlite
 
             return flag;
         }
+        /// <summary>
+        /// The customer's values under the parameter names that Create and Update use.
+        /// </summary>
+        private static SQLiteParameter[] Parameters(Customer customer)
+        {
+            return new SQLiteParameter[] {new SQLiteParameter("@ID", customer.id),
+                                                            new SQLiteParameter("@Name", customer.name),
+                                                            new SQLiteParameter("@gsswdjNo", customer.gsswdjNo),
+                                                            new SQLiteParameter("@ExistInLocal",customer.ExistInLocal),
+                                                            new SQLiteParameter("@IsApplyByNetwork",customer.IsApplyByNetwork),
+                                                            new SQLiteParameter("@BeginDataState",customer.QcyeState),
+                                                            new SQLiteParameter("@InInvoiceState",customer.JxfpState),
+                                                            new SQLiteParameter("@OutInvoiceState",customer.XxfpState),
+                                                            new SQLiteParameter("@DeclarationState",customer.SbState),
+                                                            new SQLiteParameter("@TaxDate",customer.TaxDate),
+                                                            new SQLiteParameter("@Code",customer.code),
+                                                            new SQLiteParameter("@CustomerState",customer.KhxxState)
+                                                        };
+        }
+
         /// <summary>
         /// 更新客户信息。
         /// </summary>
@@ -164,19 +171,7 @@ namespace Repositories.Sqlite
                                                       Code = @Code,
                                                       CustomerState = @CustomerState
                                  WHERE id = @ID";
-            SQLiteParameter[] para = new SQLiteParameter[] {new SQLiteParameter("@ID", customer.id),
-                                                            new SQLiteParameter("@Name", customer.name),
-                                                            new SQLiteParameter("@gsswdjNo", customer.gsswdjNo),
-                                                            new SQLiteParameter("@ExistInLocal",customer.ExistInLocal),
-                                                            new SQLiteParameter("@IsApplyByNetwork",customer.IsApplyByNetwork),
-                                                            new SQLiteParameter("@BeginDataState",customer.QcyeState),
-                                                            new SQLiteParameter("@InInvoiceState",customer.JxfpState),
-                                                            new SQLiteParameter("@OutInvoiceState",customer.XxfpState),
-                                                            new SQLiteParameter("@DeclarationState",customer.SbState),
-                                                            new SQLiteParameter("@TaxDate",customer.TaxDate),
-                                                            new SQLiteParameter("@Code",customer.code),
-                                                            new SQLiteParameter("@CustomerState",customer.KhxxState)
-                                                        };
+            SQLiteParameter[] para = Parameters(customer);
 
             if (1 == SQLiteHelper.ExecuteNonQuery(sqlNormal, para))
             {
