@@ -39,19 +39,19 @@ namespace JalnoVik
         {
             // Fields are '&'-separated: download URL, server version, change notes, local
             // version, then an optional forced-update flag.
-            string[] m_Args = string.Join(" ", args).Split('&');
-            AppData.ServerUpgradeFileUrl = m_Args[0];
-            AppData.ServerVersion = m_Args[1];
-            AppData.UpdateLog = m_Args[2];
-            AppData.LocalVersion = m_Args[3];
+            string[] fields = string.Join(" ", args).Split('&');
+            AppData.ServerUpgradeFileUrl = fields[0];
+            AppData.ServerVersion = fields[1];
+            AppData.UpdateLog = fields[2];
+            AppData.LocalVersion = fields[3];
             AppData.IsForcibly = false;//是否强制升级
-            if (m_Args.Length > 4)
+            if (fields.Length > 4)
             {
                 try
                 {
                     // Convert.ToBoolean accepts only "true" or "false" in any case. Other text
                     // throws FormatException and leaves IsForcibly false.
-                    AppData.IsForcibly = Convert.ToBoolean(m_Args[4]);
+                    AppData.IsForcibly = Convert.ToBoolean(fields[4]);
                 }
                 catch (FormatException ex)
                 {
