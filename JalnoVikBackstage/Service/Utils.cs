@@ -23,14 +23,14 @@ namespace JalnoVikBackstage.Service
         /// <summary>
         /// 设置或取消当前用户登录时自动运行
         /// </summary>
-        /// <param name="started">true 设置，false 取消</param>
+        /// <param name="enable">true 设置，false 取消</param>
         /// <param name="name">启动项名称</param>
         /// <param name="path">程序路径</param>
-        public static void RunWhenStart(bool started, string name, string path)
+        public static void RunWhenStart(bool enable, string name, string path)
         {
             using (RegistryKey run = Registry.CurrentUser.CreateSubKey(@"Software\Microsoft\Windows\CurrentVersion\Run"))
             {
-                if (started)
+                if (enable)
                 {
                     run.SetValue(name, path);
                 }
