@@ -9,7 +9,7 @@ namespace Obnelix.Tests
 {
     /// <summary>
     /// The upgrade programs download the package through their own plain classes from a local
-    /// HttpListener; it must land where 007's LoadingWindow looks for it at the next start:
+    /// HttpListener; it must land where DalmeVel.UI's LoadingWindow looks for it at the next start:
     /// the client's folder + the address's last segment (starting with '/').
     /// </summary>
     public class UpgradeDownloadTests
