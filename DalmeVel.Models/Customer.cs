@@ -57,7 +57,7 @@ namespace DalmeVel.Models
         /// </summary>
         public string SbState { get; set; }
         /// <summary>
-        /// 期预余额是否停止同步
+        /// 期初余额是否停止同步
         /// </summary>
         public bool isQcyeSelected { get; set; }
         /// <summary>

@@ -15,7 +15,7 @@ namespace DalmeVel.Models
     }
 
     /// <summary>
-    /// The amounts here are decimal, unlike the other models, so arithmetic is exact. In the
+    /// The amounts here are decimal, unlike most other models, so arithmetic is exact. In the
     /// currency fields, 100 at a rate of 6.5 gives 650.
     /// </summary>
     public class pzmxList

@@ -32,7 +32,7 @@ namespace DalmeVel.Models
         /// </summary>
         public string qyQj { get; set; }
         /// <summary>
-        /// 账套状态状态
+        /// 账套状态
         /// </summary>
         public string status { get; set; }
         /// <summary>
@@ -72,7 +72,7 @@ namespace DalmeVel.Models
         /// </summary>
         public string currMonth { get; set; }
         /// <summary>
-        /// 账套record
+        /// 凭证日期
         /// </summary>
         public string voucherDateStr { get; set; }
         /// <summary>
@@ -93,11 +93,11 @@ namespace DalmeVel.Models
         /// </summary>
         public string cbhsQyqj { get; set; }
         /// <summary>
-        /// 是同步
+        /// 是否同步
         /// </summary>
         public string isSync { get; set; }
         /// <summary>
-        /// Two untyped fields; tbZt is an int that defaults to 0.
+        /// userName is text; tbZt is an int that defaults to 0.
         /// </summary>
         public string userName { get; set; }
         public int tbZt { get; set; }
@@ -106,7 +106,7 @@ namespace DalmeVel.Models
         /// </summary>
         public string khPyAll { get; set; }
         /// <summary>
-        /// 科目首字母
+        /// 客户首字母
         /// </summary>
         public string khPySzm { get; set; }
         /// <summary>
