@@ -2,7 +2,7 @@ namespace Common.Model
 {
     /// <summary>
     /// This is the payload serialized for extraction error uploads, with message filled in by
-    /// LogUtli.
+    /// LogUtil.
     /// </summary>
     public class ExtractionInvoiceErrorInfo
     {

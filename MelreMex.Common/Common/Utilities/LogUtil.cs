@@ -4,7 +4,7 @@ using Common.Model;
 
 namespace Common.Utilities
 {
-    public class LogUtli
+    public class LogUtil
     {
         public static void WriteLog(LogLevel logLevel, string message, bool isNeedUpload = false, LogRecordTypeCode logRecordTypeCode = null, ExtractionInvoiceErrorInfo errorInfo = null)
         {
