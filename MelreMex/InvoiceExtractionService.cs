@@ -155,7 +155,7 @@ namespace MelreMex
                     //授权失败，则打印相关日志
                     if (extract.Code == "-999")
                     {
-                        Util.WriteLog("该税号未授权，请联系财税顾问进行授权。返回报文："+extract.RestultXML);
+                        Util.WriteLog("该税号未授权，请联系财税顾问进行授权。返回报文："+extract.ResultXML);
                         continue;
                     }
                     if (!extract.IsConnectedDisk)

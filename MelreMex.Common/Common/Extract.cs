@@ -65,7 +65,7 @@ namespace Common
         /// <summary>
         /// 发票提取返回的accountId，各软件自己解析获得
         /// </summary>
-        public string RestultXML = string.Empty;
+        public string ResultXML = string.Empty;
         #endregion
         #region Private Methods
 
@@ -78,9 +78,9 @@ namespace Common
             TaxInvoiceExchg.TaxInvoiceObj taxInvoiceObj = new TaxInvoiceExchg.TaxInvoiceObj();
             // The COM call returns raw XML. A null or empty reply leaves Result false and stores
             // nothing.
-            RestultXML = taxInvoiceObj.TaxInvoiceExchg(ParameterGeneration());
+            ResultXML = taxInvoiceObj.TaxInvoiceExchg(ParameterGeneration());
             //解析接口返回的xml数据
-            if (string.IsNullOrEmpty(RestultXML))
+            if (string.IsNullOrEmpty(ResultXML))
             {
                 return;
             }
@@ -147,7 +147,7 @@ namespace Common
             XmlDocument xmlDoc = new XmlDocument();
             // Line breaks and tabs are stripped before loading, which also removes them from every
             // InnerText value read below.
-            xmlDoc.LoadXml(RestultXML.Replace("\n", "").Replace("\t", "").Replace("\r", ""));
+            xmlDoc.LoadXml(ResultXML.Replace("\n", "").Replace("\t", "").Replace("\r", ""));
             var root = xmlDoc.SelectSingleNode("response");
             // The first child of the first response child holds the status code. If the response
             // lacks either, the indexer returns null and the InnerText access throws.

@@ -151,7 +151,7 @@ namespace SelbeVan.Ui
                     }
                     else
                     {
-                        Util.WriteLog("该税号未授权，请联系财税顾问进行授权。返回报文：" + extract.RestultXML);
+                        Util.WriteLog("该税号未授权，请联系财税顾问进行授权。返回报文：" + extract.ResultXML);
                         MessageWindow msgwin = new MessageWindow("更新数据", AUTHORIZED_FAILE_MESSAGE, false);
                         msgwin.Owner = InitData.CurrentWindow;
                         msgwin.ShowDialog();
