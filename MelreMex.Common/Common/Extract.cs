@@ -84,8 +84,7 @@ namespace Common
             {
                 return;
             }
-            List<InvoiceInfo> result = new List<InvoiceInfo>();
-            result = InvoiceResultParser();
+            List<InvoiceInfo> result = InvoiceResultParser();
 
             // Result reports only whether any invoice was parsed, not the status code; a -999
             // retry run inside the parse may already have set it from its own invoices.
@@ -215,19 +214,19 @@ namespace Common
                             invoiceInfo.qdbz = itemNodes[23].InnerText;//清单标识
                             foreach (XmlNode detailNode in itemNodes[24].ChildNodes)
                             {
-                                var detaiList = detailNode.ChildNodes;
+                                var detailFields = detailNode.ChildNodes;
                                 //13个item的明细为普通明细
-                                if (detaiList.Count == 13)
+                                if (detailFields.Count == 13)
                                 {
-                                    var detail = GetInvoiceDetail(detaiList, invoiceInfo);
+                                    var detail = GetInvoiceDetail(detailFields, invoiceInfo);
                                     invoiceInfo.invoiceList.Add(detail);
                                 }
-                                else if (detaiList.Count > 13)
+                                else if (detailFields.Count > 13)
                                 {
                                     //大于13个item的明细为商品类型的明细
-                                    for (int i = 13; i < detaiList.Count; i++)
+                                    for (int i = 13; i < detailFields.Count; i++)
                                     {
-                                        var detail = GetInvoiceDetail(detaiList[i].ChildNodes, invoiceInfo);
+                                        var detail = GetInvoiceDetail(detailFields[i].ChildNodes, invoiceInfo);
                                         invoiceInfo.invoiceList.Add(detail);
                                     }
                                 }
@@ -294,7 +293,7 @@ namespace Common
         {
             // The same taxpayer number fills all three number fields, and the system version is
             // always blank.
-            var errorInfo = new ExtractionInvoiceErrorInfo()
+            return new ExtractionInvoiceErrorInfo()
             {
                 appversion = DalmeVel.Utilities.SystemInfoManager.systemInfo.LocalVersion,
                 errortype = ((int)errorType).ToString(),
@@ -303,30 +302,27 @@ namespace Common
                 saptyshdm = nsrsbh,
                 softwarensrsbh = nsrsbh
             };
-            return errorInfo;
         }
-        InvoiceDetailInfo GetInvoiceDetail(XmlNodeList detaiList, InvoiceInfo invoice)
+        InvoiceDetailInfo GetInvoiceDetail(XmlNodeList detailFields, InvoiceInfo invoice)
         {
-            var detail = new InvoiceDetailInfo()
+            return new InvoiceDetailInfo()
             {
                 invoiceId = invoice.Id,
                 id = Guid.NewGuid().ToString(),
-                spbm = detaiList[0].InnerText,
-                spmc = detaiList[1].InnerText,
-                spgg = detaiList[2].InnerText,
-                spdw = detaiList[3].InnerText,
-                spsm = detaiList[4].InnerText,
-                spsl = detaiList[5].InnerText == "0" ? "" : detaiList[5].InnerText,//如果为0则传空
-                spslv = detaiList[6].InnerText,
-                spje = detaiList[7].InnerText,
-                spse = detaiList[8].InnerText,
-                spdj = detaiList[9].InnerText == "0" ? "" : detaiList[9].InnerText,//如果为0则传空
-                hsjbj = detaiList[10].InnerText,
-                zkhbj = detaiList[11].InnerText,
-                flbm = detaiList[12].InnerText,
+                spbm = detailFields[0].InnerText,
+                spmc = detailFields[1].InnerText,
+                spgg = detailFields[2].InnerText,
+                spdw = detailFields[3].InnerText,
+                spsm = detailFields[4].InnerText,
+                spsl = detailFields[5].InnerText == "0" ? "" : detailFields[5].InnerText,//如果为0则传空
+                spslv = detailFields[6].InnerText,
+                spje = detailFields[7].InnerText,
+                spse = detailFields[8].InnerText,
+                spdj = detailFields[9].InnerText == "0" ? "" : detailFields[9].InnerText,//如果为0则传空
+                hsjbj = detailFields[10].InnerText,
+                zkhbj = detailFields[11].InnerText,
+                flbm = detailFields[12].InnerText,
             };
-
-            return detail;
         }
         #endregion
     }
