@@ -55,7 +55,7 @@ namespace MelreMex.NetworkService
                                         // The form collection is passed as null on this retry,
                                         // which is harmless for string uploads since they send
                                         // data only.
-                                        if (isTokenNeed && IsTokenUnInvalid(receivedData, () => CreateHttpClientForResponse(uri, HttpClientOperation.UploadStringAsync, data, null, paramId, isTokenNeed)))
+                                        if (isTokenNeed && IsTokenInvalid(receivedData, () => CreateHttpClientForResponse(uri, HttpClientOperation.UploadStringAsync, data, null, paramId, isTokenNeed)))
                                         {
                                             // The request is sent again by the login's completion.
                                         }
@@ -88,7 +88,7 @@ namespace MelreMex.NetworkService
                                     if (e.Error == null)
                                     {
                                         string receivedData = JsonSerializer.NullToEmpty(e.Result);
-                                        if (isTokenNeed && IsTokenUnInvalid(receivedData, () => CreateHttpClientForResponse(uri, HttpClientOperation.DownloadStringAsync, data, null, paramId, isTokenNeed)))
+                                        if (isTokenNeed && IsTokenInvalid(receivedData, () => CreateHttpClientForResponse(uri, HttpClientOperation.DownloadStringAsync, data, null, paramId, isTokenNeed)))
                                         {
                                             // The request is sent again by the login's completion.
                                         }
@@ -120,7 +120,7 @@ namespace MelreMex.NetworkService
                                     if (e.Error == null)
                                     {
                                         string receivedData = JsonSerializer.NullToEmpty(System.Text.Encoding.UTF8.GetString(e.Result));
-                                        if (isTokenNeed && IsTokenUnInvalid(receivedData, () => CreateHttpClientForResponse(uri, HttpClientOperation.UploadValueAsync, null, collection, paramId, isTokenNeed)))
+                                        if (isTokenNeed && IsTokenInvalid(receivedData, () => CreateHttpClientForResponse(uri, HttpClientOperation.UploadValueAsync, null, collection, paramId, isTokenNeed)))
                                         {
                                             // The request is sent again by the login's completion.
                                         }
@@ -156,8 +156,8 @@ namespace MelreMex.NetworkService
         /// Returns true when the server reports one of the two expired-session codes, after
         /// starting a login with the last stored user; retry runs once that login has completed.
         /// </summary>
-        private bool IsTokenUnInvalid(string json, Action retry) {
-            bool ifLogin = false;
+        private bool IsTokenInvalid(string json, Action retry) {
+            bool isLoginStarted = false;
 
             ResponseBase response = JsonSerializer.Deserialize<ResponseBase>(json);
             if (response != null && !response.success && !string.IsNullOrEmpty(response.errCode)) {
@@ -178,11 +178,11 @@ namespace MelreMex.NetworkService
                     // LoginName and Password are null.
                     logon.Logon(user.LoginName, Util.Decrypt(user.Password));
 
-                    ifLogin = true;
+                    isLoginStarted = true;
                 }
             }
 
-            return ifLogin;
+            return isLoginStarted;
         }
     }
 

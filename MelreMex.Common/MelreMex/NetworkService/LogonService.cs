@@ -46,8 +46,8 @@ namespace MelreMex.NetworkService
         /// </summary>
         public static string GetCiphertext(string loginName, string password)
         {
-            string sPassword = Util.GetMd5Hash(AppData.Salt + password);
-            return Util.GetMd5Hash(loginName + AppData.Salt + sPassword);
+            string passwordHash = Util.GetMd5Hash(AppData.Salt + password);
+            return Util.GetMd5Hash(loginName + AppData.Salt + passwordHash);
         }
 
         public void ReceiveResponse(string receivedData, string tagId, List<string> paramId)

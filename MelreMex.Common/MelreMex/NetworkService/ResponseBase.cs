@@ -53,7 +53,7 @@ namespace MelreMex.NetworkService
             public string mtNo { get; set; }
 
             /// <summary>
-            /// Only token is read by the shown code; the other members are carried as the server
+            /// Only token is read by this program; the other members are carried as the server
             /// returns them.
             /// </summary>
             public string userId { get; set; }
