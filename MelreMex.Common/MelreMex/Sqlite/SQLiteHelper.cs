@@ -18,7 +18,7 @@ namespace MelreMex.Sqlite
         /// The program's folder, the folder that |DataDirectory| in the connection string names, so
         /// the file checks agree with the database actually opened.
         /// </summary>
-        private static string localFilePath = AppDomain.CurrentDomain.BaseDirectory + "\\";
+        private static string localFolderPath = AppDomain.CurrentDomain.BaseDirectory + "\\";
         private const string DataBase = "Obnelix.db";
         private static string sqlitepassword;
         /// <summary>
@@ -42,7 +42,7 @@ namespace MelreMex.Sqlite
         /// <returns></returns>
         public static bool OpenDB()
         {
-            bool flag = false;
+            bool isOpened = false;
             // The password is derived again on every call because connectionString is only built
             // here and in the ExecuteNonQuery overloads; ExecuteQuery relies on one of them having
             // run first.
@@ -50,7 +50,7 @@ namespace MelreMex.Sqlite
             SetConnectionString();
             if (!File.Exists(AppDomain.CurrentDomain.BaseDirectory + "\\" + DataBase))
             {
-                SQLiteConnection.CreateFile(localFilePath + DataBase);
+                SQLiteConnection.CreateFile(localFolderPath + DataBase);
             }
             using (SQLiteConnection conn = new SQLiteConnection(connectionString))
             {
@@ -59,15 +59,15 @@ namespace MelreMex.Sqlite
                     // Only SQLiteException is caught here; any other exception from Open escapes
                     // to the caller.
                     conn.Open();
-                    flag = true;
+                    isOpened = true;
                 }
                 catch (SQLiteException e)
                 {
                     Util.WriteLog(e.Message + e.StackTrace);
-                    flag = false;
+                    isOpened = false;
                 }
             }
-            return flag;
+            return isOpened;
         }
 
         /// <summary>
@@ -82,7 +82,7 @@ namespace MelreMex.Sqlite
             SetConnectionString();
 
             //如果数据库不存在，直接返回
-            if (!File.Exists(localFilePath + DataBase))
+            if (!File.Exists(localFolderPath + DataBase))
             {
                 // Unlike ExecuteQuery, this overload never creates the file, so writes before the
                 // first OpenDB or query return -1.
@@ -127,7 +127,7 @@ namespace MelreMex.Sqlite
             SetConnectionString();
 
             //如果数据库不存在，直接返回
-            if (!File.Exists(localFilePath + DataBase))
+            if (!File.Exists(localFolderPath + DataBase))
             {
                 return result;
             }
@@ -165,11 +165,11 @@ namespace MelreMex.Sqlite
         {
             DataTable dt = new DataTable();
 
-            if (!File.Exists(localFilePath + DataBase))
+            if (!File.Exists(localFolderPath + DataBase))
             {
                 // Reads create an empty database file if none exists, so the next query on it
                 // fails with a missing table and returns an empty table.
-                SQLiteConnection.CreateFile(localFilePath + DataBase);
+                SQLiteConnection.CreateFile(localFolderPath + DataBase);
             }
             // Uses whatever connectionString was last built; it is null until OpenDB or an
             // ExecuteNonQuery overload has run.
@@ -211,7 +211,7 @@ namespace MelreMex.Sqlite
             DataTable dt = new DataTable();
 
             //如果数据库不存在，直接返回
-            if (!File.Exists(localFilePath + DataBase))
+            if (!File.Exists(localFolderPath + DataBase))
             {
                 // This overload returns an empty table instead of creating the file, unlike the
                 // parameterless ExecuteQuery.
