@@ -21,7 +21,7 @@ namespace MelreMex
         /// the thread that called OnStart.
         /// </summary>
         private Timer extractionTimer = new Timer();        //计时器
-        private String pathFile = AppDomain.CurrentDomain.BaseDirectory + "\\errlock.dat";
+        private String lockFilePath = AppDomain.CurrentDomain.BaseDirectory + "\\errlock.dat";
 
         public InvoiceExtractionService()
         {
@@ -42,7 +42,7 @@ namespace MelreMex
         {
             // While errlock.dat exists, timed extraction is skipped. In this class the file is
             // deleted only in OnStart.
-            if (!File.Exists(pathFile))
+            if (!File.Exists(lockFilePath))
             {
                 ExtractOperation();
             }
@@ -67,7 +67,7 @@ namespace MelreMex
             
             // The flags set here are read only in the LoginCompleted handler, which runs only when
             // a logon is needed.
-            if (File.Exists(pathFile))                      //判断文件路径是否存在,
+            if (File.Exists(lockFilePath))                      //判断文件路径是否存在,
             {
                 //存在后判断文件是否已到过期时间。不允许不清除
                 //删除后继续执行下面的代码，更新相关信息。
@@ -76,7 +76,7 @@ namespace MelreMex
                 {
                     // Success is recorded so that, after logon, a type 4 error log is sent to the
                     // server.
-                    Util.DeleteFile(pathFile);
+                    Util.DeleteFile(lockFilePath);
                     Util.WriteLog("删除errlock.dat成功！");
                     AppData.IsLocked = false;
                     AppData.IsDeleteLockedFileSuccess = true;
@@ -172,8 +172,8 @@ namespace MelreMex
             }
             else
             {
-                LogonService LS = new LogonService();
-                LS.LoginCompleted += ((object sender, MelreMex.NetworkService.ServiceEventArgs<string> e) =>
+                LogonService logon = new LogonService();
+                logon.LoginCompleted += ((object sender, MelreMex.NetworkService.ServiceEventArgs<string> e) =>
                 {
                     Util.WriteLog("登录成功。");
 
@@ -192,12 +192,12 @@ namespace MelreMex
                             if (AppData.IsDeleteLockedFileSuccess)    //删除文件成功提示应上传日志到远程服务器
                             {
                                 //调用日志接口　调用时增加系统信息__UA__，终端销售方编码
-                                Common.Utilities.LogUtil.WriteLog(LogLevel.Error, "发票数据更新失败，请重新启动计算机后再进行更新", true, LogRecordTypeCode.InvoiveExtractionErrorCode, GetExtractionErrorInfo(4, null));
+                                Common.Utilities.LogUtil.WriteLog(LogLevel.Error, "发票数据更新失败，请重新启动计算机后再进行更新", true, LogRecordTypeCode.InvoiveExtractionErrorCode, GetExtractionErrorInfo(Common.Model.ExtractionErrorType.LOCKFAIL, null));
                                 Util.WriteLog("删除文件日志上传");
                             }
                             if (AppData.IsLockedMoreThan3)    //删除文件不成功时上传日志到服务端
                             {
-                                Common.Utilities.LogUtil.WriteLog(LogLevel.Error, "发票数据更新失败，请联系您的财税顾问进行技术处理", true, LogRecordTypeCode.InvoiveExtractionErrorCode, GetExtractionErrorInfo(5, null));
+                                Common.Utilities.LogUtil.WriteLog(LogLevel.Error, "发票数据更新失败，请联系您的财税顾问进行技术处理", true, LogRecordTypeCode.InvoiveExtractionErrorCode, GetExtractionErrorInfo(Common.Model.ExtractionErrorType.LOCKMORETHAN3, null));
                                 Util.WriteLog("无法删除文件日志上传");
                             }
                         }
@@ -209,15 +209,15 @@ namespace MelreMex
                     //登录成功时更新第一次通知web服务器提数对接成功
                     if (user.IsInstalledInvoiceExtraction == "0")
                     {
-                        UploadService us = new UploadService();
+                        UploadService uploadService = new UploadService();
                         String version = FileVersionInfo.GetVersionInfo(AppDomain.CurrentDomain.BaseDirectory + "\\ObnelixWindowsClient.exe").ProductVersion;
-                        us.UploadLastExtractionTime(String.Empty, version, "0");
+                        uploadService.UploadLastExtractionTime(String.Empty, version, "0");
                         Util.WriteLog("版本：" + version);
                         DALSQLiteFactory.Instance.CreateUserStorageInstance().UpdateInstallationFlag(user.LoginName);
                     }
                     // The lock file is checked again, because re-entering while it exists would
                     // only return early through the timer's rule.
-                    if (!File.Exists(pathFile))
+                    if (!File.Exists(lockFilePath))
                     {
                         ExtractOperation();
                     }
@@ -225,7 +225,7 @@ namespace MelreMex
                 });
 
                 // The password is stored encrypted and is decrypted only for this call.
-                LS.Logon(user.LoginName, Util.Decrypt(user.Password));
+                logon.Logon(user.LoginName, Util.Decrypt(user.Password));
             }
         }
 
@@ -233,12 +233,12 @@ namespace MelreMex
         /// A null nsrsbh gives empty strings in all three tax-number fields. appversion falls back
         /// to "0" when System.ini lacks the key.
         /// </summary>
-        private Common.Model.ExtractionInvoiceErrorInfo GetExtractionErrorInfo(int errorType, String nsrsbh)
+        private Common.Model.ExtractionInvoiceErrorInfo GetExtractionErrorInfo(Common.Model.ExtractionErrorType errorType, String nsrsbh)
         {
             return new Common.Model.ExtractionInvoiceErrorInfo
             {
                 appversion = SafeNativeMethods.INIGetStringValue(AppDomain.CurrentDomain.BaseDirectory + "\\System.ini", "LocalVersion", "Version", "0"),
-                errortype = errorType.ToString(),
+                errortype = ((int)errorType).ToString(),
                 systemversion = "",
                 sapnsrsbh = nsrsbh == null ? "" : nsrsbh,
                 saptyshdm = nsrsbh == null ? "" : nsrsbh,
