@@ -166,7 +166,7 @@ namespace ObnelixWindowsClient
             try
             {
                 // Failing to reach network time is logged and startup continues.
-                DateTime dtime = TimeUilts.GMT2Local(TimeUilts.GetNetDate());  //获取北京时间（即GMT+8时区或CST）
+                DateTime dtime = TimeUtils.GMT2Local(TimeUtils.GetNetDate());  //获取北京时间（即GMT+8时区或CST）
                 //如果网络时间和本地时间不是同一天的话。
                 string netDataTime = System.DateTime.Now.ToShortDateString().ToString();
                 string locDataTime = dtime.ToShortDateString().ToString();
@@ -177,7 +177,7 @@ namespace ObnelixWindowsClient
                 {
                     SYSTEMTIME st = new SYSTEMTIME();
                     st.FromDateTime(dtime);
-                    TimeUilts.SetLocalTime(ref st);
+                    TimeUtils.SetLocalTime(ref st);
                 }
             }
             catch (Exception ex)

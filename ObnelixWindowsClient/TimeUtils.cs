@@ -9,7 +9,7 @@ namespace ObnelixWindowsClient
     /// <summary>
     /// 网络时间与本地时间
     /// </summary>
-    public class TimeUilts
+    public class TimeUtils
     {
         /// <summary>
         /// 获取网络时间（GMT）：App.config 中 NetTimeUrl 所指服务器回复头里的 Date
