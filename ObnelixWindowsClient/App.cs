@@ -41,13 +41,13 @@ namespace ObnelixWindowsClient
             }
 
             // 系统信息
-            var systemUpgrade = new SystemInfo();
-            systemUpgrade.LocalVersion = System.Diagnostics.FileVersionInfo.GetVersionInfo(System.Windows.Application.ResourceAssembly.Location).ProductVersion;  //获取版本号
-            systemUpgrade.VersionText = "易财宝（易财宝财税助手v" + System.Diagnostics.FileVersionInfo.GetVersionInfo(System.Windows.Application.ResourceAssembly.Location).ProductVersion + "）";
-            systemUpgrade.TabControlType = TabControlType.CallatorAccounting;
-            systemUpgrade.UserDefinition = true;
-            systemUpgrade.RunMode = Mode.Development;
-            systemUpgrade.RunEnvironment = RunEnvironment.Release;
+            var systemInfo = new SystemInfo();
+            systemInfo.LocalVersion = System.Diagnostics.FileVersionInfo.GetVersionInfo(System.Windows.Application.ResourceAssembly.Location).ProductVersion;  //获取版本号
+            systemInfo.VersionText = "易财宝（易财宝财税助手v" + System.Diagnostics.FileVersionInfo.GetVersionInfo(System.Windows.Application.ResourceAssembly.Location).ProductVersion + "）";
+            systemInfo.TabControlType = TabControlType.CallatorAccounting;
+            systemInfo.UserDefinition = true;
+            systemInfo.RunMode = Mode.Development;
+            systemInfo.RunEnvironment = RunEnvironment.Release;
 
             //启动开票软件识别服务
             StartInvoiceExtractionService();
@@ -55,7 +55,7 @@ namespace ObnelixWindowsClient
             // 不是消除广播时间，只是矫正本地时间
             ResetLocalTime();
 
-            var loadingWindow = new LoadingWindow(systemUpgrade);
+            var loadingWindow = new LoadingWindow(systemInfo);
             loadingWindow.Show();
             // These handlers are attached only after the loading window is shown, so earlier
             // failures are not logged here.
@@ -109,12 +109,12 @@ namespace ObnelixWindowsClient
         private void StartInvoiceExtractionService()
         {
             ServiceController[] services = ServiceController.GetServices();
-            var firstOrDefault =
+            var invoiceExtractionService =
                 services.FirstOrDefault(service => service.ServiceName == "InvoiceExtractionService");
 
             // When the service is missing, Install.bat runs with argument "10" and startup blocks
             // until it exits; this branch does not start the service itself.
-            if (firstOrDefault == null)
+            if (invoiceExtractionService == null)
             {
                 Process process = null;
                 try
@@ -122,7 +122,7 @@ namespace ObnelixWindowsClient
                     process = new Process();
                     process.StartInfo.WorkingDirectory = System.AppDomain.CurrentDomain.BaseDirectory;
                     process.StartInfo.FileName = "Install.bat";
-                    process.StartInfo.Arguments = string.Format("10");
+                    process.StartInfo.Arguments = "10";
                     process.StartInfo.UseShellExecute = false;
                     process.StartInfo.CreateNoWindow = true;
                     process.Start();
@@ -139,12 +139,12 @@ namespace ObnelixWindowsClient
             }
             else
             {
-                Logger.WriteLog(DalmeVel.Utilities.LogLevel.Info, firstOrDefault.DisplayName);
+                Logger.WriteLog(DalmeVel.Utilities.LogLevel.Info, invoiceExtractionService.DisplayName);
                 // A service that is pending, or that this user may not start, is logged and startup
                 // continues.
                 try
                 {
-                    if (firstOrDefault.Status != ServiceControllerStatus.Running) firstOrDefault.Start();
+                    if (invoiceExtractionService.Status != ServiceControllerStatus.Running) invoiceExtractionService.Start();
                 }
                 catch (InvalidOperationException ex)
                 {
@@ -166,17 +166,17 @@ namespace ObnelixWindowsClient
             try
             {
                 // Failing to reach network time is logged and startup continues.
-                DateTime dtime = TimeUtils.GMT2Local(TimeUtils.GetNetDate());  //获取北京时间（即GMT+8时区或CST）
+                DateTime netTime = TimeUtils.GMT2Local(TimeUtils.GetNetDate());  //获取北京时间（即GMT+8时区或CST）
                 //如果网络时间和本地时间不是同一天的话。
-                string netDataTime = System.DateTime.Now.ToShortDateString().ToString();
-                string locDataTime = dtime.ToShortDateString().ToString();
+                string localDate = System.DateTime.Now.ToShortDateString();
+                string netDate = netTime.ToShortDateString();
                 // The comparison is by short date string, so drift within the same day is never
                 // corrected; local 23:50 against network 00:05 of the next day does reset the
                 // clock.
-                if (netDataTime != locDataTime)
+                if (localDate != netDate)
                 {
                     SYSTEMTIME st = new SYSTEMTIME();
-                    st.FromDateTime(dtime);
+                    st.FromDateTime(netTime);
                     TimeUtils.SetLocalTime(ref st);
                 }
             }
