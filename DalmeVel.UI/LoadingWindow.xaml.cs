@@ -191,9 +191,9 @@ namespace DalmeVel.UI.Views
         {
             if (SystemInfoManager.systemInfo.ProductType == ProductType.Fiscal)//控制自助工具的后台升级程序JalnoVikBackstage.exe
             {
-                if (!RunThirdAppliaction.IsRun("JalnoVikBackstage"))
+                if (!RunThirdApplication.IsRun("JalnoVikBackstage"))
                 {
-                    RunThirdAppliaction.Run(Environment.CurrentDirectory + "\\UpdateBackground", "JalnoVikBackstage.exe");
+                    RunThirdApplication.Run(Environment.CurrentDirectory + "\\UpdateBackground", "JalnoVikBackstage.exe");
                 }
             }
         }

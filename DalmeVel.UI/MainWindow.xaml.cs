@@ -566,7 +566,7 @@ namespace DalmeVel.UI.Views
                 if (ex.Result.NeedUpgrade)
                 {
                     // Do not start a second upgrader if one is already running.
-                    if (!RunThirdAppliaction.IsRun("JalnoVik"))
+                    if (!RunThirdApplication.IsRun("JalnoVik"))
                     {
                         System.Diagnostics.Process.Start(
                             System.Windows.Forms.Application.StartupPath + "\\JalnoVik.exe",
