@@ -6,11 +6,11 @@ using System.Windows.Threading;
 namespace DalmeVel.UI.Views.UserControls
 {
     /// <summary>
-    /// LoadingWaittingControl.xaml 的交互逻辑
+    /// LoadingWaitingControl.xaml 的交互逻辑
     /// </summary>
-    public partial class LoadingWaittingControl : UserControl
+    public partial class LoadingWaitingControl : UserControl
     {
-        public LoadingWaittingControl() 
+        public LoadingWaitingControl() 
         {
             InitializeComponent();
 
