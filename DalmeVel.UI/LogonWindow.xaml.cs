@@ -53,9 +53,9 @@ namespace DalmeVel.UI.Views
             List<User> loginUsers = loginService.GetUsers();
             // All users sharing the latest LastDate are kept. The loop below leaves the name of
             // the last one in the list, so with ties the later entry wins.
-            List<User> collectNew = loginUsers.FindAll(t => t.LastDate == loginUsers.Max(m => m.LastDate));
+            List<User> latestUsers = loginUsers.FindAll(t => t.LastDate == loginUsers.Max(m => m.LastDate));
 
-            foreach (User lastUser in collectNew)
+            foreach (User lastUser in latestUsers)
             {
                 this.txtUserNum.Text = lastUser.LoginName;
             }
@@ -250,7 +250,7 @@ namespace DalmeVel.UI.Views
                         // Any non-null server error text is replaced by a generic busy message. A
                         // null result leaves the previous message in place.
                         this.txbWrongMsg.Text = "服务器繁忙,请稍后重试";
-                    };
+                    }
                     this.ImgValud.Visibility = Visibility.Visible;
                     this.ImgValud.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@"/DalmeVel.UI;component/Image/1184721.png", UriKind.Relative));
                     UiHelper.ValidCode validCode = new UiHelper.ValidCode(4, UiHelper.ValidCode.CodeType.Numbers);
@@ -358,8 +358,8 @@ namespace DalmeVel.UI.Views
         /// <param name="e"></param>
         private void LoginWindow_Loaded(object sender, RoutedEventArgs e)
         {
-            LoginService log = new LoginService();
-            List<User> loginUsers = log.GetUsers();
+            LoginService loginService = new LoginService();
+            List<User> loginUsers = loginService.GetUsers();
             if (loginUsers.Count > 0)
             {
                 // The first entry from GetUsers is taken as the most recent account.
@@ -526,8 +526,8 @@ namespace DalmeVel.UI.Views
             // When the box gets focus, every saved account is offered, not just names matching the
             // current text.
             this.lbname.Items.Clear();
-            LoginService log = new LoginService();
-            List<User> loginUsers = log.GetUsers();
+            LoginService loginService = new LoginService();
+            List<User> loginUsers = loginService.GetUsers();
             foreach (User tempUser in loginUsers)
             {
                 lbname.Items.Add(tempUser.LoginName);
@@ -564,11 +564,11 @@ namespace DalmeVel.UI.Views
         {
             if (this.lbname.SelectedItems.Count > 0)
             {
-                LoginService log = new LoginService();
-                User lastUser = log.GetUserByName(this.lbname.SelectedItems[0].ToString());
-                if (lastUser.IsRememberPassword == "0" && !string.IsNullOrEmpty(lastUser.Password))
+                LoginService loginService = new LoginService();
+                User selectedUser = loginService.GetUserByName(this.lbname.SelectedItems[0].ToString());
+                if (selectedUser.IsRememberPassword == "0" && !string.IsNullOrEmpty(selectedUser.Password))
                 {
-                    this.txtPassword.password.Password = LoginService.Decrypt(lastUser.Password);
+                    this.txtPassword.password.Password = LoginService.Decrypt(selectedUser.Password);
                 }
                 else
                 {
@@ -578,8 +578,8 @@ namespace DalmeVel.UI.Views
                 }
                 // This follows the same "0" rule as at load: the box reflects the stored choice of
                 // the selected account.
-                this.IsRememberPassword.IsChecked = lastUser.IsRememberPassword == "0" ? true : false;
-                if (lastUser.IsRememberPassword == "0")
+                this.IsRememberPassword.IsChecked = selectedUser.IsRememberPassword == "0" ? true : false;
+                if (selectedUser.IsRememberPassword == "0")
                 {
                     this.txtValid.Focus();
                 }
