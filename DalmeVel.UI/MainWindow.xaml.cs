@@ -24,7 +24,7 @@ namespace DalmeVel.UI.Views
     {
         #region Fields
         private bool isFormSizeChange;
-        private bool isTab4Foucs;
+        private bool isLastTabFocused;
         private bool hasShowRightMsg;
         private bool hasShowWrongMsg;
         private bool hasShowCusWrongMsg;
@@ -273,7 +273,7 @@ namespace DalmeVel.UI.Views
                     txbTitle1.Text = e.Result;
 
                     #region 设置中途增加内容
-                    System.Windows.Controls.Menu btnMenu = new System.Windows.Controls.Menu()
+                    System.Windows.Controls.Menu userMenu = new System.Windows.Controls.Menu()
                     {
                         Background = System.Windows.Media.Brushes.Transparent,
                         VerticalAlignment = VerticalAlignment.Top,
@@ -284,27 +284,27 @@ namespace DalmeVel.UI.Views
 
                     };
 
-                    MenuItem menu1 = new MenuItem()
+                    MenuItem userNameItem = new MenuItem()
                     {
                         Style = Application.Current.Resources["ObnelixMenuItemStyle"] as Style,
                         Header = e.Result
 
                     };
 
-                    MenuItem menuitem = new MenuItem()
+                    MenuItem exitItem = new MenuItem()
                     {
                         Style = Application.Current.Resources["ObnelixMenuItemStyle"] as Style,
                         Header = "退出",
                         Foreground = System.Windows.Media.Brushes.Black
 
                     };
-                    menuitem.Click += menuItemchild_Click;
+                    exitItem.Click += exitItem_Click;
 
-                    menu1.Items.Add(menuitem);
+                    userNameItem.Items.Add(exitItem);
 
-                    btnMenu.Items.Add(menu1);
-                    menu1.Margin = new Thickness(0, 12, 0, 0);
-                    GridObnelixNameMenu.Children.Add(btnMenu);
+                    userMenu.Items.Add(userNameItem);
+                    userNameItem.Margin = new Thickness(0, 12, 0, 0);
+                    GridObnelixNameMenu.Children.Add(userMenu);
                     #endregion
                 }));
             };
@@ -314,7 +314,7 @@ namespace DalmeVel.UI.Views
             });
         }
 
-        private void menuItemchild_Click(object sender, RoutedEventArgs e)
+        private void exitItem_Click(object sender, RoutedEventArgs e)
         {
             CloseWindow win = new CloseWindow("1");
             win.Owner = this;
@@ -532,14 +532,14 @@ namespace DalmeVel.UI.Views
         {
             this.gridAddControl.Visibility = System.Windows.Visibility.Hidden;
             gridAddControl.Children.Clear();
-            // The last tab loads the last module lazily. isTab4Foucs stops it reloading when that
+            // The last tab loads the last module lazily. isLastTabFocused stops it reloading when that
             // tab is selected again without leaving it, and is cleared when any other tab is
             // selected, so each return to the tab loads the data again.
             if (tabMainControl.SelectedIndex == (tabMainControl.Items.Count - 1) && PluginManager.MainWindows != null && PluginManager.MainWindows.Count > 1)
             {
-                if (isTab4Foucs == false)
+                if (isLastTabFocused == false)
                 {
-                    isTab4Foucs = true;
+                    isLastTabFocused = true;
                     try
                     {
                         // The last element of MainWindows is loaded here, which relies on the last
@@ -554,29 +554,29 @@ namespace DalmeVel.UI.Views
             }
             else
             {
-                isTab4Foucs = false;
+                isLastTabFocused = false;
             }
         }
 
         private void MenuItem_Click(object sender, RoutedEventArgs e)
         {
             VersionService service = new VersionService();
-            service.GetVersionCompleted += (s, ex) =>
+            service.GetVersionCompleted += (s, args) =>
             {
-                if (ex.Result.NeedUpgrade)
+                if (args.Result.NeedUpgrade)
                 {
                     // Do not start a second upgrader if one is already running.
                     if (!RunThirdApplication.IsRun("JalnoVik"))
                     {
                         System.Diagnostics.Process.Start(
                             System.Windows.Forms.Application.StartupPath + "\\JalnoVik.exe",
-                            AppData.ServerDownLoadUrl + "&" + AppData.ServerVersion + "&" + ex.Result.content + "&" + AppData.LocalVersion + "&" + AppData.IsForcibly
+                            AppData.ServerDownLoadUrl + "&" + AppData.ServerVersion + "&" + args.Result.content + "&" + AppData.LocalVersion + "&" + AppData.IsForcibly
                             );
                     }
                 }
                 else
                 {
-                    UpgradeWindow win = new UpgradeWindow(ex.Result.content);
+                    UpgradeWindow win = new UpgradeWindow(args.Result.content);
                     win.Owner = this;
                     win.ShowDialog();
                 }
