@@ -42,7 +42,7 @@ namespace DalmeVel.UI.Views
             this.Icon = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,/sap_ico.ico"));
             // The progress loop runs on its own thread so the UI thread stays free to paint; every
             // UI change goes through the dispatcher.
-            Thread thread = new Thread(ThreadFun);
+            Thread thread = new Thread(RunProgress);
             thread.Start();
 
 
@@ -56,7 +56,7 @@ namespace DalmeVel.UI.Views
 
             // The background updater is started only for the Fiscal product and only when no
             // process with that name is already running.
-            runJalnoVikBackstage();
+            RunJalnoVikBackstage();
         }
 
  
@@ -64,10 +64,9 @@ namespace DalmeVel.UI.Views
 
         private void LoadStyles(string stylesPath)
         {
-            string url = string.Format(stylesPath);
             // Each dictionary is merged into the application resources, so the styles apply to
             // every window opened after this one, including the logon window.
-            ResourceDictionary rd = Application.LoadComponent(new Uri(url, UriKind.Relative)) as ResourceDictionary;
+            ResourceDictionary rd = Application.LoadComponent(new Uri(stylesPath, UriKind.Relative)) as ResourceDictionary;
             Application.Current.Resources.MergedDictionaries.Add(rd);
         }
 
@@ -76,15 +75,15 @@ namespace DalmeVel.UI.Views
         {
             try
             {
-                // The delegate is created on the UI thread; ThreadFun waits for it to be non-null
+                // The delegate is created on the UI thread; RunProgress waits for it to be non-null
                 // before sending progress.
-                myHandle = new LoadDataHandle(SetProgressValue);
+                progressHandler = new LoadDataHandle(SetProgressValue);
             }
             catch (Exception error) { Logger.WriteLog(LogLevel.Error, "3、" + error.Message); }
         }
 
         private delegate void LoadDataHandle(int nValue);
-        LoadDataHandle myHandle;
+        LoadDataHandle progressHandler;
         private void SetProgressValue(int value)
         {
             try
@@ -116,7 +115,7 @@ namespace DalmeVel.UI.Views
                        DalmeVel.UI.Upgrade.DocManager.CreateShortcut(un_lnkName,lnkName);
                    }
                 }
-                // The loop in ThreadFun stops at 99, so Maximum - 1 is the last value ever sent;
+                // The loop in RunProgress stops at 99, so Maximum - 1 is the last value ever sent;
                 // this branch therefore runs once, on the UI thread, and must stay tied to the
                 // loop bound.
                 if (value == proBar.Maximum - 1)
@@ -136,15 +135,15 @@ namespace DalmeVel.UI.Views
 
 
 
-        private void ThreadFun()
+        private void RunProgress()
         {
             try
             {
-                System.Windows.Forms.MethodInvoker showMethInvoker = new System.Windows.Forms.MethodInvoker(ShowProgressBar);
-                this.Dispatcher.BeginInvoke(showMethInvoker);
+                System.Windows.Forms.MethodInvoker showProgressBar = new System.Windows.Forms.MethodInvoker(ShowProgressBar);
+                this.Dispatcher.BeginInvoke(showProgressBar);
 
                 // 等待进度条完成加载
-                while (myHandle == null)
+                while (progressHandler == null)
                 {
                     Thread.Sleep(1000);
                 }
@@ -156,7 +155,7 @@ namespace DalmeVel.UI.Views
                     Thread.Sleep(10);
                     // Invoke blocks until the UI thread returns, so the unpack at tick 5 and the
                     // startup of the next window at tick 99 both hold this thread.
-                    this.Dispatcher.Invoke(myHandle, i);
+                    this.Dispatcher.Invoke(progressHandler, i);
                 }
             }
             catch (Exception ex) { Logger.WriteLog(LogLevel.Error, "1、" + ex.Message); }
@@ -187,7 +186,7 @@ namespace DalmeVel.UI.Views
         }
 
 
-        private void runJalnoVikBackstage()
+        private void RunJalnoVikBackstage()
         {
             if (SystemInfoManager.systemInfo.ProductType == ProductType.Fiscal)//控制自助工具的后台升级程序JalnoVikBackstage.exe
             {
