@@ -97,9 +97,9 @@ namespace DalmeVel.UI.Views
                     // ".../download/ObnelixWindowsClient_Fiscal_Installer.zip" this is
                     // "\ObnelixWindowsClient_Fiscal_Installer.zip" under the current directory.
                     // LastIndexOf keeps the leading slash, which acts as the path separator.
-                    string localDirectory = Environment.CurrentDirectory + AppData.ServerDownLoadUrl.Substring(AppData.ServerDownLoadUrl.LastIndexOf('/'));
+                    string localPackage = Environment.CurrentDirectory + AppData.ServerDownLoadUrl.Substring(AppData.ServerDownLoadUrl.LastIndexOf('/'));
 
-                   if (DalmeVel.UI.Upgrade.DocManager.UnZip(localDirectory, Environment.CurrentDirectory))
+                   if (DalmeVel.UI.Upgrade.DocManager.UnZip(localPackage, Environment.CurrentDirectory))
                    {
                        string lnkName;
                        string un_lnkName;

@@ -12,7 +12,7 @@ namespace DalmeVel.UI.Views
         /// <summary>
         /// 定时器
         /// </summary>
-        private readonly DispatcherTimer myTimer = new DispatcherTimer();
+        private readonly DispatcherTimer closeTimer = new DispatcherTimer();
 
         /// <summary>
         /// ResultMsgWindow
@@ -26,14 +26,14 @@ namespace DalmeVel.UI.Views
 
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
-            myTimer.Tick += TimerEventProcessor;
-            myTimer.Interval = TimeSpan.FromMilliseconds(2000);
-            myTimer.Start();
+            closeTimer.Tick += TimerEventProcessor;
+            closeTimer.Interval = TimeSpan.FromMilliseconds(2000);
+            closeTimer.Start();
         }
 
         private void TimerEventProcessor(object sender, EventArgs e)
         {
-            myTimer.Stop();
+            closeTimer.Stop();
             Close();
         }
     }
