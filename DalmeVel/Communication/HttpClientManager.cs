@@ -34,8 +34,7 @@ namespace DalmeVel.Communication
         /// <returns></returns>
         public bool CreateHttpClientForResponse(Uri uri, HttpClientOperation operation, string data = null, NameValueCollection collection = null, List<string> paramId = null, bool isTokenNeed = true)
         {
-            bool isSuccessful = false;
-            using (HttpClient client = this.httpClient = new HttpClient(HttpClient.HttpClientMode.SAP))
+            using (this.httpClient = new HttpClient(HttpClient.HttpClientMode.SAP))
             {
                 switch (operation)
                 {
@@ -108,7 +107,7 @@ namespace DalmeVel.Communication
                 }
             }
             // Results arrive only through HttpClientDelegate.
-            return isSuccessful;
+            return false;
         }
 
         /// <summary>
@@ -122,7 +121,7 @@ namespace DalmeVel.Communication
             }
             // Each JSON null becomes "", while string values are kept as they are.
             string receivedData = JsonSerializer.NullToEmpty(result);
-            if (!(isTokenNeed && IsTokenUnInvalid(receivedData, retry, paramId)))
+            if (!(isTokenNeed && IsTokenInvalid(receivedData, retry, paramId)))
             {
                 this.HttpClientDelegate.ReceiveResponse(receivedData, this.TagId, paramId);
             }
@@ -145,9 +144,9 @@ namespace DalmeVel.Communication
         /// starting a login with the user of this session; the request is sent again once that
         /// login succeeds, otherwise the expired reply goes to the caller.
         /// </summary>
-        private bool IsTokenUnInvalid(string json, Action retry, List<string> paramId)
+        private bool IsTokenInvalid(string json, Action retry, List<string> paramId)
         {
-            bool ifLogin = false;
+            bool loginStarted = false;
 
             ResponseBase response = JsonSerializer.Deserialize<ResponseBase>(json);
             if (response != null && !response.success && !string.IsNullOrEmpty(response.errCode))
@@ -155,7 +154,7 @@ namespace DalmeVel.Communication
                 if (response.errCode == "00020000005" || response.errCode == "00020000008")
                 {
                     LoginService logon = new LoginService();
-                    User user = logon.GetCurrentUserByID();
+                    User user = logon.GetCurrentUser();
                     logon.LoginCompleted += (sender, e) =>
                     {
                         if (string.IsNullOrEmpty(e.Result))
@@ -182,11 +181,11 @@ namespace DalmeVel.Communication
                     logon.LoginAsync(AppData.UserName, password, user != null && user.IsRememberPassword == "0");
                     LoginService.Debut = debut;
 
-                    ifLogin = true;
+                    loginStarted = true;
                 }
             }
 
-            return ifLogin;
+            return loginStarted;
         }
     }
 }

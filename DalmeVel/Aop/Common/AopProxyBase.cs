@@ -29,7 +29,7 @@ namespace DalmeVel.Aop.Common
             return respond;
         }
 
-        public abstract void PreProcess(IMessage requestMs);
+        public abstract void PreProcess(IMessage requestMsg);
 
         public abstract void PostProcess(IMessage requestMsg, IMessage respond);
     }

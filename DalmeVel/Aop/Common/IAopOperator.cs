@@ -7,7 +7,7 @@ namespace DalmeVel.Aop.Common
     /// </summary>
     public interface IAopOperator
     {
-        void PreProcess(IMessage requestMs);
+        void PreProcess(IMessage requestMsg);
         void PostProcess(IMessage requestMsg, IMessage respond);
     }
 }
