@@ -128,7 +128,7 @@ namespace DalmeVel.Services
         /// Raised with true only when the server says the account has a balance. Any other message
         /// gives false.
         /// </summary>
-        public event EventHandler<ServiceEventArgs<bool>> GetKmyeAsyncCompeleted;
+        public event EventHandler<ServiceEventArgs<bool>> GetKmyeAsyncCompleted;
         /// <summary>
         /// 查询科目余额判断是否大于0
         /// </summary>
@@ -162,7 +162,7 @@ namespace DalmeVel.Services
 
         /// <summary>
         /// Requests the currency list for a company. The reply is handed on whole through
-        /// GetCurrencyAccountsCompeleted.
+        /// GetCurrencyAccountsCompleted.
         /// </summary>
         public void GetCurrencyAccountsAsync(string ztZtxxId, string isNative, string keyWord)
         {
@@ -199,10 +199,10 @@ namespace DalmeVel.Services
         public event EventHandler<ServiceEventArgs<ResponseBase>> InsertKjkmComplete;
         public event EventHandler<ServiceEventArgs<ResponseBase>> MultiInsertKjkmComplete;
         public event EventHandler<ServiceEventArgs<Ztinfo>> SearchGetZtInfoComplete;
-        public event EventHandler<ServiceEventArgs<List<Ztinfo>>> GetYwczInfoCompltete;
-        public event EventHandler<ServiceEventArgs<CheckOutResponse>> CheckOutCompeleted;
-        public event EventHandler<ServiceEventArgs<WlhsBbResponse>> GetCurrencyAccountsCompeleted;
-        public event EventHandler<ServiceEventArgs<ResponseBase>> ImportPjxxCompeleted;
+        public event EventHandler<ServiceEventArgs<List<Ztinfo>>> GetYwczInfoCompleted;
+        public event EventHandler<ServiceEventArgs<CheckOutResponse>> CheckOutCompleted;
+        public event EventHandler<ServiceEventArgs<WlhsBbResponse>> GetCurrencyAccountsCompleted;
+        public event EventHandler<ServiceEventArgs<ResponseBase>> ImportPjxxCompleted;
         /// <summary>
         /// Single callback for every request this service sends. The tagId set on the request picks
         /// the handler. An unknown tag is ignored, so a request whose tag has no case here gets no
@@ -364,7 +364,7 @@ namespace DalmeVel.Services
                     // The reply is read as untyped nested dictionaries, because each sub-result
                     // sits under a key built from its sub-request url.
                     var dictionary = JsonSerializer.ToDictionary(receivedData);
-                    if (dictionary != null && GetYwczInfoCompltete != null)
+                    if (dictionary != null && GetYwczInfoCompleted != null)
                     {
                         foreach (KeyValuePair<string, object> pair1 in dictionary)
                         {
@@ -398,7 +398,7 @@ namespace DalmeVel.Services
                             }
                         }
 
-                        GetYwczInfoCompltete(this, new ServiceEventArgs<List<Ztinfo>>(ztInfoList));
+                        GetYwczInfoCompleted(this, new ServiceEventArgs<List<Ztinfo>>(ztInfoList));
                     }
                     else
                     {
@@ -417,142 +417,142 @@ namespace DalmeVel.Services
                 case IMPORT_KMYE_ASYNC_TAG:
                     Logger.WriteLog(LogLevel.DEBUG, LOG_FORMAT_TAG + LOG_IMPORT_KMYE_ASYNC_TAG + receivedData);
 
-                    var response1 = JsonSerializer.Deserialize<ResponseBase>(receivedData);
+                    var kmyeResponse = JsonSerializer.Deserialize<ResponseBase>(receivedData);
                     // For the import calls below, any reply with a message reaches the subscriber,
                     // even when success is false. Only a missing reply, a missing message or no
                     // subscriber goes to FailureResponse.
-                    if (response1 != null && !string.IsNullOrEmpty(response1.message) && ImportKmyeComplete != null)
+                    if (kmyeResponse != null && !string.IsNullOrEmpty(kmyeResponse.message) && ImportKmyeComplete != null)
                     {
                         // Passes both the flag and the server message, so the caller can show why
                         // an import was rejected.
-                        ImportKmyeComplete(this, new ServiceEventArgs<Tuple<bool, string>>(Tuple.Create<bool, string>(response1.success, response1.message)));
+                        ImportKmyeComplete(this, new ServiceEventArgs<Tuple<bool, string>>(Tuple.Create<bool, string>(kmyeResponse.success, kmyeResponse.message)));
                     }
                     else
                     {
-                        FailureResponse(response1, tagId);
+                        FailureResponse(kmyeResponse, tagId);
                     }
 
                     break;
 
                 case IMPORT_WLDWYE_ASYNC_TAG:
                     Logger.WriteLog(LogLevel.DEBUG, LOG_FORMAT_TAG + LOG_IMPORT_WLDWYE_ASYNC_TAG + receivedData);
-                    var response2 = JsonSerializer.Deserialize<ResponseBase>(receivedData);
-                    if (response2 != null && !string.IsNullOrEmpty(response2.message) && ImportWldwyeComplete != null)
+                    var wldwyeResponse = JsonSerializer.Deserialize<ResponseBase>(receivedData);
+                    if (wldwyeResponse != null && !string.IsNullOrEmpty(wldwyeResponse.message) && ImportWldwyeComplete != null)
                     {
                         // Only the success flag is passed on here. The server message is dropped.
-                        ImportWldwyeComplete(this, new ServiceEventArgs<bool>(response2.success));
+                        ImportWldwyeComplete(this, new ServiceEventArgs<bool>(wldwyeResponse.success));
                     }
                     else
                     {
-                        FailureResponse(response2, tagId);
+                        FailureResponse(wldwyeResponse, tagId);
                     }
 
                     break;
 
                 case IMPORT_PZXX_ASYNC_TAG:
                     Logger.WriteLog(LogLevel.DEBUG, LOG_FORMAT_TAG + LOG_IMPORT_PZXX_ASYNC_TAG + receivedData);
-                    var response3 = JsonSerializer.Deserialize<PzImportResponse>(receivedData);
-                    if (response3 != null && !string.IsNullOrEmpty(response3.message) && ImportPzxxComplete != null)
+                    var pzxxResponse = JsonSerializer.Deserialize<PzImportResponse>(receivedData);
+                    if (pzxxResponse != null && !string.IsNullOrEmpty(pzxxResponse.message) && ImportPzxxComplete != null)
                     {
-                        ImportPzxxComplete(this, new ServiceEventArgs<PzImportResponse>(response3));
+                        ImportPzxxComplete(this, new ServiceEventArgs<PzImportResponse>(pzxxResponse));
                     }
                     else
                     {
-                        FailureResponse(response3, tagId);
+                        FailureResponse(pzxxResponse, tagId);
                     }
 
                     break;
 
                 case INSERT_GLCUST_ASYNC_TAG:
-                    var response4 = JsonSerializer.Deserialize<ResponseBase>(receivedData);
-                    if (response4 != null && !string.IsNullOrEmpty(response4.message) && InsertKjkmComplete != null)
+                    var insertKjkmResponse = JsonSerializer.Deserialize<ResponseBase>(receivedData);
+                    if (insertKjkmResponse != null && !string.IsNullOrEmpty(insertKjkmResponse.message) && InsertKjkmComplete != null)
                     {
-                        InsertKjkmComplete(this, new ServiceEventArgs<ResponseBase>(response4));
+                        InsertKjkmComplete(this, new ServiceEventArgs<ResponseBase>(insertKjkmResponse));
                     }
                     else
                     {
                         Logger.WriteLog(LogLevel.DEBUG, LOG_FORMAT_TAG + LOG_INSERT_GLCUST_ASYNC_TAG + receivedData);
-                        FailureResponse(response4, tagId);
+                        FailureResponse(insertKjkmResponse, tagId);
                     }
 
                     break;
 
                 case MULTI_INSERT_GLCUST_ASYNC_TAG:
-                    var response5 = JsonSerializer.Deserialize<ResponseBase>(receivedData);
-                    if (response5 != null && !string.IsNullOrEmpty(response5.message) && MultiInsertKjkmComplete != null)
+                    var multiInsertKjkmResponse = JsonSerializer.Deserialize<ResponseBase>(receivedData);
+                    if (multiInsertKjkmResponse != null && !string.IsNullOrEmpty(multiInsertKjkmResponse.message) && MultiInsertKjkmComplete != null)
                     {
-                        MultiInsertKjkmComplete(this, new ServiceEventArgs<ResponseBase>(response5));
+                        MultiInsertKjkmComplete(this, new ServiceEventArgs<ResponseBase>(multiInsertKjkmResponse));
                     }
                     else
                     {
                         Logger.WriteLog(LogLevel.DEBUG, LOG_FORMAT_TAG + LOG_INSERT_GLCUST_ASYNC_TAG + receivedData);
-                        FailureResponse(response5, tagId);
+                        FailureResponse(multiInsertKjkmResponse, tagId);
                     }
 
                     break;
 
                 case CHECK_PZXX_ASYNC_TAG:
-                    var response6 = JsonSerializer.Deserialize<CheckOutResponse>(receivedData);
-                    if (response6 != null && !string.IsNullOrEmpty(response6.message) && CheckOutCompeleted != null)
+                    var checkOutResponse = JsonSerializer.Deserialize<CheckOutResponse>(receivedData);
+                    if (checkOutResponse != null && !string.IsNullOrEmpty(checkOutResponse.message) && CheckOutCompleted != null)
                     {
-                        CheckOutCompeleted(this, new ServiceEventArgs<CheckOutResponse>(response6));
+                        CheckOutCompleted(this, new ServiceEventArgs<CheckOutResponse>(checkOutResponse));
                     }
                     else
                     {
                         Logger.WriteLog(LogLevel.DEBUG, LOG_FORMAT_TAG + LOG_CHECK_PZXX_ASYNC_TAG + receivedData);
-                        FailureResponse(response6, tagId);
+                        FailureResponse(checkOutResponse, tagId);
                     }
 
                     break;
                 case IMPORT_PJXX_ASYNC_TAG:
 
-                    var response7 = JsonSerializer.Deserialize<ResponseBase>(receivedData);
-                    if (response7 != null && !string.IsNullOrEmpty(response7.message) && ImportPjxxCompeleted != null)
+                    var importPjxxResponse = JsonSerializer.Deserialize<ResponseBase>(receivedData);
+                    if (importPjxxResponse != null && !string.IsNullOrEmpty(importPjxxResponse.message) && ImportPjxxCompleted != null)
                     {
-                        ImportPjxxCompeleted(this, new ServiceEventArgs<ResponseBase>(response7));
+                        ImportPjxxCompleted(this, new ServiceEventArgs<ResponseBase>(importPjxxResponse));
                     }
                     else
                     {
                         Logger.WriteLog(LogLevel.DEBUG, LOG_FORMAT_TAG + LOG_IMPORT_PJXX_ASYNC_TAG + receivedData);
-                        FailureResponse(response7, tagId);
+                        FailureResponse(importPjxxResponse, tagId);
                     }
 
                     break;
                 case GET_CURRENCYACCOUNTS_ASYNC_TAG:
-                    var response8 = JsonSerializer.Deserialize<WlhsBbResponse>(receivedData);
-                    if (response8 != null && !string.IsNullOrEmpty(response8.message) && GetCurrencyAccountsCompeleted != null)
+                    var currencyAccountsResponse = JsonSerializer.Deserialize<WlhsBbResponse>(receivedData);
+                    if (currencyAccountsResponse != null && !string.IsNullOrEmpty(currencyAccountsResponse.message) && GetCurrencyAccountsCompleted != null)
                     {
-                        GetCurrencyAccountsCompeleted(this, new ServiceEventArgs<WlhsBbResponse>(response8));
+                        GetCurrencyAccountsCompleted(this, new ServiceEventArgs<WlhsBbResponse>(currencyAccountsResponse));
                     }
                     else
                     {
                         Logger.WriteLog(LogLevel.DEBUG, LOG_FORMAT_TAG + LOG_GET_CURRENCYACCOUNTS_ASYNC_TAG + receivedData);
-                        FailureResponse(response8, tagId);
+                        FailureResponse(currencyAccountsResponse, tagId);
                     }
 
                     break;
 
                 case GET_KMYE_ASYNC_TAG:
 
-                    var response9 = JsonSerializer.Deserialize<KmCsYeResponse>(receivedData);
+                    var kmyeBalanceResponse = JsonSerializer.Deserialize<KmCsYeResponse>(receivedData);
 
-                    if (response9 != null && !string.IsNullOrEmpty(response9.message) && GetKmyeAsyncCompeleted != null && response9.data != null && !string.IsNullOrEmpty(response9.data.Msg))
+                    if (kmyeBalanceResponse != null && !string.IsNullOrEmpty(kmyeBalanceResponse.message) && GetKmyeAsyncCompleted != null && kmyeBalanceResponse.data != null && !string.IsNullOrEmpty(kmyeBalanceResponse.data.Msg))
                     {
                         // Exact text match against the server message. Any other wording,
                         // including a change in the server text, gives false.
-                        if (response9.data.Msg == "科目有余额")
+                        if (kmyeBalanceResponse.data.Msg == "科目有余额")
                         {
-                            GetKmyeAsyncCompeleted(this, new ServiceEventArgs<bool>(true));
+                            GetKmyeAsyncCompleted(this, new ServiceEventArgs<bool>(true));
                         }
                         else
                         {
-                            GetKmyeAsyncCompeleted(this, new ServiceEventArgs<bool>(false));
+                            GetKmyeAsyncCompleted(this, new ServiceEventArgs<bool>(false));
                         }
                     }
                     else
                     {
                         Logger.WriteLog(LogLevel.DEBUG, LOG_FORMAT_TAG + LOG_GET_KMYE_ASYNC_TAG + receivedData);
-                        FailureResponse(response9, tagId);
+                        FailureResponse(kmyeBalanceResponse, tagId);
                     }
 
                     break;
@@ -561,7 +561,7 @@ namespace DalmeVel.Services
                     break;
             }
         }
-        #region Initializaton & Synchronization Interface
+        #region Initialization & Synchronization Interface
         /// <summary>
         /// Shows a readable error. The server's errCode is used when AppData.ErrorCodes knows it;
         /// otherwise the generic busy message is shown. Nothing is raised when WebErrorOccurred has
@@ -648,7 +648,7 @@ namespace DalmeVel.Services
         /// <summary>
         /// Fetches the chart of accounts for one customer. The reply replaces SapGlaccts.
         /// </summary>
-        public void SearchAcctAync(string customerId)
+        public void SearchAcctAsync(string customerId)
         {
             var httpClientManager = new HttpClientManager();
             httpClientManager.HttpClientDelegate = this;
@@ -667,7 +667,7 @@ namespace DalmeVel.Services
 
         }
 
-        public void SearchGLCustAnyc(string customerId)
+        public void SearchGLCustAsync(string customerId)
         {
             var httpClientManager = new HttpClientManager();
             httpClientManager.HttpClientDelegate = this;
@@ -688,7 +688,7 @@ namespace DalmeVel.Services
         /// <summary>
         /// Sends business partners for one customer. czdm is passed to the server unchanged.
         /// </summary>
-        public void ImportGLCustAnyc(string customerId, List<SAPWldw> wldw, int czdm)
+        public void ImportGLCustAsync(string customerId, List<SAPWldw> wldw, int czdm)
         {
             var httpClientManager = new HttpClientManager();
             httpClientManager.HttpClientDelegate = this;
@@ -738,7 +738,7 @@ namespace DalmeVel.Services
         /// <summary>
         /// Asks for company info for several customers in one batch request.
         /// </summary>
-        public void GetYwczInfo(List<Ywcz> yzczs)
+        public void GetYwczInfo(List<Ywcz> ywczs)
         {
             var httpClientManager = new HttpClientManager();
             httpClientManager.HttpClientDelegate = this;
@@ -747,20 +747,20 @@ namespace DalmeVel.Services
             //拼接URL地址的请求字符串
             string urlParams = "list=";
 
-            if (yzczs != null && yzczs.Count > 0)
+            if (ywczs != null && ywczs.Count > 0)
             {
                 // Changes the caller's objects: each url is set to the company-info path.
                 // ReceiveResponse depends on that path to find the sub-results in the reply.
-                foreach (var ywcz in yzczs)
+                foreach (var ywcz in ywczs)
                 {
                     ywcz.url = API_SEARCH_GLCUST_ASYNC_TAG;
                 }
 
-                urlParams += JsonSerializer.Serialize(yzczs);
+                urlParams += JsonSerializer.Serialize(ywczs);
             }
 
             var values = new NameValueCollection();
-            values.Add("list", JsonSerializer.Serialize(yzczs));
+            values.Add("list", JsonSerializer.Serialize(ywczs));
 
             Uri serverUrl = new Uri(AppData.BaseUrl + API_TYYWCZ_INITIAL_ASYNC_TAG);
             httpClientManager.CreateHttpClientForResponse(serverUrl, HttpClientOperation.UploadValueAsync, urlParams, values, null, true);
@@ -772,7 +772,7 @@ namespace DalmeVel.Services
         /// Uploads opening account balances for one company. The reply's success flag and message
         /// both reach ImportKmyeComplete.
         /// </summary>
-        public void ImportKmyeAsnyc(string ztId, List<Kmye> kmye)
+        public void ImportKmyeAsync(string ztId, List<Kmye> kmye)
         {
             var httpClientManager = new HttpClientManager();
             httpClientManager.HttpClientDelegate = this;
@@ -808,7 +808,7 @@ namespace DalmeVel.Services
         /// <summary>
         /// Uploads opening partner balances for one company.
         /// </summary>
-        public void ImportWldwyeAsnyc(string ztId, List<Wldwye> wldwye)
+        public void ImportWldwyeAsync(string ztId, List<Wldwye> wldwye)
         {
             var httpClientManager = new HttpClientManager();
             httpClientManager.HttpClientDelegate = this;
@@ -836,7 +836,7 @@ namespace DalmeVel.Services
         /// Uploads vouchers. listPzxx must not be null, because it is read for the period range
         /// before anything is sent.
         /// </summary>
-        public void ImportPzxxAnyc(string customerId, List<Pzxx> listPzxx, bool isFirstImport, string financeVersion, string initVersion)
+        public void ImportPzxxAsync(string customerId, List<Pzxx> listPzxx, bool isFirstImport, string financeVersion, string initVersion)
         {
             var httpClientManager = new HttpClientManager();
             httpClientManager.HttpClientDelegate = this;
@@ -980,7 +980,7 @@ namespace DalmeVel.Services
 
         /// <summary>
         /// Runs period closing for one company and period. zt and kjqj are passed to the server
-        /// unchanged, and the result comes back through CheckOutCompeleted.
+        /// unchanged, and the result comes back through CheckOutCompleted.
         /// </summary>
         public void Checkout(string ztZtxxId, string zt, string kjqj)
         {
