@@ -18,8 +18,8 @@ namespace DalmeVel.Services
         private const string LOG_FORMAT_TAG = "DalmeVel.Services,LoginService,";
         private const string LOG_LOGIN_ASYNC_TAG = " LoginAsync + sdp/yhxx/yhgl/userauthentication ";
         private const string LOG_LOGIN_FISCAL_ASYNC_TAG = " LoginFiscalAsync + sdp/yhxx/yhgl/userauthentication ";
-        private const string LOG_GET_USER_RULE_TAG = " GetUserRoleAsync + /sdp/yhxx/yhgl/getuserrole ";
-        private const string LOG_GET_SYSTETIME_TAG = " GetSystemDateAsync + /sdp/stxx/jcxx/getsystemtime ";
+        private const string LOG_GET_USER_ROLE_TAG = " GetUserRoleAsync + /sdp/yhxx/yhgl/getuserrole ";
+        private const string LOG_GET_SYSTEMTIME_TAG = " GetSystemDateAsync + /sdp/stxx/jcxx/getsystemtime ";
         private const string LOG_GET_USER_NAME_TAG = " GetUserNameAsync + sdp/yhxx/yhgl/findbaseuserinfo ";
         private const string LOG_GET_USER_INFO_TAG = " GetUserInfoAsync + sdp/yhxx/yhgl/findbaseuserinfo ";
         private const string LOG_CHANGE_PASSWORD_TAG = " ChangePasswordAsync + sdp/jcgl/yhgl/resetpwd ";
@@ -28,8 +28,8 @@ namespace DalmeVel.Services
         private const string LOGIN_ASYNC_TAG = "userauthentication";
         private const string LOGIN_INIT_ASYNC_TAG = "userauthentication_init";
         private const string LOGIN_FISCAL_ASYNC_TAG = "userauthentication_fiscal";
-        private const string GET_USER_RULE_TAG = "getuserrole";
-        private const string GET_SYSTETIME_TAG = "getsystemtime";
+        private const string GET_USER_ROLE_TAG = "getuserrole";
+        private const string GET_SYSTEMTIME_TAG = "getsystemtime";
         private const string GET_USER_NAME_TAG = "findbaseuserinfo";
         private const string GET_USER_INFO_TAG = "findbaseuserinfo_full";
         private const string CHANGE_PASSWORD_TAG = "resetpwd";
@@ -37,8 +37,8 @@ namespace DalmeVel.Services
 
         private const string API_LOGIN_ASYNC_TAG = "sdp/yhxx/yhgl/userauthentication";
         private const string API_LOGIN_INIT_ASYNC_TAG = "sdp/yhxx/yhgl/userauthentication";
-        private const string API_GET_USER_RULE_TAG = "sdp/yhxx/yhgl/getuserrole";
-        private const string API_GET_SYSTETIME_TAG = "sdp/stxx/jcxx/getsystemtime";
+        private const string API_GET_USER_ROLE_TAG = "sdp/yhxx/yhgl/getuserrole";
+        private const string API_GET_SYSTEMTIME_TAG = "sdp/stxx/jcxx/getsystemtime";
         private const string API_GET_USER_NAME_TAG = "sdp/yhxx/yhgl/findbaseuserinfo";
         private const string API_CHANGE_PASSWORD_TAG = "sdp/jcgl/yhgl/resetpwd";
 
@@ -47,10 +47,10 @@ namespace DalmeVel.Services
         private const string LOGIN_RESPONSE_ERRINFO_1 = "用户名或密码错误";
         private const string LOGIN_RESPONSE_ERRINFO_2 = "服务器繁忙，请稍候重试";
         private const string LOGIN_RESPONSE_ERRINFO_3 = "该用户没有导入数据的权限";
-        private const string USER_RULE_RESPONSE_NAME_1 = "营销人员";
-        private const string USER_RULE_RESPONSE_NAME_2 = "财务人员";
-        private const string USER_RULE_RESPONSE_NAME_3 = "系统管理员";
-        private const string USER_RULE_RESPONSE_NAME_4 = "企业主";
+        private const string USER_ROLE_RESPONSE_NAME_1 = "营销人员";
+        private const string USER_ROLE_RESPONSE_NAME_2 = "财务人员";
+        private const string USER_ROLE_RESPONSE_NAME_3 = "系统管理员";
+        private const string USER_ROLE_RESPONSE_NAME_4 = "企业主";
 
         private static readonly string PasswordHash = "[PASSWORD_HASH]";
         private static readonly string VIKey = "YOUR_16_BYTE_IV_";
@@ -81,7 +81,7 @@ namespace DalmeVel.Services
         /// <summary>
         /// 获取用户全名称的事件
         /// </summary>
-        public event EventHandler<ServiceEventArgs<UserInfoResponse.UserInfo>> GetUseInfoCompleted;
+        public event EventHandler<ServiceEventArgs<UserInfoResponse.UserInfo>> GetUserInfoCompleted;
 
         /// <summary>
         /// 修改密码的事件
@@ -114,7 +114,7 @@ namespace DalmeVel.Services
                             if (user == null&&res.success)
                             {
                                 Debut = true;
-                                User u = new User
+                                User newUser = new User
                                 {
                                     ID = string.Empty,
                                     LoginName = loginName,
@@ -126,11 +126,11 @@ namespace DalmeVel.Services
                                 };
                                 if (isRememberPassword)
                                 {
-                                    u.Password = Encrypt(AppData.PassWord);
-                                    u.IsRememberPassword = "0";
+                                    newUser.Password = Encrypt(AppData.PassWord);
+                                    newUser.IsRememberPassword = "0";
                                 }
 
-                                DALSQLiteFactory.Instance.CreateUserStorageInstance().Create(u);
+                                DALSQLiteFactory.Instance.CreateUserStorageInstance().Create(newUser);
                             }
 
                             if (user != null && res.success)
@@ -164,9 +164,9 @@ namespace DalmeVel.Services
 
                             else
                             {
-                                LogRecordService lrs = new LogRecordService();
-                                lrs.InsertLogRecordRequest(LogRecordTypeCode.LoginCode, "");
-                                lrs.InsertNetworkRecordRequest();
+                                LogRecordService logRecordService = new LogRecordService();
+                                logRecordService.InsertLogRecordRequest(LogRecordTypeCode.LoginCode, "");
+                                logRecordService.InsertNetworkRecordRequest();
                                 DALSQLiteFactory.Instance.CreateLogRecordStorageInstance().DeleteLogRecord();
                             }
 
@@ -209,15 +209,15 @@ namespace DalmeVel.Services
                             {
                                 var httpRequest=new HttpClientManager(); 
                                 httpRequest.HttpClientDelegate = this;
-                                httpRequest.TagId = GET_USER_RULE_TAG;
-                                var apiPath = new Uri(AppData.BaseUrl + API_GET_USER_RULE_TAG);
+                                httpRequest.TagId = GET_USER_ROLE_TAG;
+                                var apiPath = new Uri(AppData.BaseUrl + API_GET_USER_ROLE_TAG);
                                 httpRequest.CreateHttpClientForResponse(apiPath, 
                                     HttpClientOperation.DownloadStringAsync,
                                     null, null, null, true);
 
-                                LogRecordService lrs = new LogRecordService();
-                                lrs.InsertLogRecordRequest(LogRecordTypeCode.LoginCode, "");
-                                lrs.WebErrorOccurred += (sender2, e2) =>
+                                LogRecordService logRecordService = new LogRecordService();
+                                logRecordService.InsertLogRecordRequest(LogRecordTypeCode.LoginCode, "");
+                                logRecordService.WebErrorOccurred += (sender2, e2) =>
                                 {
                                     if (WebErrorOccurred != null)
                                     {
@@ -225,7 +225,7 @@ namespace DalmeVel.Services
                                     }
                                 };
 
-                                lrs.InsertNetworkRecordRequest();
+                                logRecordService.InsertNetworkRecordRequest();
                                 DALSQLiteFactory.Instance.CreateLogRecordStorageInstance().DeleteLogRecord();
                             }
                             
@@ -251,7 +251,7 @@ namespace DalmeVel.Services
 
                             if (res.success)
                             {
-                                GetUseInfoCompleted -= fiscalUserInfoHandler;
+                                GetUserInfoCompleted -= fiscalUserInfoHandler;
                                 fiscalUserInfoHandler = (sender, e) =>
                                 {
                                     if (e.Result != null)
@@ -267,14 +267,14 @@ namespace DalmeVel.Services
                                     }
                                     var httpRequest = new HttpClientManager();
                                     httpRequest.HttpClientDelegate = this;
-                                    httpRequest.TagId = GET_USER_RULE_TAG;
-                                    var apiPath = new Uri(AppData.BaseUrl + API_GET_USER_RULE_TAG);
+                                    httpRequest.TagId = GET_USER_ROLE_TAG;
+                                    var apiPath = new Uri(AppData.BaseUrl + API_GET_USER_ROLE_TAG);
                                     httpRequest.CreateHttpClientForResponse(apiPath,
                                         HttpClientOperation.DownloadStringAsync, null, null, null, true);
 
-                                    LogRecordService lrs = new LogRecordService();
-                                    lrs.InsertLogRecordRequest(LogRecordTypeCode.LoginCode, "");
-                                    lrs.WebErrorOccurred += (sender2, e2) =>
+                                    LogRecordService logRecordService = new LogRecordService();
+                                    logRecordService.InsertLogRecordRequest(LogRecordTypeCode.LoginCode, "");
+                                    logRecordService.WebErrorOccurred += (sender2, e2) =>
                                     {
                                         if (WebErrorOccurred != null)
                                         {
@@ -282,11 +282,11 @@ namespace DalmeVel.Services
                                         }
                                     };
 
-                                    lrs.InsertNetworkRecordRequest();
+                                    logRecordService.InsertNetworkRecordRequest();
                                     DALSQLiteFactory.Instance.CreateLogRecordStorageInstance().DeleteLogRecord();
 
                                 };
-                                GetUseInfoCompleted += fiscalUserInfoHandler;
+                                GetUserInfoCompleted += fiscalUserInfoHandler;
 
                                 
 
@@ -313,7 +313,7 @@ namespace DalmeVel.Services
                         }
                     }
                     break;
-                case GET_USER_RULE_TAG:
+                case GET_USER_ROLE_TAG:
                     {
                         UserRolesResponse res = JsonSerializer.Deserialize<UserRolesResponse>(receivedData);
                         if (res != null && res.data != null)
@@ -324,7 +324,7 @@ namespace DalmeVel.Services
                                 
                                 if (SystemInfoManager.systemInfo.ProductType == ProductType.Ent)
                                 {
-                                    if (role.name == USER_RULE_RESPONSE_NAME_4)
+                                    if (role.name == USER_ROLE_RESPONSE_NAME_4)
                                     {
                                         result = true;
                                         break;
@@ -333,10 +333,10 @@ namespace DalmeVel.Services
                                 }
                                 else
                                 {
-                                    if (role.name == USER_RULE_RESPONSE_NAME_1||
-                                        role.name == USER_RULE_RESPONSE_NAME_2||
-                                        role.name == USER_RULE_RESPONSE_NAME_3||
-                                        role.name == USER_RULE_RESPONSE_NAME_4)
+                                    if (role.name == USER_ROLE_RESPONSE_NAME_1||
+                                        role.name == USER_ROLE_RESPONSE_NAME_2||
+                                        role.name == USER_ROLE_RESPONSE_NAME_3||
+                                        role.name == USER_ROLE_RESPONSE_NAME_4)
                                     {
                                         result = true;
                                         break;
@@ -347,7 +347,7 @@ namespace DalmeVel.Services
                             {
                                 if (user==null)
                                 {
-                                    User u = new User
+                                    User newUser = new User
                                     {
                                         ID = string.Empty,
                                         LoginName = loginName,
@@ -362,16 +362,16 @@ namespace DalmeVel.Services
 
                                     if (isRememberPassword)
                                     {
-                                        u.Password = Encrypt(AppData.PassWord);
-                                        u.IsRememberPassword = "0";
+                                        newUser.Password = Encrypt(AppData.PassWord);
+                                        newUser.IsRememberPassword = "0";
                                     }
                                     else if (SystemInfoManager.systemInfo.ProductType == ProductType.Ent)
                                     {
-                                        u.Password = Encrypt(AppData.PassWord);
-                                        u.IsRememberPassword = "1";
+                                        newUser.Password = Encrypt(AppData.PassWord);
+                                        newUser.IsRememberPassword = "1";
                                     }
 
-                                    DALSQLiteFactory.Instance.CreateUserStorageInstance().Create(u);
+                                    DALSQLiteFactory.Instance.CreateUserStorageInstance().Create(newUser);
                                 }
                                 else
                                 {
@@ -413,12 +413,12 @@ namespace DalmeVel.Services
                         }
                         else
                         {
-                            Logger.WriteLog(LogLevel.Info, LOG_FORMAT_TAG + LOG_GET_USER_RULE_TAG + receivedData);
+                            Logger.WriteLog(LogLevel.Info, LOG_FORMAT_TAG + LOG_GET_USER_ROLE_TAG + receivedData);
                             FailureResponse(null, tagId);
                         }
                     }
                     break;
-                case GET_SYSTETIME_TAG:
+                case GET_SYSTEMTIME_TAG:
                     {
                         ServerDateResponse res = JsonSerializer.Deserialize<ServerDateResponse>(receivedData);
                         if (GetDateCompleted != null && res != null)
@@ -436,7 +436,7 @@ namespace DalmeVel.Services
                         }
                         else
                         {
-                            Logger.WriteLog(LogLevel.Info, LOG_FORMAT_TAG + LOG_GET_SYSTETIME_TAG + receivedData);
+                            Logger.WriteLog(LogLevel.Info, LOG_FORMAT_TAG + LOG_GET_SYSTEMTIME_TAG + receivedData);
                             FailureResponse(res, tagId);
                         }
                     }
@@ -459,9 +459,9 @@ namespace DalmeVel.Services
                 case GET_USER_INFO_TAG:
                     {
                         UserInfoResponse res = JsonSerializer.Deserialize<UserInfoResponse>(receivedData);
-                        if (GetUseInfoCompleted != null && res != null)
+                        if (GetUserInfoCompleted != null && res != null)
                         {
-                            GetUseInfoCompleted(this, new ServiceEventArgs<UserInfoResponse.UserInfo>(res.data));
+                            GetUserInfoCompleted(this, new ServiceEventArgs<UserInfoResponse.UserInfo>(res.data));
                         }
                         else
                         {
@@ -519,7 +519,6 @@ namespace DalmeVel.Services
 
         private string ConvertDate(string date)
         {
-            string retDate = string.Empty;
             string year = date.Substring(0, 4);
             string month = date.Substring(4, 2);
             //查询采集当月为上年12月
@@ -540,8 +539,7 @@ namespace DalmeVel.Services
             }
 
 
-            retDate = year + month;
-            return retDate;
+            return year + month;
         }
 
 
@@ -650,9 +648,9 @@ namespace DalmeVel.Services
         {
             HttpClientManager httpRequest = new HttpClientManager();
             httpRequest.HttpClientDelegate = this;
-            httpRequest.TagId = GET_SYSTETIME_TAG;
+            httpRequest.TagId = GET_SYSTEMTIME_TAG;
 
-            var apiPath = new Uri(AppData.BaseUrl + API_GET_SYSTETIME_TAG);
+            var apiPath = new Uri(AppData.BaseUrl + API_GET_SYSTEMTIME_TAG);
 
             httpRequest.CreateHttpClientForResponse(
                apiPath,
@@ -731,11 +729,11 @@ namespace DalmeVel.Services
 
             byte[] encryptKey = (new Rfc2898DeriveBytes(PasswordHash, Encoding.ASCII.GetBytes("[LOGIN_SALT]"))).GetBytes(32);
 
-            RijndaelManaged tdes = new RijndaelManaged();
-            tdes.Mode = CipherMode.CBC;
-            tdes.Padding = PaddingMode.Zeros;
+            RijndaelManaged rijndael = new RijndaelManaged();
+            rijndael.Mode = CipherMode.CBC;
+            rijndael.Padding = PaddingMode.Zeros;
 
-            ICryptoTransform crypt = tdes.CreateEncryptor(encryptKey, Encoding.ASCII.GetBytes(VIKey));
+            ICryptoTransform crypt = rijndael.CreateEncryptor(encryptKey, Encoding.ASCII.GetBytes(VIKey));
             byte[] cipherText;
             using (MemoryStream cms = new MemoryStream())
             {
@@ -762,25 +760,25 @@ namespace DalmeVel.Services
 
             byte[] encryptKey = (new Rfc2898DeriveBytes(PasswordHash, Encoding.ASCII.GetBytes("[LOGIN_SALT]"))).GetBytes(32);
 
-            RijndaelManaged tdes = new RijndaelManaged();
-            tdes.Mode = CipherMode.CBC;
-            tdes.Padding = PaddingMode.None;
+            RijndaelManaged rijndael = new RijndaelManaged();
+            rijndael.Mode = CipherMode.CBC;
+            rijndael.Padding = PaddingMode.None;
 
-            ICryptoTransform ct = tdes.CreateDecryptor(encryptKey, Encoding.ASCII.GetBytes(VIKey));
+            ICryptoTransform ct = rijndael.CreateDecryptor(encryptKey, Encoding.ASCII.GetBytes(VIKey));
 
             MemoryStream ms = new MemoryStream(encryptData);
 
             CryptoStream csDecrypt = new CryptoStream(ms, ct, CryptoStreamMode.Read);
 
-            byte[] txtConnect = new byte[encryptData.Length];
-            int i = csDecrypt.Read(txtConnect, 0, txtConnect.Length);
+            byte[] plainBytes = new byte[encryptData.Length];
+            int length = csDecrypt.Read(plainBytes, 0, plainBytes.Length);
             ms.Close();
             csDecrypt.Close();
 
-            return Encoding.UTF8.GetString(txtConnect, 0, i).TrimEnd("\0".ToCharArray());
+            return Encoding.UTF8.GetString(plainBytes, 0, length).TrimEnd("\0".ToCharArray());
         }
 
-        public User GetCurrentUserByID()
+        public User GetCurrentUser()
         {
             return DALSQLiteFactory.Instance.CreateUserStorageInstance().GetUserByLoginName(AppData.UserName);
         }
