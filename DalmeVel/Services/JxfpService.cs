@@ -17,40 +17,40 @@ namespace DalmeVel.Services
         #region Constants
 
         /// <summary>
-        /// Constatnt for log.
+        /// Constant for log.
         /// </summary>
         private const string LOG_FORMAT_TAG = "DalmeVel.Services,JxfpService,";
 
         /// <summary>
-        /// Constatnt for log.
+        /// Constant for log.
         /// </summary>
         private const string LOG_IMPORT_JXFP_ASYNC_TAG = " ImportAsync + " + API_IMPORT_JXFP_ASYNC_TAG + " ";
 
         /// <summary>
-        /// Constatnt for log.
+        /// Constant for log.
         /// </summary>
         private const string LOG_SEARCH_JXFP_ASYNC_TAG = " SearchAsync + " + API_SEARCH_JXFP_ASYNC_TAG + " ";
 
         /// <summary>
-        /// Constatnt for log.
+        /// Constant for log.
         /// </summary>
-        private const string LOG_QYERY_JXFP_ASYNC_TAG = " QueryAsync + " + API_QYERY_JXFP_ASYNC_TAG + " ";
+        private const string LOG_QUERY_JXFP_ASYNC_TAG = " QueryAsync + " + API_QUERY_JXFP_ASYNC_TAG + " ";
 
         /// <summary>
-        /// Constatnt for tag id.
+        /// Constant for tag id.
         /// </summary>
         private const string IMPORT_JXFP_ASYNC_TAG = "ImportAsync";
 
 
         /// <summary>
-        /// Constatnt for tag id.
+        /// Constant for tag id.
         /// </summary>
         private const string SEARCH_JXFP_ASYNC_TAG = "SearchAsync";
 
         /// <summary>
-        /// Constatnt for tag id.
+        /// Constant for tag id.
         /// </summary>
-        private const string QYERY_JXFP_ASYNC_TAG = "QueryAsync";
+        private const string QUERY_JXFP_ASYNC_TAG = "QueryAsync";
 
         /// <summary>
         /// Constant for info.
@@ -58,32 +58,32 @@ namespace DalmeVel.Services
         private const string WEB_ERROR_INFO_TAG = "服务器繁忙，请稍候重试";
 
         /// <summary>
-        /// Constatnt for API.
+        /// Constant for API.
         /// </summary>
         private const string API_IMPORT_JXFP_ASYNC_TAG = "sap/fpxx/cgfp/importbykhid";
 
         /// <summary>
-        /// Constatnt for API.
+        /// Constant for API.
         /// </summary>
         private const string API_SEARCH_JXFP_ASYNC_TAG = "sap/fpxx/cgfp/querybykhid";
 
         /// <summary>
-        /// Constatnt for API.
+        /// Constant for API.
         /// </summary>
-        private const string API_QYERY_JXFP_ASYNC_TAG = "sap/fpxx/cgfp/querybykhid";
+        private const string API_QUERY_JXFP_ASYNC_TAG = "sap/fpxx/cgfp/querybykhid";
 
         /// <summary>
-        /// Constatnt for mxListName.
+        /// Constant for mxListName.
         /// </summary>
         private const string MXLIST_NAME_TAG_1 = "一般货物及劳务";
 
         /// <summary>
-        /// Constatnt for mxListName.
+        /// Constant for mxListName.
         /// </summary>
         private const string MXLIST_NAME_TAG_2 = "应税服务";
 
         /// <summary>
-        /// Constatnt for mxListName.
+        /// Constant for mxListName.
         /// </summary>
         private const string MXLIST_NAME_TAG_3 = "混合经营";
         /// <summary>
@@ -199,25 +199,25 @@ namespace DalmeVel.Services
 
                 case SEARCH_JXFP_ASYNC_TAG:
                     Logger.WriteLog(LogLevel.Debug, LOG_FORMAT_TAG + LOG_SEARCH_JXFP_ASYNC_TAG + receivedData);
-                    JxfpResponse jxfpResponse2 = JsonSerializer.Deserialize<JxfpResponse>(receivedData);
+                    JxfpResponse searchResponse = JsonSerializer.Deserialize<JxfpResponse>(receivedData);
 
                     // A successful response with a null data list falls through to the null-result
                     // branch below.
-                    if (jxfpResponse2 != null && jxfpResponse2.success && jxfpResponse2.data != null && jxfpResponse2.data.Count >= 0)
+                    if (searchResponse != null && searchResponse.success && searchResponse.data != null && searchResponse.data.Count >= 0)
                     {
                         if (this.SearchCompleted != null)
                         {
                             ///解决平台返回数据无默认属性值bug
-                            for (int i = 0; i < jxfpResponse2.data.Count; i++)
+                            for (int i = 0; i < searchResponse.data.Count; i++)
                             {
                                 // Rows are renumbered from 1 in server order. dkQj mirrors rzQj,
                                 // and ssQj is stamped with the current tax period, because the
                                 // platform leaves these fields unset.
-                                jxfpResponse2.data[i].ztZtxxId = (i + 1).ToString();
-                                jxfpResponse2.data[i].dkQj = jxfpResponse2.data[i].rzQj;
-                                jxfpResponse2.data[i].ssQj = AppData.TaxDate;
+                                searchResponse.data[i].ztZtxxId = (i + 1).ToString();
+                                searchResponse.data[i].dkQj = searchResponse.data[i].rzQj;
+                                searchResponse.data[i].ssQj = AppData.TaxDate;
                             }
-                            this.SearchCompleted(this, new ServiceEventArgs<List<Jxfp>>(jxfpResponse2.data));
+                            this.SearchCompleted(this, new ServiceEventArgs<List<Jxfp>>(searchResponse.data));
                         }
                     }
                     else
@@ -230,44 +230,44 @@ namespace DalmeVel.Services
                     }
                     break;
 
-                case QYERY_JXFP_ASYNC_TAG:
-                    Logger.WriteLog(LogLevel.Debug, LOG_FORMAT_TAG + LOG_QYERY_JXFP_ASYNC_TAG + receivedData);
+                case QUERY_JXFP_ASYNC_TAG:
+                    Logger.WriteLog(LogLevel.Debug, LOG_FORMAT_TAG + LOG_QUERY_JXFP_ASYNC_TAG + receivedData);
 
-                    JxfpResponse jxfpResponse3 = JsonSerializer.Deserialize<JxfpResponse>(receivedData);
+                    JxfpResponse queryResponse = JsonSerializer.Deserialize<JxfpResponse>(receivedData);
 
                     // Unlike search, an empty data list counts as no result here, and
                     // QueryCompleted is not raised for it. WebRequestCompleted below still fires.
-                    if (jxfpResponse3 != null && jxfpResponse3.success && jxfpResponse3.data != null &&
-                        jxfpResponse3.data.Count > 0)
+                    if (queryResponse != null && queryResponse.success && queryResponse.data != null &&
+                        queryResponse.data.Count > 0)
                     {
                     
                         if (this.QueryCompleted != null)
                         {
-                            for (int i = 0; i < jxfpResponse3.data.Count; i++)
+                            for (int i = 0; i < queryResponse.data.Count; i++)
                             {
-                                jxfpResponse3.data[i].ztZtxxId = (i + 1).ToString();
-                                jxfpResponse3.data[i].dkQj = jxfpResponse3.data[i].rzQj;
-                                jxfpResponse3.data[i].ssQj = AppData.TaxDate;
+                                queryResponse.data[i].ztZtxxId = (i + 1).ToString();
+                                queryResponse.data[i].dkQj = queryResponse.data[i].rzQj;
+                                queryResponse.data[i].ssQj = AppData.TaxDate;
 
                                 // The certification status is derived only from rzQj. The value
                                 // "0" means uncertified, and any other value, including null,
                                 // means certified.
-                                if (jxfpResponse3.data[i].rzQj == "0")
+                                if (queryResponse.data[i].rzQj == "0")
                                 {
-                                    jxfpResponse3.data[i].rzZt = "未认证";
+                                    queryResponse.data[i].rzZt = "未认证";
                                 }
                                 else
                                 {
-                                    jxfpResponse3.data[i].rzZt = "已认证";
+                                    queryResponse.data[i].rzZt = "已认证";
                                 }
                                 //金额为空，默认是0.00
-                                if (string.IsNullOrEmpty(jxfpResponse3.data[i].jeHj))
-                                    jxfpResponse3.data[i].jeHj = "0.00";
+                                if (string.IsNullOrEmpty(queryResponse.data[i].jeHj))
+                                    queryResponse.data[i].jeHj = "0.00";
                                 // Blank amounts were already defaulted to "0.00", so this check
                                 // always passes. Parsing is still guarded because the server may
                                 // send non-numeric text. In that case the raw text is kept and the
                                 // error is logged.
-                                if (!string.IsNullOrEmpty(jxfpResponse3.data[i].jeHj))
+                                if (!string.IsNullOrEmpty(queryResponse.data[i].jeHj))
                                 {
                                     try
                                     {
@@ -275,8 +275,8 @@ namespace DalmeVel.Services
                                         // becomes "1,234.50" under a culture with a comma group
                                         // separator, and later Convert.ToDecimal calls must parse
                                         // the same culture.
-                                        jxfpResponse3.data[i].jeHj =
-                                            double.Parse(jxfpResponse3.data[i].jeHj).ToString("N2");
+                                        queryResponse.data[i].jeHj =
+                                            double.Parse(queryResponse.data[i].jeHj).ToString("N2");
                                     }
                                     catch (Exception exp)
                                     {
@@ -284,13 +284,13 @@ namespace DalmeVel.Services
                                     }
                                 }
                                 //金额为空，默认是0.00
-                                if (string.IsNullOrEmpty(jxfpResponse3.data[i].seHj))
-                                    jxfpResponse3.data[i].seHj = "0.00";
-                                if (!string.IsNullOrEmpty(jxfpResponse3.data[i].seHj))
+                                if (string.IsNullOrEmpty(queryResponse.data[i].seHj))
+                                    queryResponse.data[i].seHj = "0.00";
+                                if (!string.IsNullOrEmpty(queryResponse.data[i].seHj))
                                 {
                                     try
                                     {
-                                        jxfpResponse3.data[i].seHj = double.Parse(jxfpResponse3.data[i].seHj).ToString("N2");
+                                        queryResponse.data[i].seHj = double.Parse(queryResponse.data[i].seHj).ToString("N2");
                                     }
                                     catch (Exception exp)
                                     {
@@ -298,25 +298,25 @@ namespace DalmeVel.Services
                                     }
                                 }
 
-                                if (!string.IsNullOrEmpty(jxfpResponse3.data[i].fpDate))
+                                if (!string.IsNullOrEmpty(queryResponse.data[i].fpDate))
                                 {
                                     // The date is reduced to the date part, for example
                                     // "2019-03-05 00:00:00" becomes "2019-03-05". An unparsable
                                     // date throws out of this handler, because it is not caught.
-                                    jxfpResponse3.data[i].fpDate =
-                                        Convert.ToDateTime(jxfpResponse3.data[i].fpDate).ToString("yyyy-MM-dd");
+                                    queryResponse.data[i].fpDate =
+                                        Convert.ToDateTime(queryResponse.data[i].fpDate).ToString("yyyy-MM-dd");
                                 }
                             }
                             // The static list keeps the last query result for use elsewhere. It is
                             // replaced only when a query returns at least one row, and it is set
                             // before QueryCompleted is raised.
-                            list = jxfpResponse3.data;
-                            this.QueryCompleted(this, new ServiceEventArgs<List<Jxfp>>(jxfpResponse3.data));
+                            list = queryResponse.data;
+                            this.QueryCompleted(this, new ServiceEventArgs<List<Jxfp>>(queryResponse.data));
                         }
                     }
                     if (this.WebRequestCompleted != null)
                     {
-                        this.WebRequestCompleted(this, new ServiceEventArgs<JxfpResponse>(jxfpResponse3));
+                        this.WebRequestCompleted(this, new ServiceEventArgs<JxfpResponse>(queryResponse));
                     }
                     break;
 
@@ -554,18 +554,18 @@ namespace DalmeVel.Services
         {
             HttpClientManager httpClientManager = new HttpClientManager();
             httpClientManager.HttpClientDelegate = this;
-            httpClientManager.TagId = QYERY_JXFP_ASYNC_TAG;
+            httpClientManager.TagId = QUERY_JXFP_ASYNC_TAG;
             // The period sent is always AppData.TaxDate, so results cover only the current tax
             // period.
             string postJsonData = "khId=" + customerId+ "&ssQj=" + AppData.TaxDate;
             NameValueCollection postData = new NameValueCollection();
             postData.Add("khId", customerId);
             postData.Add("ssQj", AppData.TaxDate);
-            Uri uri = new Uri(AppData.BaseUrl + API_QYERY_JXFP_ASYNC_TAG);
+            Uri uri = new Uri(AppData.BaseUrl + API_QUERY_JXFP_ASYNC_TAG);
 
             httpClientManager.CreateHttpClientForResponse(uri, HttpClientOperation.UploadValueAsync, postJsonData, postData, null, true);
             Logger.WriteLog(LogLevel.Debug,
-                LOG_FORMAT_TAG + LOG_QYERY_JXFP_ASYNC_TAG + " ↑ " + postJsonData);
+                LOG_FORMAT_TAG + LOG_QUERY_JXFP_ASYNC_TAG + " ↑ " + postJsonData);
         }
         #endregion
 
