@@ -108,10 +108,10 @@ namespace DalmeVel.Services
                     //请求结果日志记录
                     Logger.WriteLog(LogLevel.Debug, LOG_FORMAT_TAG + LOG_GET_SBDATA_ASYNC_TAG + receivedData);
 
-                    var resp = JsonSerializer.Deserialize<ResponseBase>(receivedData);
+                    var sbDataResponse = JsonSerializer.Deserialize<ResponseBase>(receivedData);
                     // With no subscriber attached, even a successful reply goes down the failure
                     // path and raises WebErrorOccurred.
-                    if (DownloadSbDataCompleted != null && resp != null && resp.success)
+                    if (DownloadSbDataCompleted != null && sbDataResponse != null && sbDataResponse.success)
                     {
                         // Subscribers get the raw JSON text rather than the parsed object, so they
                         // must parse it themselves.
@@ -121,7 +121,7 @@ namespace DalmeVel.Services
                     {
                         // A null result, from an empty body or unparseable JSON, is passed on as
                         // null, and FailureResponse then reports the generic busy message.
-                        this.FailureResponse(resp, tagId);
+                        this.FailureResponse(sbDataResponse, tagId);
                     }
 
                     break;
@@ -130,14 +130,14 @@ namespace DalmeVel.Services
                     //请求结果日志记录
                     Logger.WriteLog(LogLevel.Debug, LOG_FORMAT_TAG + LOG_GET_SBLIST_ASYNC_TAG + receivedData);
 
-                    var resp1 = JsonSerializer.Deserialize<BbCodeResponse>(receivedData);
-                    if (DownloadSbListCompleted != null && resp1 != null && resp1.success)
+                    var sbListResponse = JsonSerializer.Deserialize<BbCodeResponse>(receivedData);
+                    if (DownloadSbListCompleted != null && sbListResponse != null && sbListResponse.success)
                     {
-                        DownloadSbListCompleted(this, new ServiceEventArgs<BbCodeResponse>(resp1));
+                        DownloadSbListCompleted(this, new ServiceEventArgs<BbCodeResponse>(sbListResponse));
                     }
                     else
                     {
-                        this.FailureResponse(resp1, tagId);
+                        this.FailureResponse(sbListResponse, tagId);
                     }
 
                     break;
@@ -146,14 +146,14 @@ namespace DalmeVel.Services
                     //请求结果日志记录
                     Logger.WriteLog(LogLevel.Debug, LOG_FORMAT_TAG + LOG_IMPORT_SBJG_ASYNC_TAG + receivedData);
 
-                    var resp2 = JsonSerializer.Deserialize<ResponseBase>(receivedData);
-                    if (UploadSbjgCompleted != null && resp2 != null && resp2.success)
+                    var sbjgResponse = JsonSerializer.Deserialize<ResponseBase>(receivedData);
+                    if (UploadSbjgCompleted != null && sbjgResponse != null && sbjgResponse.success)
                     {
-                        UploadSbjgCompleted(this, new ServiceEventArgs<ResponseBase>(resp2));
+                        UploadSbjgCompleted(this, new ServiceEventArgs<ResponseBase>(sbjgResponse));
                     }
                     else
                     {
-                        this.FailureResponse(resp2, tagId);
+                        this.FailureResponse(sbjgResponse, tagId);
                     }
 
                     break;

@@ -54,8 +54,8 @@ namespace DalmeVel.Services
                                     // places before scaling, e.g. 13/100 gives "0.13" and then
                                     // "13%". A zero amount gives infinity or NaN, which does not
                                     // parse back and falls to "0%".
-                                    string result1 = (Convert.ToDouble(xxfp.seHj) / Convert.ToDouble(xxfp.jeHj)).ToString("N2");
-                                    xxfp.sl = (double.Parse(result1) * 100).ToString() + "%";
+                                    string rate = (Convert.ToDouble(xxfp.seHj) / Convert.ToDouble(xxfp.jeHj)).ToString("N2");
+                                    xxfp.sl = (double.Parse(rate) * 100).ToString() + "%";
                                 }
                                 catch(Exception e)
                                 {
@@ -142,8 +142,8 @@ namespace DalmeVel.Services
                                         {
                                             // The line rate arrives as a fraction; four places
                                             // keep rates like 0.0150, which becomes "1.5%".
-                                            string result = Convert.ToDouble(xxfp.mxList[i].sl).ToString("0.0000");
-                                            xxfp.mxList[i].sl = (double.Parse(result) * 100).ToString() + "%";
+                                            string rate = Convert.ToDouble(xxfp.mxList[i].sl).ToString("0.0000");
+                                            xxfp.mxList[i].sl = (double.Parse(rate) * 100).ToString() + "%";
                                         }
                                         catch(Exception e)
                                         {
