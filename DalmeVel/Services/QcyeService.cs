@@ -147,7 +147,7 @@ namespace DalmeVel.Services
                 case GET_CSYE_SBLB_YE_ASYNC_TAG:
                     Logger.WriteLog(LogLevel.INFO, LOG_FORMAT_TAG + LOG_GET_CSYE_SBLB_YE_ASYNC_TAG + receivedData);
                     SwlbResponse resSbcsye = JsonSerializer.Deserialize<SwlbResponse>(receivedData);
-                    if (resSbcsye != null && resSbcsye.success && resSbcsye.data != null && resSbcsye.data!=null && resSbcsye.data.Count >= 0 && GetSbcsyeswLbCompleted != null)
+                    if (resSbcsye != null && resSbcsye.success && resSbcsye.data != null && resSbcsye.data.Count >= 0 && GetSbcsyeswLbCompleted != null)
                     {
                         swlb = resSbcsye.data;
                         GetSbcsyeswLbCompleted(this, new ServiceEventArgs<List<Swlb>>(resSbcsye.data));
@@ -162,7 +162,7 @@ namespace DalmeVel.Services
                     SwlbyeResponse resSbcsyeye = JsonSerializer.Deserialize<SwlbyeResponse>(receivedData);
                     // Count > 0 here, so an empty list is routed to FailureResponse and reported
                     // as an error.
-                    if (resSbcsyeye != null && resSbcsyeye.success && resSbcsyeye.data != null && resSbcsyeye.data != null && resSbcsyeye.data.Count > 0 && GetSbcsyeswLbYeCompleted != null)
+                    if (resSbcsyeye != null && resSbcsyeye.success && resSbcsyeye.data != null && resSbcsyeye.data.Count > 0 && GetSbcsyeswLbYeCompleted != null)
                     {
                         for (int i = 0;i<resSbcsyeye.data.Count;i++)
                         {
