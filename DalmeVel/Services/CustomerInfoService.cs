@@ -91,21 +91,21 @@ namespace DalmeVel.Services
                             // only the server name.
                             foreach (Customer customer in res.data.list)
                             {
-                                var c = DALSQLiteFactory.Instance.CreateCustomerStorageInstance().GetCustomerByID(customer.id);
-                                if (c == null)
+                                var storedCustomer = DALSQLiteFactory.Instance.CreateCustomerStorageInstance().GetCustomerByID(customer.id);
+                                if (storedCustomer == null)
                                 {
                                     Create(customer);
                                 }
                                 else
                                 {
-                                    customer.IsApplyByNetwork = c.IsApplyByNetwork;
-                                    customer.KhxxState = c.KhxxState;
-                                    customer.QcyeState = c.QcyeState;
-                                    customer.JxfpState = c.JxfpState;
-                                    customer.XxfpState = c.XxfpState;
-                                    customer.SbState = c.SbState;
-                                    c.name = customer.name;
-                                    Update(c);
+                                    customer.IsApplyByNetwork = storedCustomer.IsApplyByNetwork;
+                                    customer.KhxxState = storedCustomer.KhxxState;
+                                    customer.QcyeState = storedCustomer.QcyeState;
+                                    customer.JxfpState = storedCustomer.JxfpState;
+                                    customer.XxfpState = storedCustomer.XxfpState;
+                                    customer.SbState = storedCustomer.SbState;
+                                    storedCustomer.name = customer.name;
+                                    Update(storedCustomer);
                                 }
                                 // ExistInLocal is true only when the customer's gsswdjNo is among
                                 // the taxpayer ids reported by the plugin manager. With no
@@ -335,7 +335,7 @@ namespace DalmeVel.Services
         }
         private CustomerBaseInfoRequest GetCustomerBaseInfoRequest(CustomerDetail detail)
         {
-            var request = new CustomerBaseInfoRequest()
+            return new CustomerBaseInfoRequest()
             {
                 id = detail.id.GetDefaultString(string.Empty),
                 faxNo = detail.faxNo.GetDefaultString(string.Empty),
@@ -358,7 +358,6 @@ namespace DalmeVel.Services
                 gszgswj = detail.zgswjg.GetDefaultString(string.Empty),
                 gsSgy = detail.zdsyzdm.GetDefaultString(string.Empty)
             };
-            return request;
         }
 
         /// <summary>
@@ -403,11 +402,11 @@ namespace DalmeVel.Services
             if (detail.xfs == "Y")
             {
                 //消费税
-                var cigTaxModel = new ZsxmList();
-                cigTaxModel.bsfs = detail.sbzqCode;
-                cigTaxModel.zsxm = "03";
-                cigTaxModel.zspm = string.Empty;
-                request.zsxmList.Add(cigTaxModel);
+                var consumptionTaxModel = new ZsxmList();
+                consumptionTaxModel.bsfs = detail.sbzqCode;
+                consumptionTaxModel.zsxm = "03";
+                consumptionTaxModel.zspm = string.Empty;
+                request.zsxmList.Add(consumptionTaxModel);
             }
             return request;
         }
