@@ -231,7 +231,7 @@ namespace DalmeVel.Services
         ///  使用HttpClient上传日志记录
         /// </summary>
         /// <param name="record">提交日志记录对象</param>
-        public void UploadLogRecordToServerUseHttpCilent(LogRecordInfoRequest record)
+        public void UploadLogRecordToServerUseHttpClient(LogRecordInfoRequest record)
         {
             try
             {
@@ -271,12 +271,12 @@ namespace DalmeVel.Services
             httpClientManager.HttpClientDelegate = this;
             httpClientManager.TagId = SEARCH_AREA_IP;
 
-            NameValueCollection headerItems = new NameValueCollection();
+            NameValueCollection paramItems = new NameValueCollection();
             Uri uri = new Uri(API_SEARCH_AREA_IP);
            
             // Sent as a form post with an empty body; the lookup takes the caller's IP from the
             // connection itself.
-            httpClientManager.CreateHttpClientForResponse(uri, HttpClientOperation.UploadValueAsync, null, headerItems, null, true);
+            httpClientManager.CreateHttpClientForResponse(uri, HttpClientOperation.UploadValueAsync, null, paramItems, null, true);
             Logger.WriteLog(LogLevel.ERROR, LOG_FORMAT_TAG + LOG_SEARCH_AREA_IP);
         }
 
@@ -289,10 +289,10 @@ namespace DalmeVel.Services
             httpClientManager.HttpClientDelegate = this;
             httpClientManager.TagId = SOHU_CITYDATA_IP;
 
-            NameValueCollection headerItems = new NameValueCollection();
+            NameValueCollection paramItems = new NameValueCollection();
             Uri uri = new Uri(API_SOHU_CITYDATA_IP);
 
-            httpClientManager.CreateHttpClientForResponse(uri, HttpClientOperation.UploadValueAsync, null, headerItems, null, true);
+            httpClientManager.CreateHttpClientForResponse(uri, HttpClientOperation.UploadValueAsync, null, paramItems, null, true);
             Logger.WriteLog(LogLevel.ERROR, LOG_FORMAT_TAG + LOG_SOHU_CITYDATA_IP);
         }
 
@@ -348,7 +348,7 @@ namespace DalmeVel.Services
             System.Threading.Tasks.Task.Factory.StartNew(() =>
             {
                 LogRecordInfoRequest request = GetLogRecordRequest(logType, content);
-                UploadLogRecordToServerUseHttpCilent(request);
+                UploadLogRecordToServerUseHttpClient(request);
             });
         }
 
