@@ -49,7 +49,7 @@ namespace DalmeVel.Services
                             // string values are kept as they are.
                             string result = JsonSerializer.NullToEmpty(e.Result);
 
-                            IpInfo ipInfo = (IpInfo)XmlSerializer.Deserialize<IpInfo>(result);
+                            IpInfo ipInfo = XmlSerializer.Deserialize<IpInfo>(result);
 
                             // A reply that cannot be read as IpInfo is reported to the backend log
                             // only; subscribers are not told about this failure.
@@ -103,7 +103,7 @@ namespace DalmeVel.Services
                                 switch (type)
                                 {
                                     case ReturnType.MODEL:
-                                        TbIpInfo tbIpInfo = (TbIpInfo)JsonSerializer.Deserialize<TbIpInfo>(result);
+                                        TbIpInfo tbIpInfo = JsonSerializer.Deserialize<TbIpInfo>(result);
 
                                         if (tbIpInfo == null)
                                         {

@@ -17,7 +17,7 @@ namespace DalmeVel.Services
         private static readonly string SERVICE_EXCEPTION_CODE = "03020000";
 
         private static readonly string INNER_ERROR_CODE = "03030000";
-        private static readonly string Invoive_Extraction_Error_Code = "03030001";
+        private static readonly string INVOICE_EXTRACTION_ERROR_CODE = "03030001";
 
         private int type;
         /// <summary>
@@ -59,7 +59,7 @@ namespace DalmeVel.Services
                 case 5:
                     return IMPORT_SOFTWARE_CODE;
                 case 6:
-                    return Invoive_Extraction_Error_Code;
+                    return INVOICE_EXTRACTION_ERROR_CODE;
                 default:
                     return string.Empty;
             }
