@@ -366,25 +366,25 @@ namespace DalmeVel.Services
                     var dictionary = JsonSerializer.ToDictionary(receivedData);
                     if (dictionary != null && GetYwczInfoCompleted != null)
                     {
-                        foreach (KeyValuePair<string, object> pair1 in dictionary)
+                        foreach (KeyValuePair<string, object> topEntry in dictionary)
                         {
-                            if (pair1.Key.Contains("data"))
+                            if (topEntry.Key.Contains("data"))
                             {
                                 //第二层
-                                var dictionary2 = (Dictionary<string, object>)pair1.Value;
-                                foreach (KeyValuePair<string, object> pair2 in dictionary2)
+                                var dataDictionary = (Dictionary<string, object>)topEntry.Value;
+                                foreach (KeyValuePair<string, object> dataEntry in dataDictionary)
                                 {
                                     // Only sub-results for the company-info url are read.
                                     // GetYwczInfo sets that url on every sub-request, so the keys
                                     // must contain it.
-                                    if (pair2.Key.Contains(API_SEARCH_GLCUST_ASYNC_TAG))
+                                    if (dataEntry.Key.Contains(API_SEARCH_GLCUST_ASYNC_TAG))
                                     {
                                         //获取公司列表
-                                        var dictionary3 = (Dictionary<string, object>)pair2.Value;
+                                        var subResult = (Dictionary<string, object>)dataEntry.Value;
                                         // Serialized again and parsed as a normal company-info
                                         // response, so the same Ztinfo conversion applies as for a
                                         // single lookup.
-                                        var getZtInfoResp = JsonSerializer.Deserialize<ZtInfoResponse>(JsonSerializer.SerializeDic(dictionary3));
+                                        var getZtInfoResp = JsonSerializer.Deserialize<ZtInfoResponse>(JsonSerializer.SerializeDic(subResult));
                                         if (getZtInfoResp != null && getZtInfoResp.success == true && getZtInfoResp.data != null)
                                         {
                                             var ztInfo = Ztinfo(getZtInfoResp);
