@@ -65,7 +65,7 @@ namespace DalmeVel.Services
         /// Orders rows by hc read as an integer; a non-numeric hc makes Convert throw while
         /// sorting. Subtraction can overflow only for values near the int limits.
         /// </summary>
-        private static Comparison<Swlbye> swlbye_Comparison = delegate(Swlbye x, Swlbye y)
+        private static Comparison<Swlbye> swlbyeComparison = delegate(Swlbye x, Swlbye y)
         {
             return Convert.ToInt32(x.hc) - Convert.ToInt32(y.hc);
         };
@@ -192,7 +192,7 @@ namespace DalmeVel.Services
                         List<Swlbye> swlbyeList = resSbcsyeye.data;
                         // Sorted in place, so the list passed to listeners is the same
                         // deserialised list.
-                        swlbyeList.Sort(swlbye_Comparison);
+                        swlbyeList.Sort(swlbyeComparison);
                         GetSbcsyeswLbYeCompleted(this, new ServiceEventArgs<List<Swlbye>>(swlbyeList));
                     }
                     else
