@@ -5,7 +5,7 @@ using System.Windows.Controls;
 using DalmeVel.Models;
 using DalmeVel.Services;
 using DalmeVel.Ui;
-using SelbeVan.Busines;
+using SelbeVan.Business;
 using SelbeVan.Ui;
 
 namespace SelbeVan

@@ -6,7 +6,7 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Controls.Primitives;
 using SelbeVan.Models;
-using SelbeVan.Busines;
+using SelbeVan.Business;
 using System.Text.RegularExpressions;
 using System.Windows.Input;
 using SelbeVan.Utils;

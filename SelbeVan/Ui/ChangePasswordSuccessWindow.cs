@@ -1,5 +1,5 @@
 using Common;
-using SelbeVan.Busines;
+using SelbeVan.Business;
 using SelbeVan.Models;
 using SelbeVan.Utils;
 using DalmeVel.Services;

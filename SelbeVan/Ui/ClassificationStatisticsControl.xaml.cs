@@ -1,4 +1,4 @@
-using SelbeVan.Busines;
+using SelbeVan.Business;
 using SelbeVan.Models;
 using SelbeVan.Utils;
 using DalmeVel.Services;

@@ -6,7 +6,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Media;
-using SelbeVan.Busines;
+using SelbeVan.Business;
 using SelbeVan.Models;
 using SelbeVan.Utils;
 using System.Windows.Input;

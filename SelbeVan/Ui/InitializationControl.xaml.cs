@@ -4,7 +4,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 
 
-using SelbeVan.Busines;
+using SelbeVan.Business;
 using SelbeVan.Commons;
 using SelbeVan.Utils;
 using DalmeVel.Models;

@@ -1,4 +1,4 @@
-using SelbeVan.Busines;
+using SelbeVan.Business;
 using SelbeVan.Utils;
 using DalmeVel.Services;
 using DalmeVel.UI.Views;

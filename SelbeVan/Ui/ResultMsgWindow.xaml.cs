@@ -2,7 +2,7 @@ using System;
 using System.Windows;
 
 using System.Windows.Forms;
-using SelbeVan.Busines;
+using SelbeVan.Business;
 using SelbeVan.Utils;
 
 namespace SelbeVan.Ui

@@ -5,7 +5,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media.Imaging;
-using SelbeVan.Busines;
+using SelbeVan.Business;
 using SelbeVan.Models;
 using SelbeVan.Utils;
 using DalmeVel.Services;

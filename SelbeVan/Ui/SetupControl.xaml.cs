@@ -3,7 +3,7 @@ using System.Diagnostics;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using SelbeVan.Busines;
+using SelbeVan.Business;
 using SelbeVan.Utils;
 
 namespace SelbeVan.Ui

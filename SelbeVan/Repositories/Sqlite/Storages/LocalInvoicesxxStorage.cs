@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 
-using SelbeVan.Busines;
+using SelbeVan.Business;
 using SelbeVan.Models;
 using System.Data.SQLite;
 using DalmeVel.Utilities;

@@ -1,13 +1,13 @@
 using SelbeVan.Models;
 using SelbeVan.Repositories;
 using SelbeVan.Ui;
-using SelbeVan.Busines;
+using SelbeVan.Business;
 using DalmeVel.Models;
 using DalmeVel.Services;
 using System;
 using System.Collections.Generic;
 
-namespace SelbeVan.Busines
+namespace SelbeVan.Business
 {
     /// <summary>
     /// Thin layer over the local invoice store: every call gets a new storage instance from

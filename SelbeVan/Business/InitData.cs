@@ -6,7 +6,7 @@ using SelbeVan.Models;
 using System.Collections.Generic;
 using System.Windows;
 
-namespace SelbeVan.Busines
+namespace SelbeVan.Business
 {
     /// <summary>
     /// Application-wide state in static members. SyncCustomerInfo writes the current client's tax
