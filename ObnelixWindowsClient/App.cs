@@ -28,7 +28,7 @@ namespace ObnelixWindowsClient
             if (!createdNew)
             {
                 //唤醒已运行的程序
-                ThirdAppliactionHelper.IsRun(this.GetType().Assembly.GetName().Name);
+                ThirdApplicationHelper.IsRun(this.GetType().Assembly.GetName().Name);
                 //退出本程序
                 Environment.Exit(0);
             }

@@ -298,7 +298,7 @@ namespace SelbeVan.Ui
             try
             {
                 // False means the helper tool could not be found or started.
-                bool isOpen = ThirdAppliactionHelper.RunCkts();
+                bool isOpen = ThirdApplicationHelper.RunCkts();
                 if (!isOpen)
                 {
                     ResultMsgWindow resultMsg = new ResultMsgWindow("未检测到出口退税辅助工具，请检查相关文件是否存在");

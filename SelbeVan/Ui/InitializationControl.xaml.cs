@@ -221,7 +221,7 @@ namespace SelbeVan.Ui
                 menuLogin.qyxxGrid.Visibility = Visibility.Visible;
                 // The missing-tool message appears only when LoginService.Debut is set and RunCkts
                 // returns false.
-                if (LoginService.Debut && !ThirdAppliactionHelper.RunCkts())
+                if (LoginService.Debut && !ThirdApplicationHelper.RunCkts())
                 {
                     new ResultMsgWindow("未检测到出口退税辅助工具，请检查相关文件是否存在").ShowDialog();
                 }

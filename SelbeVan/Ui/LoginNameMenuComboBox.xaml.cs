@@ -103,7 +103,7 @@ namespace SelbeVan.Ui
             {
                 // A false return means the tool was not found. Exceptions from the launch go to
                 // the same message window type.
-                if (!ThirdAppliactionHelper.RunCkts())
+                if (!ThirdApplicationHelper.RunCkts())
                 {
                     ResultMsgWindow win = new ResultMsgWindow("未检测到出口退税辅助工具，请检查相关文件是否存在");
                     win.ShowDialog();
@@ -124,7 +124,7 @@ namespace SelbeVan.Ui
         {
             try
             {
-                if (!ThirdAppliactionHelper.RunFpzs())
+                if (!ThirdApplicationHelper.RunFpzs())
                 {
                     ResultMsgWindow win = new ResultMsgWindow("未检测到发票助手，请检查相关文件是否存在");
                     win.ShowDialog(); 
