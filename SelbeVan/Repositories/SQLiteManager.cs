@@ -10,18 +10,15 @@ namespace SelbeVan.Repositories
         /// </summary>
         public static ILocalInvoicesStorage CreateLocalInvoicesStorageInstance()
         {
-            ILocalInvoicesStorage _iLocalInvoicesStorage = new LocalInvoicesxxStorage();
-
-            return _iLocalInvoicesStorage;
+            return new LocalInvoicesxxStorage();
         }
 
        /// <summary>
        /// Like the invoice storage factory, this creates a fresh details storage on each call.
        /// </summary>
-       public static ILocalInvoicesDetailsStorage  CreateLocalInvoicesDetailsStroageInstance()
+       public static ILocalInvoicesDetailsStorage  CreateLocalInvoicesDetailsStorageInstance()
         {
-            ILocalInvoicesDetailsStorage _iLocalInvoicesDetailsStorage = new LocalInvoicesDetailsxxStorage();
-            return _iLocalInvoicesDetailsStorage;
+            return new LocalInvoicesDetailsxxStorage();
         }
 
     }
