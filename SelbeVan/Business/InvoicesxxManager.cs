@@ -31,16 +31,16 @@ namespace SelbeVan.Business
         /// <returns></returns>
         public List<Invoicesxx> GetInvoicesxx(Invoicesxx invoicesxx)
         {
-            return SQLiteManager.CreateLocalInvoicesStorageInstance().GetAllInvoicess(invoicesxx);
+            return SQLiteManager.CreateLocalInvoicesStorageInstance().GetAllInvoices(invoicesxx);
         }
 
         /// <summary>
         /// 根据条件查询输出发票抓取信息
         /// </summary>
         /// <returns></returns>
-        public List<Invoicesxx> GetInvoicessByCondition(Invoicesxx invoice, Pagerxx pager)
+        public List<Invoicesxx> GetInvoicesByCondition(Invoicesxx invoice, Pagerxx pager)
         {
-            return SQLiteManager.CreateLocalInvoicesStorageInstance().GetInvoicessByCondition(invoice, pager);
+            return SQLiteManager.CreateLocalInvoicesStorageInstance().GetInvoicesByCondition(invoice, pager);
         }
 
         /// <summary>
@@ -57,18 +57,18 @@ namespace SelbeVan.Business
         /// 根据条件查询输出发票抓取明细
         /// </summary>
         /// <returns></returns>
-        public List<Invoicesxx> GetInvoicessDetailByCondition(string fpdm, string fphm)
+        public List<Invoicesxx> GetInvoicesDetailByCondition(string fpdm, string fphm)
         {
-            return SQLiteManager.CreateLocalInvoicesStorageInstance().GetInvoicessDetailByCondition(fpdm, fphm);
+            return SQLiteManager.CreateLocalInvoicesStorageInstance().GetInvoicesDetailByCondition(fpdm, fphm);
         }
         /// <summary>
         /// 根据发票类型分类统计
         /// </summary>
         /// <param name="invoice"></param>
         /// <returns></returns>
-        public List<InvoicesClassStatisticxx> GetInvoicessByFplx(Invoicesxx invoice)
+        public List<InvoicesClassStatisticxx> GetInvoicesByFplx(Invoicesxx invoice)
         {
-            return SQLiteManager.CreateLocalInvoicesStorageInstance().InvoicessClassStatisticByFplx(invoice);
+            return SQLiteManager.CreateLocalInvoicesStorageInstance().InvoicesClassStatisticByFplx(invoice);
         }
 
         /// <summary>
@@ -76,27 +76,27 @@ namespace SelbeVan.Business
         /// </summary>
         /// <param name="invoice"></param>
         /// <returns></returns>
-        public List<InvoicesClassStatisticxx> GetInvoicessBySpmc(Invoicesxx invoice)
+        public List<InvoicesClassStatisticxx> GetInvoicesBySpmc(Invoicesxx invoice)
         {
-            return SQLiteManager.CreateLocalInvoicesStorageInstance().InvoicessClassStatisticBySpmc(invoice);
+            return SQLiteManager.CreateLocalInvoicesStorageInstance().InvoicesClassStatisticBySpmc(invoice);
         }
         /// <summary>
         /// 根据购货单位名称分类统计
         /// </summary>
         /// <param name="invoice"></param>
         /// <returns></returns>
-        public List<InvoicesClassStatisticxx> GetInvoicessByGhdw(Invoicesxx invoice)
+        public List<InvoicesClassStatisticxx> GetInvoicesByGhdw(Invoicesxx invoice)
         {
-            return SQLiteManager.CreateLocalInvoicesStorageInstance().InvoicessClassStatisticByGhdw(invoice);
+            return SQLiteManager.CreateLocalInvoicesStorageInstance().InvoicesClassStatisticByGhdw(invoice);
         }
         /// <summary>
         /// 根据税率分类统计
         /// </summary>
         /// <param name="invoice"></param>
         /// <returns></returns>
-        public List<InvoicesClassStatisticxx> GetInvoicessBySl(Invoicesxx invoice)
+        public List<InvoicesClassStatisticxx> GetInvoicesBySl(Invoicesxx invoice)
         {
-            return SQLiteManager.CreateLocalInvoicesStorageInstance().InvoicessClassStatisticBySl(invoice);
+            return SQLiteManager.CreateLocalInvoicesStorageInstance().InvoicesClassStatisticBySl(invoice);
         }
 
         /// <summary>

@@ -22,13 +22,13 @@ namespace SelbeVan.Repositories
         /// 获取输出发票抓取信息
         /// </summary>
         /// <returns></returns>
-        List<Invoicesxx> GetAllInvoicess(Invoicesxx invoicesxx);
+        List<Invoicesxx> GetAllInvoices(Invoicesxx invoicesxx);
 
         /// <summary>
         /// 根据条件查询输出发票抓取信息
         /// </summary>
         /// <returns></returns>
-        List<Invoicesxx> GetInvoicessByCondition(Invoicesxx invoice, Pagerxx pager);
+        List<Invoicesxx> GetInvoicesByCondition(Invoicesxx invoice, Pagerxx pager);
 
         /// <summary>
         /// 根据条件查询输出发票抓取信息汇总
@@ -40,30 +40,30 @@ namespace SelbeVan.Repositories
         /// 根据条件查询输出发票抓取明细信息
         /// </summary>
         /// <returns></returns>
-        List<Invoicesxx> GetInvoicessDetailByCondition(string fpdm, string fphm);
+        List<Invoicesxx> GetInvoicesDetailByCondition(string fpdm, string fphm);
         /// <summary>
         /// 根据发票类型分类统计
         /// </summary>
         /// <param name="invoice"></param>
         /// <returns></returns>
-        List<InvoicesClassStatisticxx> InvoicessClassStatisticByFplx(Invoicesxx invoice);
+        List<InvoicesClassStatisticxx> InvoicesClassStatisticByFplx(Invoicesxx invoice);
         /// <summary>
         /// 根据商品名称分类统计
         /// </summary>
         /// <param name="invoice"></param>
         /// <returns></returns>
-        List<InvoicesClassStatisticxx> InvoicessClassStatisticBySpmc(Invoicesxx invoice);
+        List<InvoicesClassStatisticxx> InvoicesClassStatisticBySpmc(Invoicesxx invoice);
         /// <summary>
         /// 根据购货单位名称分类统计
         /// </summary>
         /// <param name="invoice"></param>
         /// <returns></returns>
-        List<InvoicesClassStatisticxx> InvoicessClassStatisticByGhdw(Invoicesxx invoice);
+        List<InvoicesClassStatisticxx> InvoicesClassStatisticByGhdw(Invoicesxx invoice);
         /// <summary>
         /// 根据税率分类统计
         /// </summary>
         /// <param name="invoice"></param>
         /// <returns></returns>
-        List<InvoicesClassStatisticxx> InvoicessClassStatisticBySl(Invoicesxx invoice);
+        List<InvoicesClassStatisticxx> InvoicesClassStatisticBySl(Invoicesxx invoice);
     }
 }

@@ -70,19 +70,19 @@ namespace SelbeVan.Ui
                 {
                     if (cbTssb.SelectedIndex == 0)//发票汇总
                     {
-                        list = invoicesxxManager.GetInvoicessByFplx(model);
+                        list = invoicesxxManager.GetInvoicesByFplx(model);
                     }
                     else if (cbTssb.SelectedIndex == 1)//商品汇总
                     {
-                        list = invoicesxxManager.GetInvoicessBySpmc(model);
+                        list = invoicesxxManager.GetInvoicesBySpmc(model);
                     }
                     else if (cbTssb.SelectedIndex == 2)//客户汇总
                     {
-                        list = invoicesxxManager.GetInvoicessByGhdw(model);
+                        list = invoicesxxManager.GetInvoicesByGhdw(model);
                     }
                     else if (cbTssb.SelectedIndex == 3)//税率汇总
                     {
-                        list = invoicesxxManager.GetInvoicessBySl(model);
+                        list = invoicesxxManager.GetInvoicesBySl(model);
                     }
                     decimal hzje = 0, hzse = 0, jjhj = 0;
                     int zfs = 0, hzfs = 0, lzfs = 0, zffs = 0;

@@ -494,7 +494,7 @@ namespace SelbeVan.Ui
                 InvoicesxxManager manager = new InvoicesxxManager();
 
                 // The loaded list is replaced with just this page's rows.
-                thisInvoicesxx = manager.GetInvoicessByCondition( queryCondition, billPager);
+                thisInvoicesxx = manager.GetInvoicesByCondition( queryCondition, billPager);
 
                 ReadDataTable();
             }

@@ -195,7 +195,7 @@ namespace SelbeVan.Ui
             pager.Rownum = 0;
             pager.Pagenum = 1000000;
             InvoicesxxManager manager = new InvoicesxxManager();
-            var invoicesList = manager.GetInvoicessByCondition(Searchparameter(), pager);
+            var invoicesList = manager.GetInvoicesByCondition(Searchparameter(), pager);
             if (invoicesList.Count > 0)
             {
                 decimal jehj = 0;
@@ -567,7 +567,7 @@ namespace SelbeVan.Ui
             {
                 InvoicesxxManager managers = new InvoicesxxManager();
                 // Line items are looked up by invoice code and number.
-                DataDetailView.ItemsSource = managers.GetInvoicessDetailByCondition(this.Invoicesxx.Fpdm, this.Invoicesxx.Fphm);
+                DataDetailView.ItemsSource = managers.GetInvoicesDetailByCondition(this.Invoicesxx.Fpdm, this.Invoicesxx.Fphm);
                 // The arrow image changes only when the panel was closed, and then the panel is
                 // opened.
                 if (!isDropTable)

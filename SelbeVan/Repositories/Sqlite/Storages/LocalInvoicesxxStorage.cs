@@ -44,14 +44,14 @@ namespace SelbeVan.Repositories.Sqlite.Storages
         }
         #endregion
 
-        #region public List<Invoicesxx> GetAllInvoicess(Invoicesxx invoice)
+        #region public List<Invoicesxx> GetAllInvoices(Invoicesxx invoice)
         /// <summary>
         /// Returns every invoice-detail row matching the filters, without paging. The left join
         /// means an invoice with N detail lines appears N times, and one with none appears once
         /// with empty detail fields. Id is the 1-based position in the result, not the database id,
         /// so it changes whenever the filter or ordering changes.
         /// </summary>
-        public List<Invoicesxx> GetAllInvoicess(Invoicesxx invoice)
+        public List<Invoicesxx> GetAllInvoices(Invoicesxx invoice)
         {
             List<Invoicesxx> invoices = new List<Invoicesxx>();
             // Each "case when @x='' (or '-1') then 1=1 else ... end" makes a filter optional. An
@@ -182,19 +182,19 @@ namespace SelbeVan.Repositories.Sqlite.Storages
         }
         #endregion
 
-        #region public List<Invoicesxx> GetInvoicessByCondition(Invoicesxx invoice,Pagerxx pager)
+        #region public List<Invoicesxx> GetInvoicesByCondition(Invoicesxx invoice,Pagerxx pager)
         /// <summary>
         /// Returns one page of invoices, one row per invoice (code and number), matching the same
-        /// filters as GetAllInvoicess. The details join is collapsed by "group by a.fpdm,a.fphm":
+        /// filters as GetAllInvoices. The details join is collapsed by "group by a.fpdm,a.fphm":
         /// distinct tax rates (as percentages) and goods names are concatenated with group_concat,
         /// while the other b.* columns come from an arbitrary detail row of the group.
         /// Pager.Pagenum is the page size (LIMIT) and Pager.Rownum the number of rows skipped
         /// (OFFSET); with Pagenum 20 and Rownum 40 the third page of 20 is returned.
         /// </summary>
-        public List<Invoicesxx> GetInvoicessByCondition(Invoicesxx invoice, Pagerxx pager)
+        public List<Invoicesxx> GetInvoicesByCondition(Invoicesxx invoice, Pagerxx pager)
         {
             List<Invoicesxx> invoices = new List<Invoicesxx>();
-            // Column positions stay the same as in GetAllInvoicess up to jshj, so the same
+            // Column positions stay the same as in GetAllInvoices up to jshj, so the same
             // index-based mapping can be used. This query selects no bz or spse columns after
             // jshj.
             string strSql = @"select a.id,a.fpdm,a.fphm,a.fplx,a.gfmc,a.gfsh,a.gfdz,a.gfyh, a.kpje,group_concat(distinct printf('%g%%',a.kpsl*100)) as kpsl, a.kpse,a.kprq,a.skr,a.fhr,a.kpr,a.mw,a.xfmc,a.xfsh,a.xfdz,a.xfyh,
@@ -306,7 +306,7 @@ namespace SelbeVan.Repositories.Sqlite.Storages
         #region public List<InvoicesClassStatisticxx> GetInvoicesSumByCondition(Invoicesxx invoice,Pagerxx pager)
         /// <summary>
         /// Returns a single row of totals for kpje, kpse and their sum over the rows selected by
-        /// the inner query. The inner query groups and orders as GetInvoicessByCondition does and
+        /// the inner query. The inner query groups and orders as GetInvoicesByCondition does and
         /// holds the LIMIT/OFFSET, so it totals the same page of invoices that the list shows,
         /// each invoice's header amounts once. With no matching rows, SQLite sum() yields NULL and
         /// the strings come back as GetDefaultString's default.
@@ -359,8 +359,8 @@ namespace SelbeVan.Repositories.Sqlite.Storages
         }
         #endregion
 
-        #region public List<Invoicesxx> GetInvoicessDetailByCondition(string fpdm, string fphm)
-        public List<Invoicesxx> GetInvoicessDetailByCondition(string fpdm, string fphm)
+        #region public List<Invoicesxx> GetInvoicesDetailByCondition(string fpdm, string fphm)
+        public List<Invoicesxx> GetInvoicesDetailByCondition(string fpdm, string fphm)
         {
             List<Invoicesxx> invoices = new List<Invoicesxx>();
             // Lists every detail line of the given invoice (code and number), limited to the current taxpayer
@@ -463,8 +463,8 @@ namespace SelbeVan.Repositories.Sqlite.Storages
         }
         #endregion
 
-        #region public List<InvoicesClassStatisticxx> InvoicessClassStatisticByFplx(Invoicesxx invoice)
-        public List<InvoicesClassStatisticxx> InvoicessClassStatisticByFplx(Invoicesxx invoice)
+        #region public List<InvoicesClassStatisticxx> InvoicesClassStatisticByFplx(Invoicesxx invoice)
+        public List<InvoicesClassStatisticxx> InvoicesClassStatisticByFplx(Invoicesxx invoice)
         {
             List<InvoicesClassStatisticxx> ics = new List<InvoicesClassStatisticxx>();
             // Counts use "distinct a.id" because the join repeats an invoice once per detail line.
@@ -529,8 +529,8 @@ namespace SelbeVan.Repositories.Sqlite.Storages
         }
         #endregion
 
-        #region public List<InvoicesClassStatisticxx> InvoicessClassStatisticByGhdw(Invoicesxx invoice)
-        public List<InvoicesClassStatisticxx> InvoicessClassStatisticByGhdw(Invoicesxx invoice)
+        #region public List<InvoicesClassStatisticxx> InvoicesClassStatisticByGhdw(Invoicesxx invoice)
+        public List<InvoicesClassStatisticxx> InvoicesClassStatisticByGhdw(Invoicesxx invoice)
         {
             List<InvoicesClassStatisticxx> ics = new List<InvoicesClassStatisticxx>();
             // Same counting rules as the grouping by invoice type, grouped by buyer name. The
@@ -575,8 +575,8 @@ namespace SelbeVan.Repositories.Sqlite.Storages
         }
         #endregion
 
-        #region public List<InvoicesClassStatisticxx> InvoicessClassStatisticBySl(Invoicesxx invoice)
-        public List<InvoicesClassStatisticxx> InvoicessClassStatisticBySl(Invoicesxx invoice)
+        #region public List<InvoicesClassStatisticxx> InvoicesClassStatisticBySl(Invoicesxx invoice)
+        public List<InvoicesClassStatisticxx> InvoicesClassStatisticBySl(Invoicesxx invoice)
         {
             List<InvoicesClassStatisticxx> ics = new List<InvoicesClassStatisticxx>();
             // Groups on the stored rate but returns it multiplied by 100, so a rate of 0.06 is
@@ -619,8 +619,8 @@ namespace SelbeVan.Repositories.Sqlite.Storages
         }
         #endregion
 
-        #region public List<InvoicesClassStatisticxx> InvoicessClassStatisticBySpmc(Invoicesxx invoice)
-        public List<InvoicesClassStatisticxx> InvoicessClassStatisticBySpmc(Invoicesxx invoice)
+        #region public List<InvoicesClassStatisticxx> InvoicesClassStatisticBySpmc(Invoicesxx invoice)
+        public List<InvoicesClassStatisticxx> InvoicesClassStatisticBySpmc(Invoicesxx invoice)
         {
             List<InvoicesClassStatisticxx> ics = new List<InvoicesClassStatisticxx>();
             // Grouped by goods name from the details table. Invoices without detail lines form a
