@@ -234,9 +234,9 @@ namespace SelbeVan.Ui
             try
             {
                 // The popup lives inside btnToolTips' ControlTemplate, so it can only be found
-                // once the template is applied. If the lookup fails, bgdPopup stays null and the
+                // once the template is applied. If the lookup fails, toolTipPopup stays null and the
                 // hover handlers do nothing.
-                bgdPopup = Ui.UiHelper.FindChild<Popup>(btnToolTips, "xxfpPopup");
+                toolTipPopup = Ui.UiHelper.FindChild<Popup>(btnToolTips, "xxfpPopup");
             }
             catch (Exception exception)
             {
@@ -478,7 +478,7 @@ namespace SelbeVan.Ui
         }
 
 
-        private Popup bgdPopup = null;
+        private Popup toolTipPopup = null;
 
 
         private bool isDropTable
@@ -541,9 +541,9 @@ namespace SelbeVan.Ui
         /// <param name="e"></param>
         private void Button_PreviewMouseMove(object sender, MouseEventArgs e)
         {
-            if (this.bgdPopup != null)
+            if (this.toolTipPopup != null)
             {
-                this.bgdPopup.IsOpen = true;
+                this.toolTipPopup.IsOpen = true;
             }
         }
         /// <summary>
@@ -553,10 +553,10 @@ namespace SelbeVan.Ui
         /// <param name="e"></param>
         private void Button_MouseLeave(object sender, MouseEventArgs e)
         {
-            if (this.bgdPopup != null)
+            if (this.toolTipPopup != null)
             {
 
-                this.bgdPopup.IsOpen = false;
+                this.toolTipPopup.IsOpen = false;
             }
         }
         #endregion

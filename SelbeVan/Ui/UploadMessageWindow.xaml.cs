@@ -15,7 +15,7 @@ namespace SelbeVan.Ui {
         private Int32 _multiple = 1;
         private Int32 _count = 0;
         private String _title;
-        private Boolean _continue;
+        private Boolean _paused;
         #region 初始化方法
         public UploadMessageWindow(Int32 count, String title) {
             InitializeComponent();
@@ -47,13 +47,13 @@ namespace SelbeVan.Ui {
         }
 
         /// <summary>
-        /// Runs on a worker thread, so every UI change goes through the Dispatcher. While _continue
+        /// Runs on a worker thread, so every UI change goes through the Dispatcher. While _paused
         /// is true it polls once a second. With count 0 the loop never runs and the finished state
         /// never appears.
         /// </summary>
         void Go() {
             for (Int32 i = 1; i <= _count; i++) {
-                while (_continue) {
+                while (_paused) {
                     System.Threading.Thread.Sleep(1000);
                 }
                 // The updates run later, so each takes its own copy of the step.
@@ -122,20 +122,20 @@ namespace SelbeVan.Ui {
 
         #region 取消上传事件
         /// <summary>
-        /// The × button also lands here. Setting _continue first holds Go while the modal dialog is
+        /// The × button also lands here. Setting _paused first holds Go while the modal dialog is
         /// open. Continuing or stopping clears it; stopping also closes this window.
         /// </summary>
         private void btnCancel_Click(object sender, RoutedEventArgs e) {
             //停止
-            _continue = true;
+            _paused = true;
             UploadMessageCancelWindow _cancelWin = new UploadMessageCancelWindow();
             _cancelWin.Owner = this;
             _cancelWin.ResultChange += (sender1, e1) => {
                 _cancelWin.Close();
                 if (e1.Result) {
-                    _continue = false;
+                    _paused = false;
                 } else {
-                    _continue = false;
+                    _paused = false;
                     this.Close();
                 }
             };

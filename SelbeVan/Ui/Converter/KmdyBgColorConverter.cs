@@ -12,7 +12,7 @@ namespace SelbeVan.Ui.Converter
     /// </summary>
     public class KmdyBgColorConverter : IMultiValueConverter
     {
-        private static SolidColorBrush pink = new SolidColorBrush(Color.FromRgb(255, 255, 221));
+        private static SolidColorBrush paleYellow = new SolidColorBrush(Color.FromRgb(255, 255, 221));
         private static SolidColorBrush gray = new SolidColorBrush( Color.FromRgb( 236, 239,242));
 
         public object Convert( object[ ] values, Type targetType, object parameter, CultureInfo culture )
@@ -29,7 +29,7 @@ namespace SelbeVan.Ui.Converter
                 
                 if (hpbm && string.IsNullOrEmpty(kmdy))
                 {
-                    return pink ;//背景黄
+                    return paleYellow ;//背景黄
                 }
                 return Brushes.Transparent;//透明
             }
