@@ -9,8 +9,6 @@ namespace SelbeVan.Ui {
     /// DownloadBgdWindow.xaml 的交互逻辑
     /// </summary>
     public partial class DownloadBgdWindow : Window {
-        private Int32 count = 0;
-        private Boolean _continue;
         public DownloadBgdWindow() {
             InitializeComponent();
         }
