@@ -38,7 +38,7 @@ namespace SelbeVan.Ui
         /// <summary>
         /// Holds only the rows of the current page. Each fetch replaces it.
         /// </summary>
-        List<Bgdxx> thisInvoicesxx = new List<Bgdxx>();
+        List<Bgdxx> thisBgdxxs = new List<Bgdxx>();
         /// <summary>
         /// Rows per page: the page count, the caption, the displayed slice and every fetch use it.
         /// </summary>
@@ -58,13 +58,13 @@ namespace SelbeVan.Ui
         {
             // Does nothing when no rows are held, so an empty pager keeps its links and caption as
             // they are.
-            if (thisInvoicesxx == null
-                || thisInvoicesxx.Count == 0)
+            if (thisBgdxxs == null
+                || thisBgdxxs.Count == 0)
                 return;
             grdList.ItemsSource = null;
             grid.Children.Clear();
             tbkRecords.Content = string.Empty;
-            thisInvoicesxx.Clear();
+            thisBgdxxs.Clear();
 
             pIndex = 1;
             maxIndex = 1;
@@ -78,18 +78,16 @@ namespace SelbeVan.Ui
         /// </summary>
         public void showPages(DataGrid grd, MetroGroundControl metro, List<Bgdxx> bgdxx, int num, int allCount, Bgdxx query)
         {
-            if (thisInvoicesxx != null && thisInvoicesxx.Count != 0)
-                thisInvoicesxx.Clear();
+            if (thisBgdxxs != null && thisBgdxxs.Count != 0)
+                thisBgdxxs.Clear();
             btnPrev.Visibility = Visibility.Visible;
             btnNext.Visibility = Visibility.Visible;
 
             btnPrev.Content = "＜";
             btnNext.Content = "＞";
 
-            List<Bgdxx> bgdxxall = bgdxx;
-
             // bgdxx must not be null, since AddRange throws on it.
-            thisInvoicesxx.AddRange(bgdxxall);
+            thisBgdxxs.AddRange(bgdxx);
 
             grdList = grd;
             this.metro = metro;
@@ -124,13 +122,13 @@ namespace SelbeVan.Ui
             try
             {
                 //排序
-                thisInvoicesxx = new List<Bgdxx>(thisInvoicesxx.OrderBy(t => t.XhId));
-                List<Bgdxx> thisInvoicesTmp = new List<Bgdxx>();
+                thisBgdxxs = new List<Bgdxx>(thisBgdxxs.OrderBy(t => t.XhId));
+                List<Bgdxx> pageRows = new List<Bgdxx>();
                 int len = 0;
                 // At most pageNum rows are shown, matching the page size sent to the service.
-                if (thisInvoicesxx.Count < pageNum)
+                if (thisBgdxxs.Count < pageNum)
                 {
-                    len = thisInvoicesxx.Count;
+                    len = thisBgdxxs.Count;
                 }
                 else
                 {
@@ -138,11 +136,11 @@ namespace SelbeVan.Ui
                 }
                 for (int j = 0; j < len; j++)
                 {
-                    thisInvoicesTmp.Add(thisInvoicesxx[j]);
+                    pageRows.Add(thisBgdxxs[j]);
                 }
 
 
-                grdList.ItemsSource = thisInvoicesTmp;
+                grdList.ItemsSource = pageRows;
             }
             catch (Exception ex)
             {
@@ -270,7 +268,7 @@ namespace SelbeVan.Ui
         private void btnFirst_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
             pIndex = 1;
-            CallInvoicesxxList();
+            CallBgdxxList();
         }
         /// <summary>
         /// 第一页鼠标单击
@@ -291,7 +289,7 @@ namespace SelbeVan.Ui
             if (pIndex <= 1)
             { return; }
             pIndex--;
-            CallInvoicesxxList();
+            CallBgdxxList();
         }
 
         /// <summary>
@@ -309,7 +307,7 @@ namespace SelbeVan.Ui
             }
             if (pIndex <= 1) return;
             pIndex--;
-            CallInvoicesxxList();
+            CallBgdxxList();
         }
 
         /// <summary>
@@ -326,7 +324,7 @@ namespace SelbeVan.Ui
                 return;
             }
             pIndex++;
-            CallInvoicesxxList();
+            CallBgdxxList();
         }
 
         /// <summary>
@@ -344,7 +342,7 @@ namespace SelbeVan.Ui
             }
             if (pIndex >= maxIndex) return;
             pIndex++;
-            CallInvoicesxxList();
+            CallBgdxxList();
         }
 
         /// <summary>
@@ -353,7 +351,7 @@ namespace SelbeVan.Ui
         private void btnLast_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
             pIndex = maxIndex;
-            CallInvoicesxxList();
+            CallBgdxxList();
         }
 
         /// <summary>
@@ -378,13 +376,13 @@ namespace SelbeVan.Ui
                 return;
             // Labels such as "...12" and "1..." become 12 and 1 once the dots are blanked and
             // trimmed. The result is then clamped to the range 1 to maxIndex.
-            int i = int.Parse(tb.Text.ToString().Replace('.', ' ').Trim());
+            int i = int.Parse(tb.Text.Replace('.', ' ').Trim());
             pIndex = i;
             if (i > maxIndex)
                 pIndex = maxIndex;
             if (i < 1)
                 pIndex = 1;
-            CallInvoicesxxList();
+            CallBgdxxList();
         }
 
         /// <summary>
@@ -401,19 +399,19 @@ namespace SelbeVan.Ui
             // Rounds up. 23 records at 10 per page give 2 with a remainder, so 3 pages. 20 give 2,
             // and 0 give 0. The decrement applies only to a negative total, where division
             // truncates toward zero.
-            int intMaxIndex = allNum / pageNum;
-            if (allNum != intMaxIndex * pageNum)
+            int pageCount = allNum / pageNum;
+            if (allNum != pageCount * pageNum)
             {
-                if (allNum < intMaxIndex * pageNum)
+                if (allNum < pageCount * pageNum)
                 {
-                    intMaxIndex--;
+                    pageCount--;
                 }
                 else
                 {
-                    intMaxIndex++;
+                    pageCount++;
                 }
             }
-            maxIndex = intMaxIndex;
+            maxIndex = pageCount;
         }
 
         /// <summary>
@@ -422,8 +420,7 @@ namespace SelbeVan.Ui
         public static bool IsNumber(string valString)
         {
             // Only ASCII digits pass, so empty text, signs and spaces fail.
-            Match m = regNumber.Match(valString);
-            return m.Success;
+            return regNumber.Match(valString).Success;
         }
         /// <summary>
         /// 首页
@@ -431,7 +428,7 @@ namespace SelbeVan.Ui
         private void btnFirst_Click(object sender, RoutedEventArgs e)
         {
             pIndex = 1;
-            CallInvoicesxxList();
+            CallBgdxxList();
         }
         private void pageGo_KeyDown(object sender, KeyEventArgs e)
         {
@@ -451,19 +448,19 @@ namespace SelbeVan.Ui
                     if (index > 0 && index <= maxIndex)
                     {
                         pIndex = index;
-                        CallInvoicesxxList();
+                        CallBgdxxList();
                     }
                     else if (index >= maxIndex)
                     {
                         pIndex = maxIndex;
-                        CallInvoicesxxList();
+                        CallBgdxxList();
                     }
                 }
                 pageGo.Text = string.Empty;
             }
         }
 
-        public void CallInvoicesxxList()
+        public void CallBgdxxList()
         {
             try
             {
@@ -475,7 +472,7 @@ namespace SelbeVan.Ui
                 FiscalAssistantService service = new FiscalAssistantService();
                 service.SyncCksBgdListCompleted += (sender1, e1) =>
                 {
-                    List<Bgdxx> bdxx = new List<Bgdxx>();
+                    List<Bgdxx> pageBgdxxs = new List<Bgdxx>();
                     // A failed or empty result shows the requested page with no rows; metro is
                     // stopped either way.
                     if (e1.Result.success && e1.Result.data != null
@@ -516,14 +513,14 @@ namespace SelbeVan.Ui
                             bgd.Yf = inv.yf;
                             bgd.Zf = inv.zf;
                             bgd.Bf = inv.bf;
-                            bdxx.Add(bgd);
+                            pageBgdxxs.Add(bgd);
                             i++;
                         }
                     }
 
                     // Only the rows change. The total and the page count stay as showPages set
                     // them.
-                    thisInvoicesxx = bdxx;
+                    thisBgdxxs = pageBgdxxs;
                     ReadDataTable();
 
                     metro.Stop();

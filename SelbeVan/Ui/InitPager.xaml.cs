@@ -117,7 +117,7 @@ namespace SelbeVan.Ui
                 // Rows are sorted by Id and at most the first pageNum are shown. For example, 20
                 // loaded records with pageNum 8 show only the 8 lowest Ids.
                 thisInvoicesxx = new List<Invoicesxx>(thisInvoicesxx.OrderBy(t => t.Id));
-                List<Invoicesxx> tempHelpExcelPurchases = new List<Invoicesxx>();
+                List<Invoicesxx> pageRows = new List<Invoicesxx>();
 
                 int endRow = 0;
                 if (thisInvoicesxx.Count < pageNum)
@@ -130,9 +130,9 @@ namespace SelbeVan.Ui
                 }
                 for (int i = 0; i < endRow; i++)
                 {
-                    tempHelpExcelPurchases.Add(thisInvoicesxx[i]);
+                    pageRows.Add(thisInvoicesxx[i]);
                 }
-                grdList.ItemsSource = tempHelpExcelPurchases;
+                grdList.ItemsSource = pageRows;
 
             }
             catch (Exception ex)
@@ -391,7 +391,7 @@ namespace SelbeVan.Ui
             if (tbl == null) return;
             // Labels such as "1..." and "...10" lose their dots before parsing. The result is then
             // clamped to 1..maxIndex.
-            int i = int.Parse(tbl.Text.ToString().Replace('.', ' ').Trim());
+            int i = int.Parse(tbl.Text.Replace('.', ' ').Trim());
             pIndex = i;
             if (i > maxIndex) pIndex = maxIndex;
             if (i < 1) pIndex = 1;
@@ -408,21 +408,20 @@ namespace SelbeVan.Ui
             // A partial page rounds up. For example, allNum 17 with pageNum 10 gives 17 / 10 = 1,
             // plus 1 for the remainder, so 2 pages. allNum 20 gives exactly 2, and allNum 0 gives
             // 0. pageNum must be non-zero or the division throws.
-            int totalRowCount = allNum;
-            int tentotal = totalRowCount / pageNum;
-            if (totalRowCount != tentotal * pageNum)
+            int pageCount = allNum / pageNum;
+            if (allNum != pageCount * pageNum)
             {
 
-                if (totalRowCount < tentotal * pageNum)
+                if (allNum < pageCount * pageNum)
                 {
-                    tentotal--;
+                    pageCount--;
                 }
                 else
                 {
-                    tentotal++;
+                    pageCount++;
                 }
             }
-            maxIndex = tentotal;
+            maxIndex = pageCount;
         }
 
         /// <summary>
@@ -436,9 +435,7 @@ namespace SelbeVan.Ui
         /// <returns></returns>
         public static bool IsNumber(String valString)
         {
-            Match m = regNumber.Match(valString);
-
-            return m.Success;
+            return regNumber.Match(valString).Success;
         }
 
         private void btnFirst_Click(object sender, RoutedEventArgs e)
@@ -460,14 +457,14 @@ namespace SelbeVan.Ui
             {
                 if (IsNumber(pageGo.Text))
                 {
-                    int textG = int.TryParse(pageGo.Text, out textG) ? textG : int.MaxValue;
+                    int index = int.TryParse(pageGo.Text, out index) ? index : int.MaxValue;
 
-                    if (textG > 0 && textG <= maxIndex)
+                    if (index > 0 && index <= maxIndex)
                     {
-                        pIndex = textG;
+                        pIndex = index;
                         CallInvoicesxxList();
                     }
-                    else if (textG >= maxIndex)
+                    else if (index >= maxIndex)
                     {
                         pIndex = maxIndex;
                         CallInvoicesxxList(); 
