@@ -181,7 +181,7 @@ namespace SelbeVan.Ui
                     if (e1.Result.success && e1.Result.data != null && e1.Result.data.list != null && e1.Result.data.list.Count > 0)
                     {
                         int xhId = 1;
-                        decimal sumNse = 0L;
+                        decimal sumYbAmt = 0L;
                         decimal sumYf = 0L;
                         decimal sumZf = 0L;
                         decimal sumBf = 0L;
@@ -202,7 +202,7 @@ namespace SelbeVan.Ui
                             bgdxx.YbAmt = info.ybAmt;
                             // Convert.ToDecimal turns null into 0 but throws FormatException on
                             // non-numeric text.
-                            sumNse += Convert.ToDecimal(info.ybAmt);
+                            sumYbAmt += Convert.ToDecimal(info.ybAmt);
                             bgdxx.YbBz = info.ybBz;
                             // A null FOB is shown as "0" and left out of the FOB total.
                             if (info.ybFob == null)
@@ -223,7 +223,7 @@ namespace SelbeVan.Ui
                         }
 
                         // Totals cover every returned row, not only the visible page.
-                        x1.Content = sumNse; //原币总金额
+                        x1.Content = sumYbAmt; //原币总金额
                         x2.Content = sumYf; //运费
                         x3.Content = sumBf; //保费
                         x4.Content = sumZf; //杂费
@@ -256,8 +256,7 @@ namespace SelbeVan.Ui
                 fiscalAssistantService.WebErrorOccurred += (sender2, e2) =>
                 {
                     metrobar.Stop();
-                    ResultMsgWindow a = new ResultMsgWindow(e2.Result);
-                    a.ShowDialog();
+                    new ResultMsgWindow(e2.Result).ShowDialog();
                 };
                 // A page size of 100000 on page 1 fetches the whole range in one request. Paging
                 // is then done client-side.
@@ -265,7 +264,7 @@ namespace SelbeVan.Ui
             }
             catch (Exception ex)
             {
-                ResultMsgWindow resultMsg = new ResultMsgWindow(ex);
+                new ResultMsgWindow(ex);
             }
         }
 
@@ -308,7 +307,7 @@ namespace SelbeVan.Ui
             }
             catch (Exception ex)
             {
-                ResultMsgWindow resultMsg = new ResultMsgWindow(ex);
+                new ResultMsgWindow(ex);
             }
         }
 

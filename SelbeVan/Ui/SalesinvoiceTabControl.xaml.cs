@@ -64,16 +64,16 @@ namespace SelbeVan.Ui
                 if (e.Result != null)
                 {
                     this.btnRefresh.IsEnabled = false;
-                    bool isdataup = true;
-                    bool isdiskconneted = false;
-                    List<SoftwarePathInfo> SoftwarePathList = Util.SoftwarePaths; // 开票软件安装目录列表
+                    bool isAuthorized = true;
+                    bool isDiskConnected = false;
+                    List<SoftwarePathInfo> softwarePaths = Util.SoftwarePaths; // 开票软件安装目录列表
                     MelreMex.NetworkService.AppData.IsExtractedByToday = false; // 是否是今日数据提取了
                     SoftwarePathInfo sharenode = null;
                     string allsh = string.Empty;
                     // A directory matches when its sh equals either InitData.CurKhxxNsrsbh or
                     // InitData.CurKhxxTyshdm; with several matches the last one wins. allsh
                     // gathers every sh for the log, e.g. entries A and B give "A|B|".
-                    foreach (var sft in SoftwarePathList)
+                    foreach (var sft in softwarePaths)
                     {
                         allsh += sft.sh + "|";
                         if (sft.sh == InitData.CurKhxxNsrsbh || sft.sh == InitData.CurKhxxTyshdm)
@@ -109,14 +109,14 @@ namespace SelbeVan.Ui
                     }
                     if (extract.IsConnectedDisk)
                     {
-                        isdiskconneted = true;
+                        isDiskConnected = true;
                     }
 
                     // Only Code "-999" leads to the authorization message; any other code goes on
                     // to the disk check.
                     if (extract.Code == "-999")
                     {
-                        isdataup = false;
+                        isAuthorized = false;
                     }
 
                     // "-911" only shows a restart prompt and does not return, so the branches
@@ -131,9 +131,9 @@ namespace SelbeVan.Ui
 
                     // Authorization failure is checked before disk status. The success bubble
                     // appears only when the disk is connected.
-                    if (isdataup)
+                    if (isAuthorized)
                     {
-                        if (isdiskconneted)
+                        if (isDiskConnected)
                         {
                             //气泡框提示信息
                             ResultMsgWindow win = new ResultMsgWindow("更新数据成功！");
