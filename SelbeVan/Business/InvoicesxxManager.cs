@@ -138,8 +138,7 @@ namespace SelbeVan.Business
             // null customer, so subscribers must handle null.
             service.WebErrorOccurred += (sender2, e2) =>
             {
-                var win2 = new ResultMsgWindow(e2.Result);
-                win2.ShowDialog();
+                new ResultMsgWindow(e2.Result).ShowDialog();
                 if (isNeedReturn)
                     this.SyncCustomerInfoComplete?.Invoke(null, new ServiceEventArgs<Customer>(null));
             };

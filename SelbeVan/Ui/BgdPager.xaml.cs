@@ -530,8 +530,7 @@ namespace SelbeVan.Ui
                 {
                     metro.Stop();
                     isRequesting = false;
-                    ResultMsgWindow w = new ResultMsgWindow(e2.Result);
-                    w.ShowDialog();
+                    new ResultMsgWindow(e2.Result).ShowDialog();
                 };
                 // pageNum is the page size, and pIndex is the 1-based page to fetch.
                 service.AsyncCksBgdList(InitData.CurKhxxId,

@@ -111,7 +111,7 @@ namespace SelbeVan.Ui
             }
             catch (Exception ex)
             {
-                ResultMsgWindow win = new ResultMsgWindow(ex);
+                new ResultMsgWindow(ex);
             }
         }
 
@@ -132,7 +132,7 @@ namespace SelbeVan.Ui
             }
             catch (Exception ex)
             {
-                ResultMsgWindow win = new ResultMsgWindow(ex);
+                new ResultMsgWindow(ex);
             }
         }
     }

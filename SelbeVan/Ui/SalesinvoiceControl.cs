@@ -447,7 +447,7 @@ namespace SelbeVan.Ui
             isDropTable = false;
             DataDetailView.ItemsSource = null;
             InvoicesxxManager manager = new InvoicesxxManager();
-            bool Issuccess = manager.GetIsSuccessInvoices(AppData.UserName);
+            manager.GetIsSuccessInvoices(AppData.UserName);
         }
         private void btnSearch_Click(object sender, RoutedEventArgs e)
         {
@@ -457,9 +457,9 @@ namespace SelbeVan.Ui
             isDropTable = false;
             DataDetailView.ItemsSource = null;
             InvoicesxxManager manager = new InvoicesxxManager();
-            bool Issuccess = manager.GetIsSuccessInvoices(AppData.UserName);
+            bool isSuccess = manager.GetIsSuccessInvoices(AppData.UserName);
             // The query runs first, and the prompt to update data only follows afterwards.
-            if (!Issuccess)
+            if (!isSuccess)
             {
                 MessageWindow msg = new MessageWindow("提示", "请先点击【更新数据】后再查询", false);
                 msg.Owner = InitData.CurrentWindow;
@@ -565,9 +565,9 @@ namespace SelbeVan.Ui
         {
             if (this.Invoicesxx != null)
             {
-                InvoicesxxManager managers = new InvoicesxxManager();
+                InvoicesxxManager manager = new InvoicesxxManager();
                 // Line items are looked up by invoice code and number.
-                DataDetailView.ItemsSource = managers.GetInvoicesDetailByCondition(this.Invoicesxx.Fpdm, this.Invoicesxx.Fphm);
+                DataDetailView.ItemsSource = manager.GetInvoicesDetailByCondition(this.Invoicesxx.Fpdm, this.Invoicesxx.Fphm);
                 // The arrow image changes only when the panel was closed, and then the panel is
                 // opened.
                 if (!isDropTable)
