@@ -28,7 +28,7 @@ namespace SelbeVan.Ui
             dpEndPeriod.SelectedDate = DateTime.Now;
         }
 
-        private List<InvoicesClassStatisticxx> Invoicesxxs
+        private List<InvoicesClassStatisticxx> Statistics
         {
             get
             {
@@ -36,7 +36,7 @@ namespace SelbeVan.Ui
             }
         }
 
-        private InvoicesClassStatisticxx Invoicesxx
+        private InvoicesClassStatisticxx SelectedStatistic
         {
             get
             {
@@ -225,35 +225,35 @@ namespace SelbeVan.Ui
             //作废标志 0为未作废1为已作废
             invoices.Zfbz = zfbz;
             // With no row selected, only the dates and the void flag are filled in.
-            if (cbTssb != null && lblTypeName != null && Invoicesxx != null)
+            if (cbTssb != null && lblTypeName != null && SelectedStatistic != null)
             {
                 if (cbTssb.SelectedIndex == 0)
                 {
                     // Every grouping puts its key in the row's Fplx column, so that value is
                     // copied into whichever field the current grouping filters on, and the other
                     // filters get "全部" or an empty string.
-                    invoices.Fplx = Invoicesxx.Fplx;
+                    invoices.Fplx = SelectedStatistic.Fplx;
                     invoices.Spmc = string.Empty;
                     invoices.Gfmc = string.Empty;
                     invoices.Kpsl = "全部";
                 }
                 else if (cbTssb.SelectedIndex == 1)
                 {
-                    invoices.Spmc = Invoicesxx.Fplx;
+                    invoices.Spmc = SelectedStatistic.Fplx;
                     invoices.Fplx = "全部";
                     invoices.Gfmc = string.Empty;
                     invoices.Kpsl = "全部";
                 }
                 else if (cbTssb.SelectedIndex == 2)
                 {
-                    invoices.Gfmc = Invoicesxx.Fplx;
+                    invoices.Gfmc = SelectedStatistic.Fplx;
                     invoices.Spmc = string.Empty;
                     invoices.Fplx = "全部";
                     invoices.Kpsl = "全部";
                 }
                 else if (cbTssb.SelectedIndex == 3)
                 {
-                    invoices.Kpsl = Invoicesxx.Fplx;
+                    invoices.Kpsl = SelectedStatistic.Fplx;
                     invoices.Gfmc = string.Empty;
                     invoices.Spmc = string.Empty;
                     invoices.Fplx = "全部";
@@ -289,7 +289,7 @@ namespace SelbeVan.Ui
             // When the selected row has void invoices, the query asks for voided invoices of every
             // kind; when its void count is "0", or no row is selected, the query keeps the screen's
             // current void flag.
-            if (Invoicesxx != null && Invoicesxx.Zffs != "0")
+            if (SelectedStatistic != null && SelectedStatistic.Zffs != "0")
             {
                 invoices.Zfbz = "1";
                 invoices.Bz = "全部";

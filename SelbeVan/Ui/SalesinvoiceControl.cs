@@ -56,23 +56,23 @@ namespace SelbeVan.Ui
         /// <summary>
         /// 当前发票属性
         /// </summary>
-        private Invoicesxx Invoicesxx
+        private Invoicesxx SelectedInvoice
         {
             get { return (Invoicesxx)DataInitialzationView.SelectedItem; }
         }
         /// <summary>
-        /// 获取当前选择的发票明细信息
+        /// 按同样的查询条件取出全部发票明细，填充导出表格
         /// </summary>
-        private void GetInvoicesxx()
+        private void LoadExportData()
         {
             InvoicesxxManager manager = new InvoicesxxManager();
             // This reruns the query with the same filters to fill the hidden ExportDataView, so
             // both grids always reflect the same conditions.
-            fpsl = manager.GetInvoicesxx(Searchparameter());
-            this.ExportDataView.ItemsSource = fpsl;
+            ExportInvoices = manager.GetInvoicesxx(Searchparameter());
+            this.ExportDataView.ItemsSource = ExportInvoices;
         }
 
-        public List<Invoicesxx> fpsl
+        public List<Invoicesxx> ExportInvoices
         {
             get;
             set;
@@ -378,7 +378,7 @@ namespace SelbeVan.Ui
                     // The full list is handed over with a page size of 8 and the total count for
                     // the page links.
                     paging1.showPages(DataInitialzationView, metrobar, list, 8, list.Count, Searchparameter());
-                    GetInvoicesxx();
+                    LoadExportData();
                     noneDataControl.Visibility = Visibility.Collapsed;
                     // Listeners get true only when rows exist, which tells them export data is
                     // available.
@@ -394,7 +394,7 @@ namespace SelbeVan.Ui
                     DataInitialzationView.ItemsSource = null;
                     // The export grid is refreshed even with no results, so it never keeps rows
                     // from an earlier query.
-                    GetInvoicesxx();
+                    LoadExportData();
                     noneDataControl.Visibility = Visibility.Visible;
                     if (FpDataSourceChanged != null)
                     {
@@ -563,11 +563,11 @@ namespace SelbeVan.Ui
 
         private void DataInitialzationView_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            if (this.Invoicesxx != null)
+            if (this.SelectedInvoice != null)
             {
                 InvoicesxxManager manager = new InvoicesxxManager();
                 // Line items are looked up by invoice code and number.
-                DataDetailView.ItemsSource = manager.GetInvoicesDetailByCondition(this.Invoicesxx.Fpdm, this.Invoicesxx.Fphm);
+                DataDetailView.ItemsSource = manager.GetInvoicesDetailByCondition(this.SelectedInvoice.Fpdm, this.SelectedInvoice.Fphm);
                 // The arrow image changes only when the panel was closed, and then the panel is
                 // opened.
                 if (!isDropTable)
