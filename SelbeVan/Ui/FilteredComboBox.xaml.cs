@@ -123,8 +123,6 @@ namespace SelbeVan.Ui
         {
             try
             {
-                #region 2.02
-
                 // Arrow and Return keys act only while the list is open; otherwise they reach the
                 // text box unchanged.
                 if (IsOpen)
@@ -171,7 +169,6 @@ namespace SelbeVan.Ui
 
                     }
                 }
-                #endregion 2.02
             }
             catch (Exception ex)
             {
@@ -187,8 +184,6 @@ namespace SelbeVan.Ui
         {
             try
             {
-                #region 2.02
-
                 if (IsOpen)
                 {
                     // Navigation keys are excluded so an Up or Down is not undone by the jump to
@@ -227,7 +222,6 @@ namespace SelbeVan.Ui
 
 
                 }
-                #endregion 2.02
             }
             catch (Exception ex)
             {

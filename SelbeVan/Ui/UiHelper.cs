@@ -9,7 +9,7 @@ namespace SelbeVan.Ui
     public static class UiHelper
     {
         /// <summary>
-        /// 图像类形
+        /// 图像类型
         /// </summary>
         public enum ImageType
         {
@@ -17,7 +17,7 @@ namespace SelbeVan.Ui
         }
 
         /// <summary>
-        /// 窗体类形
+        /// 窗体类型
         /// </summary>
         public enum WindowsType
         {

@@ -336,7 +336,7 @@ namespace SelbeVan.Ui.ControlInherit
             string py = string.Empty;
             // Builds the full pinyin of a code with its ancestors in the order 4, 6, 8 digits, so
             // "10020101" joins its parents' pinyin before its own.
-            string kmDm = value.ToString().Substring(0, value.ToString().IndexOf(" "));
+            string kmDm = value.Substring(0, value.IndexOf(" "));
             if (kmDm.Length == 4)
             {
                 SAPKmxx kmdyPY = sapGlacctResponse.Find(a => a.kmDm == kmDm);
@@ -389,7 +389,7 @@ namespace SelbeVan.Ui.ControlInherit
         {
             string jp = string.Empty;
             // Same parent chain as GetPy, but joins the pinyin initials.
-            string kmDm = value.ToString().Substring(0, value.ToString().IndexOf(" "));
+            string kmDm = value.Substring(0, value.IndexOf(" "));
             if (kmDm.Length == 4)
             {
                 SAPKmxx kmdyPY = sapGlacctResponse.Find(a => a.kmDm == kmDm);

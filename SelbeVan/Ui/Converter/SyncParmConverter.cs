@@ -66,9 +66,7 @@ namespace SelbeVan.Ui.Converter
         /// </summary>
         public object[] ConvertBack(object value, System.Type[] targetTypes, object parameter, System.Globalization.CultureInfo culture)
         {
-            string[] str = ((string)value).Split(' ');
-
-            return str;
+            return ((string)value).Split(' ');
         }
     }
 }
