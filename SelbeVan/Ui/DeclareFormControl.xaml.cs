@@ -78,7 +78,7 @@ namespace SelbeVan.Ui
                 if (e1.Result)
                 {
                     //查询互联网连接
-                    if (DalmeVel.Utilities.NetworkDetection.IsConnectInternet() && DalmeVel.Utilities.NetworkDetection.IsConnectIPAddress("115.239.211.112"))
+                    if (NetworkDetection.IsConnectInternet() && NetworkDetection.IsConnectIPAddress("115.239.211.112"))
                     {
                         // Upload starts only if both connectivity checks pass; otherwise the
                         // confirm window stays open behind the error window.

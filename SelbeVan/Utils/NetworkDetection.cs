@@ -1,6 +1,6 @@
 using System.Net.NetworkInformation;
 
-namespace DalmeVel.Utilities
+namespace SelbeVan.Utils
 {
     /// <summary>
     /// 网络检测：上传发票和上传报关单之前检查互联网连接
