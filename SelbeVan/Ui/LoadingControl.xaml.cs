@@ -5,7 +5,7 @@ using System.Windows.Media.Animation;
 namespace SelbeVan.Ui
 {
     /// <summary>
-    /// Interaction logic for LoadingWindow.xaml
+    /// Interaction logic for LoadingControl.xaml
     /// </summary>
     public partial class LoadingControl : UserControl
     {
