@@ -142,16 +142,16 @@ namespace SelbeVan.Ui
                 if (ti?.Header.ToString() == "勾选认证")
                 {
                     gridGxrz.Children?.Clear();        // 清空子元素
-                    WebBrowserControl visitorWeb = new WebBrowserControl();
-                    visitorWeb.SetUrl = ChangeAreaCodeForGxrzUtil.GetWebUrl(InitData.AreaCode);     // web链接
-                    gridGxrz.Children.Add(visitorWeb);
+                    WebBrowserControl webControl = new WebBrowserControl();
+                    webControl.Url = ChangeAreaCodeForGxrzUtil.GetWebUrl(InitData.AreaCode);     // web链接
+                    gridGxrz.Children.Add(webControl);
                 }
                 else if (ti?.Header.ToString() == "发票查验")
                 {
                     gridFpcy.Children?.Clear();       // 清空子元素
-                    WebBrowserControl visitorWeb = new WebBrowserControl();
-                    visitorWeb.SetUrl = "https://inv-veri.chinatax.gov.cn/";     // web链接
-                    gridFpcy.Children.Add(visitorWeb);
+                    WebBrowserControl webControl = new WebBrowserControl();
+                    webControl.Url = "https://inv-veri.chinatax.gov.cn/";     // web链接
+                    gridFpcy.Children.Add(webControl);
                 }
             }
             catch (Exception ex)

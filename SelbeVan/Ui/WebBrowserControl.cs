@@ -8,18 +8,18 @@ namespace SelbeVan.Ui
     public partial class WebBrowserControl
     {
 
-        private String _setUrl;
+        private String _url;
 
-        public String SetUrl
+        public String Url
         {
             get
             {
-                return _setUrl;
+                return _url;
             }
 
             set
             {
-                _setUrl = value;
+                _url = value;
 
                 try
                 {
