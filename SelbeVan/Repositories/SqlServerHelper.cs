@@ -65,8 +65,7 @@ namespace SelbeVan.Repositories
                         _errMsg = DataBaseException.ErrorOther;
                     }
                     // ShowDialog blocks, so this method has to be called on the UI thread.
-                    ResultMsgWindow _fMessage = new ResultMsgWindow(_errMsg);
-                    _fMessage.ShowDialog();
+                    new ResultMsgWindow(_errMsg).ShowDialog();
                  
                 }
             }
@@ -117,8 +116,7 @@ namespace SelbeVan.Repositories
                     {
                         _errMsg = DataBaseException.ErrorOther;
                     }
-                    ResultMsgWindow _fMessage = new ResultMsgWindow(_errMsg);
-                    _fMessage.ShowDialog();
+                    new ResultMsgWindow(_errMsg).ShowDialog();
 
                 }
             }
