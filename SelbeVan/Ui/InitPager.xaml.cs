@@ -238,9 +238,9 @@ namespace SelbeVan.Ui
             column.Width = new GridLength(width);
             grid.ColumnDefinitions.Add(column);
 
-            Border b = new Border();
+            Border border = new Border();
 
-            b.Style = this.FindResource("notCalledBorder") as Style;
+            border.Style = this.FindResource("notCalledBorder") as Style;
             var tb = new TextBlock() { Text = content, HorizontalAlignment = HorizontalAlignment.Center };
 
             tb.Style = this.FindResource("PageTextBlock3") as Style;
@@ -251,7 +251,7 @@ namespace SelbeVan.Ui
             tb.MouseLeftButtonDown += new MouseButtonEventHandler(tbl_MouseLeftButtonDown);
             #endregion
 
-            b.Child = tb;
+            border.Child = tb;
 
 
             // The current page is outlined in white and its text disabled, so it takes no clicks.
@@ -261,10 +261,10 @@ namespace SelbeVan.Ui
                 tb.IsEnabled = false;
             }
 
-            Grid.SetColumn(b, grid.ColumnDefinitions.Count - 1);
-            Grid.SetRow(b, 0);
+            Grid.SetColumn(border, grid.ColumnDefinitions.Count - 1);
+            Grid.SetRow(border, 0);
 
-            return b;
+            return border;
         }
 
         //row1 <首页 上一页 当前页　下一页 尾页>

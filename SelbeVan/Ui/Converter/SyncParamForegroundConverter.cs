@@ -16,10 +16,10 @@ namespace SelbeVan.Ui.Converter
         /// </summary>
         public object Convert(object[] values, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            bool flag = (bool)values[0];
-            object value = values[1];
+            bool isDropDownOpen = (bool)values[0];
+            object selectedItem = values[1];
 
-            if (flag || value != null)
+            if (isDropDownOpen || selectedItem != null)
             {
                 return black;
             }
