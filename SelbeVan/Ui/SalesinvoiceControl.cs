@@ -68,7 +68,7 @@ namespace SelbeVan.Ui
             InvoicesxxManager manager = new InvoicesxxManager();
             // This reruns the query with the same filters to fill the hidden ExportDataView, so
             // both grids always reflect the same conditions.
-            ExportInvoices = manager.GetInvoicesxx(Searchparameter());
+            ExportInvoices = manager.GetInvoicesxx(SearchParameter());
             this.ExportDataView.ItemsSource = ExportInvoices;
         }
 
@@ -87,7 +87,7 @@ namespace SelbeVan.Ui
         /// 组装查询条件对象
         /// </summary>
         /// <returns></returns>
-        public Invoicesxx Searchparameter()
+        public Invoicesxx SearchParameter()
         {
             Invoicesxx param = new Invoicesxx();
             // Both pickers must hold a date. SelectedDate.Value throws on an empty picker, and
@@ -195,7 +195,7 @@ namespace SelbeVan.Ui
             pager.Rownum = 0;
             pager.Pagenum = 1000000;
             InvoicesxxManager manager = new InvoicesxxManager();
-            var invoicesList = manager.GetInvoicesByCondition(Searchparameter(), pager);
+            var invoicesList = manager.GetInvoicesByCondition(SearchParameter(), pager);
             if (invoicesList.Count > 0)
             {
                 decimal jehj = 0;
@@ -256,11 +256,11 @@ namespace SelbeVan.Ui
                 {
                     dpStartPeriod.SelectedDate = Convert.ToDateTime(GetSumInvoices.Kpksrq);
                     // The statistics' end bound is the day after the last day counted; the picker
-                    // holds that last day, as Searchparameter adds the day again.
+                    // holds that last day, as SearchParameter adds the day again.
                     dpStopPeriod.SelectedDate = Convert.ToDateTime(GetSumInvoices.Kpjsrq).AddDays(-1);
                     txtgfdf.Text = GetSumInvoices.Gfmc;
                     txtspmc.Text = GetSumInvoices.Spmc;
-                    // The invoice type arrives here as a name, while Searchparameter sends codes.
+                    // The invoice type arrives here as a name, while SearchParameter sends codes.
                     if (GetSumInvoices.Fplx == "增值税专用发票")
                     {
                         cbfplx.SelectedIndex = 1;
@@ -377,7 +377,7 @@ namespace SelbeVan.Ui
                     paging1.Visibility = Visibility.Visible;
                     // The full list is handed over with a page size of 8 and the total count for
                     // the page links.
-                    paging1.showPages(DataInitialzationView, metrobar, list, 8, list.Count, Searchparameter());
+                    paging1.showPages(DataInitialzationView, metrobar, list, 8, list.Count, SearchParameter());
                     LoadExportData();
                     noneDataControl.Visibility = Visibility.Collapsed;
                     // Listeners get true only when rows exist, which tells them export data is
