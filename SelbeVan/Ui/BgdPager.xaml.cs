@@ -481,16 +481,16 @@ namespace SelbeVan.Ui
                         // XhId restarts at 1 for each page, which keeps the sort in ReadDataTable
                         // in service order.
                         int i = 1;
-                        foreach (CksBgd inv in e1.Result.data.list)
+                        foreach (CksBgd info in e1.Result.data.list)
                         {
                             Bgdxx bgd = new Bgdxx();
                             bgd.XhId = i;
-                            bgd.BgdNo = inv.bgdNo;
-                            bgd.CjType = inv.cjType;
-                            bgd.LjDate = inv.ljDate;
+                            bgd.BgdNo = info.bgdNo;
+                            bgd.CjType = info.cjType;
+                            bgd.LjDate = info.ljDate;
 
                             // Only "N" shows as 否. Any other value, null included, shows as 是.
-                            if (inv.sbztDm == "N")
+                            if (info.sbztDm == "N")
                             {
                                 bgd.SbztDm = "否";
                             }
@@ -498,21 +498,21 @@ namespace SelbeVan.Ui
                             {
                                 bgd.SbztDm = "是";
                             }
-                            bgd.Spmc = inv.hgcmname;
-                            bgd.YbAmt = inv.ybAmt;
-                            bgd.YbBz = inv.ybBz;
+                            bgd.Spmc = info.hgcmname;
+                            bgd.YbAmt = info.ybAmt;
+                            bgd.YbBz = info.ybBz;
                             // A missing FOB value is shown as "0".
-                            if (inv.ybFob == null)
+                            if (info.ybFob == null)
                             {
                                 bgd.YbFob = "0";
                             }
                             else
                             {
-                                bgd.YbFob = inv.ybFob;
+                                bgd.YbFob = info.ybFob;
                             }
-                            bgd.Yf = inv.yf;
-                            bgd.Zf = inv.zf;
-                            bgd.Bf = inv.bf;
+                            bgd.Yf = info.yf;
+                            bgd.Zf = info.zf;
+                            bgd.Bf = info.bf;
                             pageBgdxxs.Add(bgd);
                             i++;
                         }
