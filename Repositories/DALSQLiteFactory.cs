@@ -70,7 +70,7 @@ namespace Repositories
         /// <returns></returns>
         public ICommonOperatingStorage CreateCommonOperatingStroageInstance()
         {
-            return new CommonOperatingStroage();
+            return new CommonOperatingStorage();
         }
 
         /// <summary>

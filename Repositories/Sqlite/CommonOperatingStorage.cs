@@ -8,7 +8,7 @@ namespace Repositories.Sqlite
     /// Passes raw SQL straight to SQLiteHelper; only the overloads with parameters keep values out
     /// of the SQL text.
     /// </summary>
-    internal class CommonOperatingStroage : ICommonOperatingStorage
+    internal class CommonOperatingStorage : ICommonOperatingStorage
     {
         public int ExecuteNonQuery(string sql)
         {
