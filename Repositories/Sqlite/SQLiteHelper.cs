@@ -24,7 +24,7 @@ namespace Repositories.Sqlite
 
         private static string localFilePath;
         private static string connectionString;
-        private static string connectionStrings;
+        private static string connectionStringWithoutPassword;
 
         /// <summary>
         /// 密钥
@@ -42,7 +42,7 @@ namespace Repositories.Sqlite
         {
             // Same connection without a password, used only to open a file that has not been keyed
             // yet.
-            connectionStrings = "Data Source=|DataDirectory|\\" + DataBase + ";Version=3;Pooling=true;FailIfMissing=false;";
+            connectionStringWithoutPassword = "Data Source=|DataDirectory|\\" + DataBase + ";Version=3;Pooling=true;FailIfMissing=false;";
             connectionString = "Data Source=|DataDirectory|\\" + DataBase + ";Version=3;Pooling=true;FailIfMissing=false;Password=" + sqlitepassword;
             // The file is checked and created in the program's folder, the folder that
             // |DataDirectory| names when no data directory is set.
@@ -94,10 +94,10 @@ namespace Repositories.Sqlite
                         // If the keyed open fails (a file without a key), open it without a
                         // password and set the key. An error here leaves flag false and is logged
                         // by the outer catch.
-                        using (SQLiteConnection conns = new SQLiteConnection(connectionStrings))
+                        using (SQLiteConnection unkeyedConn = new SQLiteConnection(connectionStringWithoutPassword))
                         {
-                            conns.Open();
-                            conns.ChangePassword(sqlitepassword);
+                            unkeyedConn.Open();
+                            unkeyedConn.ChangePassword(sqlitepassword);
                             flag = true;
                         }
 
@@ -138,7 +138,7 @@ namespace Repositories.Sqlite
                     string sql = "PRAGMA table_info(" + QuoteIdentifier(table) + ")";
                     conn.Open();
 
-                    SQLiteTransaction tans = conn.BeginTransaction();
+                    SQLiteTransaction trans = conn.BeginTransaction();
                     using (SQLiteCommand comm = new SQLiteCommand(sql, conn))
                     {
                         try
@@ -146,13 +146,13 @@ namespace Repositories.Sqlite
                             using (SQLiteDataReader reader = comm.ExecuteReader())
                             {
                                 dt.Load(reader);
-                                tans.Commit();
+                                trans.Commit();
                             }
                         }
                         catch (SQLiteException ex)
                         {
                             dt.Dispose();
-                            tans.Rollback();
+                            trans.Rollback();
                             DalmeVel.Utilities.Logger.WriteLog(LogLevel.Error, LogFormat + "ExecuteQuery," + ex.Message);
                         }
 
@@ -176,18 +176,18 @@ namespace Repositories.Sqlite
                     if (columns.Count > 0)
                     {
                         System.Text.StringBuilder sql = new System.Text.StringBuilder(10000);
-                        foreach (var colunm in columns)
+                        foreach (var column in columns)
                         {
                             // Every added column is nullable TEXT, whatever type the model
                             // property has.
-                            sql.Append("ALTER TABLE " + QuoteIdentifier(table) + " ADD COLUMN " + QuoteIdentifier(colunm) + " TEXT NULL;");
+                            sql.Append("ALTER TABLE " + QuoteIdentifier(table) + " ADD COLUMN " + QuoteIdentifier(column) + " TEXT NULL;");
                         }
 
                         using (SQLiteConnection conn = new SQLiteConnection(connectionString))
                         {
                             conn.Open();
 
-                            SQLiteTransaction tans = conn.BeginTransaction();
+                            SQLiteTransaction trans = conn.BeginTransaction();
                             using (SQLiteCommand comm = new SQLiteCommand(sql.ToString(), conn))
                             {
                                 try
@@ -195,11 +195,11 @@ namespace Repositories.Sqlite
                                     // All ALTERs share one transaction, so if one fails, none of
                                     // them stay.
                                     result = comm.ExecuteNonQuery();
-                                    tans.Commit();
+                                    trans.Commit();
                                 }
                                 catch (SQLiteException ex)
                                 {
-                                    tans.Rollback();
+                                    trans.Rollback();
                                     result = -1;
                                     DalmeVel.Utilities.Logger.WriteLog(LogLevel.Error, LogFormat + "ExecuteNonQuery," + ex.Message);
                                 }
@@ -239,18 +239,18 @@ namespace Repositories.Sqlite
 
                 // Each call opens its own connection and transaction, so separate calls are never
                 // atomic together.
-                SQLiteTransaction tans = conn.BeginTransaction();
+                SQLiteTransaction trans = conn.BeginTransaction();
                 using (SQLiteCommand comm = new SQLiteCommand(sql, conn))
                 {
                     try
                     {
                         // A multi-statement string runs as one batch inside this transaction.
                         result = comm.ExecuteNonQuery();
-                        tans.Commit();
+                        trans.Commit();
                     }
                     catch (SQLiteException ex)
                     {
-                        tans.Rollback();
+                        trans.Rollback();
                         result = -1;
                         DalmeVel.Utilities.Logger.WriteLog(LogLevel.Error, LogFormat + "ExecuteNonQuery," + ex.Message);
                     }
@@ -281,7 +281,7 @@ namespace Repositories.Sqlite
             {
                 conn.Open();
 
-                SQLiteTransaction tans = conn.BeginTransaction();
+                SQLiteTransaction trans = conn.BeginTransaction();
                 using (SQLiteCommand comm = new SQLiteCommand(sql, conn))
                 {
                     comm.Parameters.AddRange(paras);
@@ -289,11 +289,11 @@ namespace Repositories.Sqlite
                     try
                     {
                         result = comm.ExecuteNonQuery();
-                        tans.Commit();
+                        trans.Commit();
                     }
                     catch (SQLiteException ex)
                     {
-                        tans.Rollback();
+                        trans.Rollback();
                         result = -1;
                         DalmeVel.Utilities.Logger.WriteLog(LogLevel.Error, LogFormat + "ExecuteNonQuery," + ex.Message);                    
                     }
@@ -323,7 +323,7 @@ namespace Repositories.Sqlite
             {
                 conn.Open();
 
-                SQLiteTransaction tans = conn.BeginTransaction();
+                SQLiteTransaction trans = conn.BeginTransaction();
                 using (SQLiteCommand comm = new SQLiteCommand(sql, conn))
                 {
                     try
@@ -331,7 +331,7 @@ namespace Repositories.Sqlite
                         using (SQLiteDataReader reader = comm.ExecuteReader())
                         {
                             dt.Load(reader);
-                            tans.Commit();
+                            trans.Commit();
                         }
                     }
                     catch (SQLiteException ex)
@@ -339,7 +339,7 @@ namespace Repositories.Sqlite
                         // On error the caller gets back the disposed, empty table, not null, so a
                         // failed query looks like zero rows.
                         dt.Dispose();
-                        tans.Rollback();
+                        trans.Rollback();
                         DalmeVel.Utilities.Logger.WriteLog(LogLevel.Error, LogFormat + "ExecuteQuery," + ex.Message);
                     }
                 }
@@ -370,7 +370,7 @@ namespace Repositories.Sqlite
                     conn.Open();
                     // This transaction is never committed; the read-only query loses nothing when
                     // the connection closes.
-                    SQLiteTransaction tans = conn.BeginTransaction();
+                    SQLiteTransaction trans = conn.BeginTransaction();
                     using (SQLiteCommand comm = new SQLiteCommand(sql, conn))
                     {
                         comm.CommandType = CommandType.Text;
@@ -412,7 +412,7 @@ namespace Repositories.Sqlite
             {
                 conn.Open();
 
-                SQLiteTransaction tans = conn.BeginTransaction();
+                SQLiteTransaction trans = conn.BeginTransaction();
                 using (SQLiteCommand comm = new SQLiteCommand(sql, conn))
                 {
                     // AddRange with a null array throws, and that error is outside the try, so it
@@ -424,13 +424,13 @@ namespace Repositories.Sqlite
                         using (SQLiteDataReader reader = comm.ExecuteReader())
                         {
                             dt.Load(reader);
-                            tans.Commit();
+                            trans.Commit();
                         }
                     }
                     catch (SQLiteException ex)
                     {
                         dt.Dispose();
-                        tans.Rollback();
+                        trans.Rollback();
                         DalmeVel.Utilities.Logger.WriteLog(LogLevel.Error, LogFormat + "ExecuteQuery," + ex.Message);
                     }
                 }
