@@ -61,8 +61,8 @@ namespace Repositories.Sqlite
             // expected, and if more came back the last one would win.
             Customer customer = null;
             string sql = "SELECT * FROM customers WHERE ID = @ID";
-            SQLiteParameter parama = new SQLiteParameter("@ID", id);
-            DataTable dt = SQLiteHelper.ExecuteQuery(sql, new SQLiteParameter[] { parama });
+            SQLiteParameter para = new SQLiteParameter("@ID", id);
+            DataTable dt = SQLiteHelper.ExecuteQuery(sql, new SQLiteParameter[] { para });
             foreach (DataRow dr in dt.Rows)
             {
                 customer = new Customer();
@@ -94,8 +94,8 @@ namespace Repositories.Sqlite
 
             // Refuses a duplicate id here rather than relying on the primary-key error; an
             // existing id yields false.
-            Customer tempCustomer = GetCustomerByID(customer.id);
-            if (tempCustomer != null)
+            Customer existingCustomer = GetCustomerByID(customer.id);
+            if (existingCustomer != null)
             {
                 return false;
             }
@@ -104,7 +104,7 @@ namespace Repositories.Sqlite
             // Positional INSERT without a column list; the values must follow the table's column
             // order, and any column added later with ALTER TABLE would change the count the insert
             // must supply.
-            string sqlNormal = @"INSERT INTO customers VALUES(@ID,
+            string sql = @"INSERT INTO customers VALUES(@ID,
                                                           @Name,
                                                           @gsswdjNo,
                                                           @ExistInLocal,
@@ -118,7 +118,7 @@ namespace Repositories.Sqlite
                                                           @CustomerState)";
             SQLiteParameter[] para = Parameters(customer);
 
-            int result = SQLiteHelper.ExecuteNonQuery(sqlNormal, para);
+            int result = SQLiteHelper.ExecuteNonQuery(sql, para);
             // Only exactly one affected row counts as success; a constraint error comes back as
             // -1.
             if (1 == result)
@@ -159,7 +159,7 @@ namespace Repositories.Sqlite
 
             // One UPDATE in one transaction: an unknown id changes no row and gives false, and a
             // failed write leaves the stored customer as it was.
-            string sqlNormal = @"UPDATE customers SET name = @Name,
+            string sql = @"UPDATE customers SET name = @Name,
                                                       gsswdjNo = @gsswdjNo,
                                                       ExistInLocal = @ExistInLocal,
                                                       IsApplyByNetwork = @IsApplyByNetwork,
@@ -173,7 +173,7 @@ namespace Repositories.Sqlite
                                  WHERE id = @ID";
             SQLiteParameter[] para = Parameters(customer);
 
-            if (1 == SQLiteHelper.ExecuteNonQuery(sqlNormal, para))
+            if (1 == SQLiteHelper.ExecuteNonQuery(sql, para))
             {
                 flag = true;
             }
@@ -189,12 +189,12 @@ namespace Repositories.Sqlite
         public bool Delete(string id)
         {
             bool flag = false;
-            string sqlNormal = "delete from customers where id = @ID";
+            string sql = "delete from customers where id = @ID";
             SQLiteParameter[] para = new SQLiteParameter[] { new SQLiteParameter("@ID", id) };
 
             // Returns true only when exactly one row was removed, so deleting an unknown id
             // returns false.
-            int result = SQLiteHelper.ExecuteNonQuery(sqlNormal, para);
+            int result = SQLiteHelper.ExecuteNonQuery(sql, para);
             if (1 == result)
             {
                 flag = true;
