@@ -21,7 +21,7 @@ namespace Repositories.Sqlite
 
             int result = SQLiteHelper.ExecuteNonQuery(sql, parameters);
             // Exactly one inserted row means success.
-            return result == 1 ? true : false;
+            return result == 1;
         }
 
         public bool DeleteLogRecord()
@@ -29,7 +29,7 @@ namespace Repositories.Sqlite
             string sql = "delete from logrecord";
             int result = SQLiteHelper.ExecuteNonQuery(sql);
             // Clearing an already empty table returns false, as does an error (-1).
-            return result>0 ? true : false;
+            return result>0;
         }
 
         public List<LogRecord> GetAllLogRecords()
@@ -37,8 +37,7 @@ namespace Repositories.Sqlite
             string sql = "select * from logrecord";
             // Rows are mapped through DataFieldAttribute; an error gives an empty list, but no
             // rows gives null from DataConverter.
-            List<LogRecord> result = SQLiteHelper.ExecuteQuery<LogRecord>(sql);
-            return result;
+            return SQLiteHelper.ExecuteQuery<LogRecord>(sql);
         }
     }
 }
