@@ -13,8 +13,8 @@ namespace Repositories
         bool Create(User user);
         bool Update(User user);
         /// <summary>
-        /// The implementation treats this argument as a login name, not an ID.
+        /// Deletes the user with this login name.
         /// </summary>
-        bool Delete(string id);
+        bool Delete(string loginName);
     }
 }
