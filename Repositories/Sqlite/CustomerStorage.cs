@@ -90,7 +90,7 @@ namespace Repositories.Sqlite
         /// <returns>保存成功与否</returns>
         public bool Create(Customer customer)
         {
-            bool flag = false;
+            bool success = false;
 
             // Refuses a duplicate id here rather than relying on the primary-key error; an
             // existing id yields false.
@@ -123,10 +123,10 @@ namespace Repositories.Sqlite
             // -1.
             if (1 == result)
             {
-                flag = true;
+                success = true;
             }
 
-            return flag;
+            return success;
         }
         /// <summary>
         /// The customer's values under the parameter names that Create and Update use.
@@ -155,7 +155,7 @@ namespace Repositories.Sqlite
         /// <returns>保存成功与否</returns>
         public bool Update(Customer customer)
         {
-            bool flag = false;
+            bool success = false;
 
             // One UPDATE in one transaction: an unknown id changes no row and gives false, and a
             // failed write leaves the stored customer as it was.
@@ -175,10 +175,10 @@ namespace Repositories.Sqlite
 
             if (1 == SQLiteHelper.ExecuteNonQuery(sql, para))
             {
-                flag = true;
+                success = true;
             }
 
-            return flag;
+            return success;
         }
 
         /// <summary>
@@ -188,7 +188,7 @@ namespace Repositories.Sqlite
         /// <returns></returns>
         public bool Delete(string id)
         {
-            bool flag = false;
+            bool success = false;
             string sql = "delete from customers where id = @ID";
             SQLiteParameter[] para = new SQLiteParameter[] { new SQLiteParameter("@ID", id) };
 
@@ -197,10 +197,10 @@ namespace Repositories.Sqlite
             int result = SQLiteHelper.ExecuteNonQuery(sql, para);
             if (1 == result)
             {
-                flag = true;
+                success = true;
             }
 
-            return flag;
+            return success;
         }
     }
 }

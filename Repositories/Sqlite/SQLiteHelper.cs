@@ -67,7 +67,7 @@ namespace Repositories.Sqlite
         /// <returns></returns>
         public static bool ChangePassword()
         {
-            bool flag = false;
+            bool keySet = false;
             try
             {
                 //获取新的密钥
@@ -87,18 +87,18 @@ namespace Repositories.Sqlite
                         // to the same value.
                         conn.Open();
                         conn.ChangePassword(sqlitepassword);
-                        flag = true;
+                        keySet = true;
                     }
                     catch (SQLiteException)
                     {
                         // If the keyed open fails (a file without a key), open it without a
-                        // password and set the key. An error here leaves flag false and is logged
+                        // password and set the key. An error here leaves keySet false and is logged
                         // by the outer catch.
                         using (SQLiteConnection unkeyedConn = new SQLiteConnection(connectionStringWithoutPassword))
                         {
                             unkeyedConn.Open();
                             unkeyedConn.ChangePassword(sqlitepassword);
-                            flag = true;
+                            keySet = true;
                         }
 
                     }
@@ -109,7 +109,7 @@ namespace Repositories.Sqlite
             {
                 DalmeVel.Utilities.Logger.WriteLog(LogLevel.Error, ex.Message + ex.StackTrace);
             }
-            return flag;
+            return keySet;
         }
 
         /// <summary>
