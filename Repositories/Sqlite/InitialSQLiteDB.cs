@@ -75,10 +75,10 @@ namespace Repositories.Sqlite
                 }
 
                 //检测是否存在本地字段
-                List<string> list = new List<string>() { "isRememberPassword","IsFirstExtraction","IsInstalledInvoiceExtraction"};
+                List<string> userColumns = new List<string>() { "isRememberPassword","IsFirstExtraction","IsInstalledInvoiceExtraction"};
                 // These columns are added as nullable TEXT to users tables that lack them; the
                 // CREATE script never defines them.
-                SQLiteHelper.CheckDataTableColumn("users", list);
+                SQLiteHelper.CheckDataTableColumn("users", userColumns);
 
             }
         }
