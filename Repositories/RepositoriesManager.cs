@@ -16,9 +16,9 @@ namespace Repositories
         public static IRepositoriesManager Manager;
 
         /// <summary>
-        /// 加载DLL中的IRepositoriesPlugin插件。
+        /// 加载DLL中的IRepositoriesManager插件。
         /// </summary>
-        /// <param name="assemblyName">DLL名，需要加载IRepositoriesPlugin插件</param>
+        /// <param name="assemblyName">DLL名，需要加载IRepositoriesManager插件</param>
         public static void LoadRepositoriesPlugin(string assemblyName)
         {
             try
