@@ -154,7 +154,7 @@ namespace DalmeVel.Communication
                 if (response.errCode == "00020000005" || response.errCode == "00020000008")
                 {
                     LoginService logon = new LoginService();
-                    User user = logon.GetCurrentUser();
+                    User user = logon.GetCurrentUserByID();
                     logon.LoginCompleted += (sender, e) =>
                     {
                         if (string.IsNullOrEmpty(e.Result))

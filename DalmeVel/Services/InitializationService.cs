@@ -128,7 +128,7 @@ namespace DalmeVel.Services
         /// Raised with true only when the server says the account has a balance. Any other message
         /// gives false.
         /// </summary>
-        public event EventHandler<ServiceEventArgs<bool>> GetKmyeAsyncCompleted;
+        public event EventHandler<ServiceEventArgs<bool>> GetKmyeAsyncCompeleted;
         /// <summary>
         /// 查询科目余额判断是否大于0
         /// </summary>
@@ -162,7 +162,7 @@ namespace DalmeVel.Services
 
         /// <summary>
         /// Requests the currency list for a company. The reply is handed on whole through
-        /// GetCurrencyAccountsCompleted.
+        /// GetCurrencyAccountsCompeleted.
         /// </summary>
         public void GetCurrencyAccountsAsync(string ztZtxxId, string isNative, string keyWord)
         {
@@ -199,10 +199,10 @@ namespace DalmeVel.Services
         public event EventHandler<ServiceEventArgs<ResponseBase>> InsertKjkmComplete;
         public event EventHandler<ServiceEventArgs<ResponseBase>> MultiInsertKjkmComplete;
         public event EventHandler<ServiceEventArgs<Ztinfo>> SearchGetZtInfoComplete;
-        public event EventHandler<ServiceEventArgs<List<Ztinfo>>> GetYwczInfoCompleted;
-        public event EventHandler<ServiceEventArgs<CheckOutResponse>> CheckOutCompleted;
-        public event EventHandler<ServiceEventArgs<WlhsBbResponse>> GetCurrencyAccountsCompleted;
-        public event EventHandler<ServiceEventArgs<ResponseBase>> ImportPjxxCompleted;
+        public event EventHandler<ServiceEventArgs<List<Ztinfo>>> GetYwczInfoCompltete;
+        public event EventHandler<ServiceEventArgs<CheckOutResponse>> CheckOutCompeleted;
+        public event EventHandler<ServiceEventArgs<WlhsBbResponse>> GetCurrencyAccountsCompeleted;
+        public event EventHandler<ServiceEventArgs<ResponseBase>> ImportPjxxCompeleted;
         /// <summary>
         /// Single callback for every request this service sends. The tagId set on the request picks
         /// the handler. An unknown tag is ignored, so a request whose tag has no case here gets no
@@ -364,7 +364,7 @@ namespace DalmeVel.Services
                     // The reply is read as untyped nested dictionaries, because each sub-result
                     // sits under a key built from its sub-request url.
                     var dictionary = JsonSerializer.ToDictionary(receivedData);
-                    if (dictionary != null && GetYwczInfoCompleted != null)
+                    if (dictionary != null && GetYwczInfoCompltete != null)
                     {
                         foreach (KeyValuePair<string, object> topEntry in dictionary)
                         {
@@ -398,7 +398,7 @@ namespace DalmeVel.Services
                             }
                         }
 
-                        GetYwczInfoCompleted(this, new ServiceEventArgs<List<Ztinfo>>(ztInfoList));
+                        GetYwczInfoCompltete(this, new ServiceEventArgs<List<Ztinfo>>(ztInfoList));
                     }
                     else
                     {
@@ -493,9 +493,9 @@ namespace DalmeVel.Services
 
                 case CHECK_PZXX_ASYNC_TAG:
                     var checkOutResponse = JsonSerializer.Deserialize<CheckOutResponse>(receivedData);
-                    if (checkOutResponse != null && !string.IsNullOrEmpty(checkOutResponse.message) && CheckOutCompleted != null)
+                    if (checkOutResponse != null && !string.IsNullOrEmpty(checkOutResponse.message) && CheckOutCompeleted != null)
                     {
-                        CheckOutCompleted(this, new ServiceEventArgs<CheckOutResponse>(checkOutResponse));
+                        CheckOutCompeleted(this, new ServiceEventArgs<CheckOutResponse>(checkOutResponse));
                     }
                     else
                     {
@@ -507,9 +507,9 @@ namespace DalmeVel.Services
                 case IMPORT_PJXX_ASYNC_TAG:
 
                     var importPjxxResponse = JsonSerializer.Deserialize<ResponseBase>(receivedData);
-                    if (importPjxxResponse != null && !string.IsNullOrEmpty(importPjxxResponse.message) && ImportPjxxCompleted != null)
+                    if (importPjxxResponse != null && !string.IsNullOrEmpty(importPjxxResponse.message) && ImportPjxxCompeleted != null)
                     {
-                        ImportPjxxCompleted(this, new ServiceEventArgs<ResponseBase>(importPjxxResponse));
+                        ImportPjxxCompeleted(this, new ServiceEventArgs<ResponseBase>(importPjxxResponse));
                     }
                     else
                     {
@@ -520,9 +520,9 @@ namespace DalmeVel.Services
                     break;
                 case GET_CURRENCYACCOUNTS_ASYNC_TAG:
                     var currencyAccountsResponse = JsonSerializer.Deserialize<WlhsBbResponse>(receivedData);
-                    if (currencyAccountsResponse != null && !string.IsNullOrEmpty(currencyAccountsResponse.message) && GetCurrencyAccountsCompleted != null)
+                    if (currencyAccountsResponse != null && !string.IsNullOrEmpty(currencyAccountsResponse.message) && GetCurrencyAccountsCompeleted != null)
                     {
-                        GetCurrencyAccountsCompleted(this, new ServiceEventArgs<WlhsBbResponse>(currencyAccountsResponse));
+                        GetCurrencyAccountsCompeleted(this, new ServiceEventArgs<WlhsBbResponse>(currencyAccountsResponse));
                     }
                     else
                     {
@@ -536,17 +536,17 @@ namespace DalmeVel.Services
 
                     var kmyeBalanceResponse = JsonSerializer.Deserialize<KmCsYeResponse>(receivedData);
 
-                    if (kmyeBalanceResponse != null && !string.IsNullOrEmpty(kmyeBalanceResponse.message) && GetKmyeAsyncCompleted != null && kmyeBalanceResponse.data != null && !string.IsNullOrEmpty(kmyeBalanceResponse.data.Msg))
+                    if (kmyeBalanceResponse != null && !string.IsNullOrEmpty(kmyeBalanceResponse.message) && GetKmyeAsyncCompeleted != null && kmyeBalanceResponse.data != null && !string.IsNullOrEmpty(kmyeBalanceResponse.data.Msg))
                     {
                         // Exact text match against the server message. Any other wording,
                         // including a change in the server text, gives false.
                         if (kmyeBalanceResponse.data.Msg == "科目有余额")
                         {
-                            GetKmyeAsyncCompleted(this, new ServiceEventArgs<bool>(true));
+                            GetKmyeAsyncCompeleted(this, new ServiceEventArgs<bool>(true));
                         }
                         else
                         {
-                            GetKmyeAsyncCompleted(this, new ServiceEventArgs<bool>(false));
+                            GetKmyeAsyncCompeleted(this, new ServiceEventArgs<bool>(false));
                         }
                     }
                     else
@@ -648,7 +648,7 @@ namespace DalmeVel.Services
         /// <summary>
         /// Fetches the chart of accounts for one customer. The reply replaces SapGlaccts.
         /// </summary>
-        public void SearchAcctAsync(string customerId)
+        public void SearchAcctAync(string customerId)
         {
             var httpClientManager = new HttpClientManager();
             httpClientManager.HttpClientDelegate = this;
@@ -667,7 +667,7 @@ namespace DalmeVel.Services
 
         }
 
-        public void SearchGLCustAsync(string customerId)
+        public void SearchGLCustAnyc(string customerId)
         {
             var httpClientManager = new HttpClientManager();
             httpClientManager.HttpClientDelegate = this;
@@ -688,7 +688,7 @@ namespace DalmeVel.Services
         /// <summary>
         /// Sends business partners for one customer. czdm is passed to the server unchanged.
         /// </summary>
-        public void ImportGLCustAsync(string customerId, List<SAPWldw> wldw, int czdm)
+        public void ImportGLCustAnyc(string customerId, List<SAPWldw> wldw, int czdm)
         {
             var httpClientManager = new HttpClientManager();
             httpClientManager.HttpClientDelegate = this;
@@ -772,7 +772,7 @@ namespace DalmeVel.Services
         /// Uploads opening account balances for one company. The reply's success flag and message
         /// both reach ImportKmyeComplete.
         /// </summary>
-        public void ImportKmyeAsync(string ztId, List<Kmye> kmye)
+        public void ImportKmyeAsnyc(string ztId, List<Kmye> kmye)
         {
             var httpClientManager = new HttpClientManager();
             httpClientManager.HttpClientDelegate = this;
@@ -808,7 +808,7 @@ namespace DalmeVel.Services
         /// <summary>
         /// Uploads opening partner balances for one company.
         /// </summary>
-        public void ImportWldwyeAsync(string ztId, List<Wldwye> wldwye)
+        public void ImportWldwyeAsnyc(string ztId, List<Wldwye> wldwye)
         {
             var httpClientManager = new HttpClientManager();
             httpClientManager.HttpClientDelegate = this;
@@ -836,7 +836,7 @@ namespace DalmeVel.Services
         /// Uploads vouchers. listPzxx must not be null, because it is read for the period range
         /// before anything is sent.
         /// </summary>
-        public void ImportPzxxAsync(string customerId, List<Pzxx> listPzxx, bool isFirstImport, string financeVersion, string initVersion)
+        public void ImportPzxxAnyc(string customerId, List<Pzxx> listPzxx, bool isFirstImport, string financeVersion, string initVersion)
         {
             var httpClientManager = new HttpClientManager();
             httpClientManager.HttpClientDelegate = this;
@@ -980,7 +980,7 @@ namespace DalmeVel.Services
 
         /// <summary>
         /// Runs period closing for one company and period. zt and kjqj are passed to the server
-        /// unchanged, and the result comes back through CheckOutCompleted.
+        /// unchanged, and the result comes back through CheckOutCompeleted.
         /// </summary>
         public void Checkout(string ztZtxxId, string zt, string kjqj)
         {

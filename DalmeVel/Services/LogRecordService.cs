@@ -231,7 +231,7 @@ namespace DalmeVel.Services
         ///  使用HttpClient上传日志记录
         /// </summary>
         /// <param name="record">提交日志记录对象</param>
-        public void UploadLogRecordToServerUseHttpClient(LogRecordInfoRequest record)
+        public void UploadLogRecordToServerUseHttpCilent(LogRecordInfoRequest record)
         {
             try
             {
@@ -348,7 +348,7 @@ namespace DalmeVel.Services
             System.Threading.Tasks.Task.Factory.StartNew(() =>
             {
                 LogRecordInfoRequest request = GetLogRecordRequest(logType, content);
-                UploadLogRecordToServerUseHttpClient(request);
+                UploadLogRecordToServerUseHttpCilent(request);
             });
         }
 

@@ -81,7 +81,7 @@ namespace DalmeVel.Services
         /// <summary>
         /// 获取用户全名称的事件
         /// </summary>
-        public event EventHandler<ServiceEventArgs<UserInfoResponse.UserInfo>> GetUserInfoCompleted;
+        public event EventHandler<ServiceEventArgs<UserInfoResponse.UserInfo>> GetUseInfoCompleted;
 
         /// <summary>
         /// 修改密码的事件
@@ -251,7 +251,7 @@ namespace DalmeVel.Services
 
                             if (res.success)
                             {
-                                GetUserInfoCompleted -= fiscalUserInfoHandler;
+                                GetUseInfoCompleted -= fiscalUserInfoHandler;
                                 fiscalUserInfoHandler = (sender, e) =>
                                 {
                                     if (e.Result != null)
@@ -286,7 +286,7 @@ namespace DalmeVel.Services
                                     DALSQLiteFactory.Instance.CreateLogRecordStorageInstance().DeleteLogRecord();
 
                                 };
-                                GetUserInfoCompleted += fiscalUserInfoHandler;
+                                GetUseInfoCompleted += fiscalUserInfoHandler;
 
                                 
 
@@ -459,9 +459,9 @@ namespace DalmeVel.Services
                 case GET_USER_INFO_TAG:
                     {
                         UserInfoResponse res = JsonSerializer.Deserialize<UserInfoResponse>(receivedData);
-                        if (GetUserInfoCompleted != null && res != null)
+                        if (GetUseInfoCompleted != null && res != null)
                         {
-                            GetUserInfoCompleted(this, new ServiceEventArgs<UserInfoResponse.UserInfo>(res.data));
+                            GetUseInfoCompleted(this, new ServiceEventArgs<UserInfoResponse.UserInfo>(res.data));
                         }
                         else
                         {
@@ -778,7 +778,7 @@ namespace DalmeVel.Services
             return Encoding.UTF8.GetString(plainBytes, 0, length).TrimEnd("\0".ToCharArray());
         }
 
-        public User GetCurrentUser()
+        public User GetCurrentUserByID()
         {
             return DALSQLiteFactory.Instance.CreateUserStorageInstance().GetUserByLoginName(AppData.UserName);
         }
