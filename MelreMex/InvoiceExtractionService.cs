@@ -192,12 +192,12 @@ namespace MelreMex
                             if (AppData.IsDeleteLockedFileSuccess)    //删除文件成功提示应上传日志到远程服务器
                             {
                                 //调用日志接口　调用时增加系统信息__UA__，终端销售方编码
-                                Common.Utilities.LogUtil.WriteLog(LogLevel.Error, "发票数据更新失败，请重新启动计算机后再进行更新", true, LogRecordTypeCode.InvoiceExtractionErrorCode, GetExtractionErrorInfo(Common.Model.ExtractionErrorType.LOCKFAIL, null));
+                                Common.Utilities.LogUtil.WriteLog(LogLevel.Error, "发票数据更新失败，请重新启动计算机后再进行更新", true, LogRecordTypeCode.InvoiveExtractionErrorCode, GetExtractionErrorInfo(Common.Model.ExtractionErrorType.LOCKFAIL, null));
                                 Util.WriteLog("删除文件日志上传");
                             }
                             if (AppData.IsLockedMoreThan3)    //删除文件不成功时上传日志到服务端
                             {
-                                Common.Utilities.LogUtil.WriteLog(LogLevel.Error, "发票数据更新失败，请联系您的财税顾问进行技术处理", true, LogRecordTypeCode.InvoiceExtractionErrorCode, GetExtractionErrorInfo(Common.Model.ExtractionErrorType.LOCKMORETHAN3, null));
+                                Common.Utilities.LogUtil.WriteLog(LogLevel.Error, "发票数据更新失败，请联系您的财税顾问进行技术处理", true, LogRecordTypeCode.InvoiveExtractionErrorCode, GetExtractionErrorInfo(Common.Model.ExtractionErrorType.LOCKMORETHAN3, null));
                                 Util.WriteLog("无法删除文件日志上传");
                             }
                         }

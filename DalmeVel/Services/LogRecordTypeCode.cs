@@ -35,7 +35,7 @@ namespace DalmeVel.Services
         public static readonly LogRecordTypeCode ServiceExceptionCode = new LogRecordTypeCode(3);
         public static readonly LogRecordTypeCode InnerErrorCode = new LogRecordTypeCode(4);
         public static readonly LogRecordTypeCode ImportSoftwareCode = new LogRecordTypeCode(5);
-        public static readonly LogRecordTypeCode InvoiceExtractionErrorCode = new LogRecordTypeCode(6);
+        public static readonly LogRecordTypeCode InvoiveExtractionErrorCode = new LogRecordTypeCode(6);
 
 
         /// <summary>

@@ -273,7 +273,7 @@ namespace Common
                         DalmeVel.Services.AppData.UserName = NetworkService.AppData.UserName;
                         DalmeVel.Services.AppData.Token = NetworkService.AppData.Token;
                         DalmeVel.Services.AppData.BaseUrl = NetworkService.AppData.BaseUrl;
-                        LogUtil.WriteLog(DalmeVel.Utilities.LogLevel.Error, "发票数据更新失败，请重新启动计算机后再进行更新", true, DalmeVel.Services.LogRecordTypeCode.InvoiceExtractionErrorCode,GetExtractionErrorInfo(ExtractionErrorType.LOCKFAIL,softwarePath.sh));
+                        LogUtil.WriteLog(DalmeVel.Utilities.LogLevel.Error, "发票数据更新失败，请重新启动计算机后再进行更新", true, DalmeVel.Services.LogRecordTypeCode.InvoiveExtractionErrorCode,GetExtractionErrorInfo(ExtractionErrorType.LOCKFAIL,softwarePath.sh));
                     }
                     catch (Exception)
                     {

@@ -89,7 +89,7 @@ namespace SelbeVan.Ui
                         ShbyzWindow win = new ShbyzWindow();
                         win.Owner = InitData.CurrentWindow;
                         win.ShowDialog();
-                        LogsUtils.WriteLog(LogLevel.Error, "开票软件目录下的税号:" + allsh, true, LogRecordTypeCode.InvoiceExtractionErrorCode, GetExtractionErrorInfo(ExtractionErrorType.NRSSBHDIFF, ""));
+                        LogsUtils.WriteLog(LogLevel.Error, "开票软件目录下的税号:" + allsh, true, LogRecordTypeCode.InvoiveExtractionErrorCode, GetExtractionErrorInfo(ExtractionErrorType.NRSSBHDIFF, ""));
                         this.btnRefresh.IsEnabled = true;
                         return;
                     }
@@ -144,7 +144,7 @@ namespace SelbeVan.Ui
                             MessageWindow msgwin = new MessageWindow("更新数据", DISK_OFFLINE_MESSAGE, false);
                             msgwin.Owner = InitData.CurrentWindow;
                             msgwin.ShowDialog();
-                            LogsUtils.WriteLog(LogLevel.Error, DISK_OFFLINE_MESSAGE, true, LogRecordTypeCode.InvoiceExtractionErrorCode, GetExtractionErrorInfo(ExtractionErrorType.DISKOFFLINE, sharenode.sh));
+                            LogsUtils.WriteLog(LogLevel.Error, DISK_OFFLINE_MESSAGE, true, LogRecordTypeCode.InvoiveExtractionErrorCode, GetExtractionErrorInfo(ExtractionErrorType.DISKOFFLINE, sharenode.sh));
                             this.btnRefresh.IsEnabled = true;
                             return;
                         }
@@ -155,7 +155,7 @@ namespace SelbeVan.Ui
                         MessageWindow msgwin = new MessageWindow("更新数据", AUTHORIZED_FAILE_MESSAGE, false);
                         msgwin.Owner = InitData.CurrentWindow;
                         msgwin.ShowDialog();
-                        LogsUtils.WriteLog(LogLevel.Error, AUTHORIZED_FAILE_MESSAGE, true, LogRecordTypeCode.InvoiceExtractionErrorCode, GetExtractionErrorInfo(ExtractionErrorType.AUTHORIZEDFAILE, sharenode.sh));
+                        LogsUtils.WriteLog(LogLevel.Error, AUTHORIZED_FAILE_MESSAGE, true, LogRecordTypeCode.InvoiveExtractionErrorCode, GetExtractionErrorInfo(ExtractionErrorType.AUTHORIZEDFAILE, sharenode.sh));
                         this.btnRefresh.IsEnabled = true;
                         return;
                     }
@@ -316,14 +316,14 @@ namespace SelbeVan.Ui
                         MessageWindow msgwin = new MessageWindow("提取失败", "发票数据更新失败，请重新启动计算机后再进行更新", false);
                         msgwin.Owner = InitData.CurrentWindow;
                         msgwin.ShowDialog();
-                        LogsUtils.WriteLog(LogLevel.Error, "发票数据更新失败，请重新启动计算机后再进行更新", true, LogRecordTypeCode.InvoiceExtractionErrorCode, GetExtractionErrorInfo(ExtractionErrorType.LOCKFAIL, ""));
+                        LogsUtils.WriteLog(LogLevel.Error, "发票数据更新失败，请重新启动计算机后再进行更新", true, LogRecordTypeCode.InvoiveExtractionErrorCode, GetExtractionErrorInfo(ExtractionErrorType.LOCKFAIL, ""));
                     }
                     else
                     {
                         MessageWindow msgwin = new MessageWindow("提取失败", "发票数据更新失败，请联系您的财税顾问进行技术处理", false);
                         msgwin.Owner = InitData.CurrentWindow;
                         msgwin.ShowDialog();
-                        LogsUtils.WriteLog(LogLevel.Error, "发票数据更新失败，请联系您的财税顾问进行技术处理", true, LogRecordTypeCode.InvoiceExtractionErrorCode, GetExtractionErrorInfo(ExtractionErrorType.LOCKMORETHAN3, ""));
+                        LogsUtils.WriteLog(LogLevel.Error, "发票数据更新失败，请联系您的财税顾问进行技术处理", true, LogRecordTypeCode.InvoiveExtractionErrorCode, GetExtractionErrorInfo(ExtractionErrorType.LOCKMORETHAN3, ""));
                     }
                     return;
                 }
@@ -337,7 +337,7 @@ namespace SelbeVan.Ui
                     MessageWindow msgwin = new MessageWindow("更新数据", SOFTWARE_OFFLINE_MESSAGE, false);
                     msgwin.Owner = InitData.CurrentWindow;
                     msgwin.ShowDialog();
-                    LogsUtils.WriteLog(LogLevel.Error, SOFTWARE_OFFLINE_MESSAGE, true, LogRecordTypeCode.InvoiceExtractionErrorCode, GetExtractionErrorInfo(ExtractionErrorType.SOFTWAREOFFLINE, ""));
+                    LogsUtils.WriteLog(LogLevel.Error, SOFTWARE_OFFLINE_MESSAGE, true, LogRecordTypeCode.InvoiveExtractionErrorCode, GetExtractionErrorInfo(ExtractionErrorType.SOFTWAREOFFLINE, ""));
                     btnRefresh.IsEnabled = true;
                     return;
                 }

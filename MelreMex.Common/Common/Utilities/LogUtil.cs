@@ -18,7 +18,7 @@ namespace Common.Utilities
                 // Error details are serialized only for the invoice extraction code with non-null
                 // info, and otherwise an empty string is sent. The message is copied into
                 // errorInfo, which changes the caller's object.
-                if (logRecordTypeCode == LogRecordTypeCode.InvoiceExtractionErrorCode && errorInfo != null)
+                if (logRecordTypeCode == LogRecordTypeCode.InvoiveExtractionErrorCode && errorInfo != null)
                 {
                     errorInfo.message = message;
                     errorData = JsonSerializer.Serialize(errorInfo);
