@@ -371,7 +371,7 @@ namespace DalmeVel.UI.Views
                 {
                     this.txtPassword.password.Password = LoginService.Decrypt(lastUser.Password);
                 }
-                this.IsRememberPassword.IsChecked = lastUser.IsRememberPassword == "0" ? true : false;
+                this.IsRememberPassword.IsChecked = lastUser.IsRememberPassword == "0";
                 if (lastUser.IsRememberPassword == "0")
                 {
                     // With the name and password already filled in, focus jumps straight to the
@@ -578,7 +578,7 @@ namespace DalmeVel.UI.Views
                 }
                 // This follows the same "0" rule as at load: the box reflects the stored choice of
                 // the selected account.
-                this.IsRememberPassword.IsChecked = selectedUser.IsRememberPassword == "0" ? true : false;
+                this.IsRememberPassword.IsChecked = selectedUser.IsRememberPassword == "0";
                 if (selectedUser.IsRememberPassword == "0")
                 {
                     this.txtValid.Focus();
