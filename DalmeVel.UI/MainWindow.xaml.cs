@@ -105,7 +105,7 @@ namespace DalmeVel.UI.Views
 
         private void LoadPlugins()
         {
-            int marginLeft = 10, marginLeftGrid = 0;
+            int marginLeft = 10, menuMarginRight = 0;
             if (SystemInfoManager.systemInfo.LoadDllName != null && SystemInfoManager.systemInfo.LoadDllName.Count > 0)
             {
                 foreach (var item in SystemInfoManager.systemInfo.LoadDllName)
@@ -141,15 +141,15 @@ namespace DalmeVel.UI.Views
                         if (mainWindow.MenuItems != null && mainWindow.MenuItems.Count > 0)
                         {
                             // The menu column is 85 pixels per menu item across all modules so
-                            // far. marginLeftGrid already holds the width of earlier modules' items.
-                            MenuColumnDef.Width = new GridLength(marginLeftGrid + 85 * mainWindow.MenuItems.Count, GridUnitType.Pixel);
+                            // far. menuMarginRight already holds the width of earlier modules' items.
+                            MenuColumnDef.Width = new GridLength(menuMarginRight + 85 * mainWindow.MenuItems.Count, GridUnitType.Pixel);
                             foreach (var menuItem in mainWindow.MenuItems)
                             {
-                                menuItem.Margin = new Thickness(0, 12, marginLeftGrid, 0);
+                                menuItem.Margin = new Thickness(0, 12, menuMarginRight, 0);
 
                                 GridObnelixMenu.Children.Add(menuItem);
 
-                                marginLeftGrid += 85;
+                                menuMarginRight += 85;
                             }
                         }
                         //子页面加载
