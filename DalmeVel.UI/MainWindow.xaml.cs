@@ -440,14 +440,12 @@ namespace DalmeVel.UI.Views
             hasShowCusWrongMsg = true;
             try
             {
-                int count = 0;
                 // Only customers already present locally are uploaded. Customers with no local
                 // record are listed to the user by the caller instead.
                 var customers = CustomerInfoService.Customers.FindAll(t => { return t.ExistInLocal == true; });
                 foreach (var item in customers)
                 {
                     var customer = PluginManager.CustomerManager.GetCustomerDetailByTexpayerID(item.gsswdjNo);
-                    count++;
                     if (customer != null)
                     {
                         customer.id = item.id;
