@@ -36,7 +36,7 @@ namespace ObnelixWindowsClient
             // Versions below 5.13 only get a warning dialog; startup continues after it closes.
             if (ComputerInformationHelper.GetOSVersion() < 5.13m)
             {
-                var messageWindow = new MessageWindow("不支持当前操作系统", ("当前操作系统不支持【易财宝财税助手】，请更换电脑安装或联系您的财税顾问！"),true);
+                var messageWindow = new MessageWindow("不支持当前操作系统", "当前操作系统不支持【易财宝财税助手】，请更换电脑安装或联系您的财税顾问！",true);
                 messageWindow.ShowDialog();
             }
 
