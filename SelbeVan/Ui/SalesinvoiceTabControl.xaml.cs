@@ -68,7 +68,7 @@ namespace SelbeVan.Ui
                     bool isDiskConnected = false;
                     List<SoftwarePathInfo> softwarePaths = Util.SoftwarePaths; // 开票软件安装目录列表
                     MelreMex.NetworkService.AppData.IsExtractedByToday = false; // 是否是今日数据提取了
-                    SoftwarePathInfo sharenode = null;
+                    SoftwarePathInfo matchedPath = null;
                     string allsh = string.Empty;
                     // A directory matches when its sh equals either InitData.CurKhxxNsrsbh or
                     // InitData.CurKhxxTyshdm; with several matches the last one wins. allsh
@@ -78,11 +78,11 @@ namespace SelbeVan.Ui
                         allsh += sft.sh + "|";
                         if (sft.sh == InitData.CurKhxxNsrsbh || sft.sh == InitData.CurKhxxTyshdm)
                         {
-                            sharenode = sft;
+                            matchedPath = sft;
                         }
                     }
                     //当前纳税人识别号在开票软件目录中找不到
-                    if (sharenode == null)
+                    if (matchedPath == null)
                     {
                         // With no matching directory, ShbyzWindow is shown modally, all sh values
                         // are logged as NRSSBHDIFF, and extraction stops.
@@ -94,12 +94,12 @@ namespace SelbeVan.Ui
                         return;
                     }
 
-                    Util.WriteLog("当前提取税号：" + sharenode.sh);
+                    Util.WriteLog("当前提取税号：" + matchedPath.sh);
 
                     HandOverSession();
 
                     //提取发票
-                    Extract extract = new Extract(sharenode, true, true);
+                    Extract extract = new Extract(matchedPath, true, true);
                     // Upload starts on a successful Result before the disk and code checks. It can
                     // therefore run even when a later branch shows an error and returns.
                     if (extract.Result)  // 发票更新成功进行异步上传
@@ -144,7 +144,7 @@ namespace SelbeVan.Ui
                             MessageWindow msgwin = new MessageWindow("更新数据", DISK_OFFLINE_MESSAGE, false);
                             msgwin.Owner = InitData.CurrentWindow;
                             msgwin.ShowDialog();
-                            LogsUtils.WriteLog(LogLevel.Error, DISK_OFFLINE_MESSAGE, true, LogRecordTypeCode.InvoiveExtractionErrorCode, GetExtractionErrorInfo(ExtractionErrorType.DISKOFFLINE, sharenode.sh));
+                            LogsUtils.WriteLog(LogLevel.Error, DISK_OFFLINE_MESSAGE, true, LogRecordTypeCode.InvoiveExtractionErrorCode, GetExtractionErrorInfo(ExtractionErrorType.DISKOFFLINE, matchedPath.sh));
                             this.btnRefresh.IsEnabled = true;
                             return;
                         }
@@ -155,7 +155,7 @@ namespace SelbeVan.Ui
                         MessageWindow msgwin = new MessageWindow("更新数据", AUTHORIZED_FAILE_MESSAGE, false);
                         msgwin.Owner = InitData.CurrentWindow;
                         msgwin.ShowDialog();
-                        LogsUtils.WriteLog(LogLevel.Error, AUTHORIZED_FAILE_MESSAGE, true, LogRecordTypeCode.InvoiveExtractionErrorCode, GetExtractionErrorInfo(ExtractionErrorType.AUTHORIZEDFAILE, sharenode.sh));
+                        LogsUtils.WriteLog(LogLevel.Error, AUTHORIZED_FAILE_MESSAGE, true, LogRecordTypeCode.InvoiveExtractionErrorCode, GetExtractionErrorInfo(ExtractionErrorType.AUTHORIZEDFAILE, matchedPath.sh));
                         this.btnRefresh.IsEnabled = true;
                         return;
                     }
