@@ -159,18 +159,18 @@ namespace SelbeVan.Ui
                 // error callback.
                 metrobar.Start();
 
-                Bgdxx ssbgdxx = new Bgdxx();
-                ssbgdxx.BgdNo = this.txtBgdh.Text.Trim();
-                ssbgdxx.Kssj = dpStartPeriod.SelectedDate.Value.ToString("yyyy-MM-dd");
-                ssbgdxx.Jssj = dpEndPeriod.SelectedDate.Value.ToString("yyyy-MM-dd");
+                Bgdxx queryCondition = new Bgdxx();
+                queryCondition.BgdNo = this.txtBgdh.Text.Trim();
+                queryCondition.Kssj = dpStartPeriod.SelectedDate.Value.ToString("yyyy-MM-dd");
+                queryCondition.Jssj = dpEndPeriod.SelectedDate.Value.ToString("yyyy-MM-dd");
 
                 //是否申报查询条件
                 if (this.cbTssb.SelectedIndex == 0)
-                { ssbgdxx.SbztDm = ""; }
+                { queryCondition.SbztDm = ""; }
                 else if (this.cbTssb.SelectedIndex == 1)
-                { ssbgdxx.SbztDm = "Y"; }
+                { queryCondition.SbztDm = "Y"; }
                 else
-                { ssbgdxx.SbztDm = "N"; }
+                { queryCondition.SbztDm = "N"; }
 
                 FiscalAssistantService fiscalAssistantService = new FiscalAssistantService();
                 fiscalAssistantService.SyncCksBgdListCompleted += (sender1, e1) =>
@@ -233,7 +233,7 @@ namespace SelbeVan.Ui
                         //分页
                         paging1.Visibility = Visibility.Visible;
                         // Pages through the full list locally, 10 rows per page.
-                        paging1.showPages(DataInitialzationView, metrobar, bgdxxs, 10, bgdxxs.Count(), ssbgdxx);
+                        paging1.showPages(DataInitialzationView, metrobar, bgdxxs, 10, bgdxxs.Count(), queryCondition);
                         noneDataControl.Visibility = Visibility.Hidden;//无数据控件
                     }
                     else
@@ -260,7 +260,7 @@ namespace SelbeVan.Ui
                 };
                 // A page size of 100000 on page 1 fetches the whole range in one request. Paging
                 // is then done client-side.
-                fiscalAssistantService.AsyncCksBgdList(InitData.CurKhxxId, ssbgdxx.BgdNo, "", ssbgdxx.Kssj, ssbgdxx.Jssj, ssbgdxx.SbztDm, 100000, 1);
+                fiscalAssistantService.AsyncCksBgdList(InitData.CurKhxxId, queryCondition.BgdNo, "", queryCondition.Kssj, queryCondition.Jssj, queryCondition.SbztDm, 100000, 1);
             }
             catch (Exception ex)
             {
