@@ -128,10 +128,10 @@ namespace SelbeVan.Ui {
         private void btnCancel_Click(object sender, RoutedEventArgs e) {
             //停止
             _paused = true;
-            UploadMessageCancelWindow _cancelWin = new UploadMessageCancelWindow();
-            _cancelWin.Owner = this;
-            _cancelWin.ResultChange += (sender1, e1) => {
-                _cancelWin.Close();
+            UploadMessageCancelWindow cancelWindow = new UploadMessageCancelWindow();
+            cancelWindow.Owner = this;
+            cancelWindow.ResultChange += (sender1, e1) => {
+                cancelWindow.Close();
                 if (e1.Result) {
                     _paused = false;
                 } else {
@@ -139,7 +139,7 @@ namespace SelbeVan.Ui {
                     this.Close();
                 }
             };
-            _cancelWin.ShowDialog();
+            cancelWindow.ShowDialog();
         } 
 
         private void btnCloseDown_Click(object sender, RoutedEventArgs e) {
