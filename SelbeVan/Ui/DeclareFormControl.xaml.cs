@@ -150,8 +150,7 @@ namespace SelbeVan.Ui
                 //期间查询不能超过90天
                 if ((dpEndPeriod.SelectedDate.Value - dpStartPeriod.SelectedDate.Value).Days > 90)
                 {
-                    ResultMsgWindow resultMsg = new ResultMsgWindow("所选期间不能超过90天");
-                    resultMsg.ShowDialog();
+                    new ResultMsgWindow("所选期间不能超过90天").ShowDialog();
                     return;
                 }
 
@@ -300,8 +299,7 @@ namespace SelbeVan.Ui
                 bool isOpen = ThirdApplicationHelper.RunCkts();
                 if (!isOpen)
                 {
-                    ResultMsgWindow resultMsg = new ResultMsgWindow("未检测到出口退税辅助工具，请检查相关文件是否存在");
-                    resultMsg.ShowDialog();
+                    new ResultMsgWindow("未检测到出口退税辅助工具，请检查相关文件是否存在").ShowDialog();
                     return;
                 }
             }

@@ -105,8 +105,7 @@ namespace SelbeVan.Ui
                 // the same message window type.
                 if (!ThirdApplicationHelper.RunCkts())
                 {
-                    ResultMsgWindow win = new ResultMsgWindow("未检测到出口退税辅助工具，请检查相关文件是否存在");
-                    win.ShowDialog();
+                    new ResultMsgWindow("未检测到出口退税辅助工具，请检查相关文件是否存在").ShowDialog();
                 }
             }
             catch (Exception ex)
@@ -126,8 +125,7 @@ namespace SelbeVan.Ui
             {
                 if (!ThirdApplicationHelper.RunFpzs())
                 {
-                    ResultMsgWindow win = new ResultMsgWindow("未检测到发票助手，请检查相关文件是否存在");
-                    win.ShowDialog(); 
+                    new ResultMsgWindow("未检测到发票助手，请检查相关文件是否存在").ShowDialog();
                 }
             }
             catch (Exception ex)

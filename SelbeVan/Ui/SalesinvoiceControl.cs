@@ -407,8 +407,7 @@ namespace SelbeVan.Ui
             {
                 //写入程序执行日志
                 SelbeVan.Utils.LogsUtils.WriteLog(LogLevel.ERROR, exception.Message + exception.StackTrace);
-                ResultMsgWindow msgWindow = new ResultMsgWindow(exception.Message);
-                msgWindow.ShowDialog();
+                new ResultMsgWindow(exception.Message).ShowDialog();
             }
         }
 

@@ -136,8 +136,7 @@ namespace SelbeVan.Ui
                         if (isDiskConnected)
                         {
                             //气泡框提示信息
-                            ResultMsgWindow win = new ResultMsgWindow("更新数据成功！");
-                            win.ShowDialog();
+                            new ResultMsgWindow("更新数据成功！").ShowDialog();
                         }
                         else
                         {
