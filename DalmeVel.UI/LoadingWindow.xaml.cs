@@ -190,9 +190,9 @@ namespace DalmeVel.UI.Views
         {
             if (SystemInfoManager.systemInfo.ProductType == ProductType.Fiscal)//控制自助工具的后台升级程序JalnoVikBackstage.exe
             {
-                if (!RunThirdApplication.IsRun("JalnoVikBackstage"))
+                if (!RunThirdAppliaction.IsRun("JalnoVikBackstage"))
                 {
-                    RunThirdApplication.Run(Environment.CurrentDirectory + "\\UpdateBackground", "JalnoVikBackstage.exe");
+                    RunThirdAppliaction.Run(Environment.CurrentDirectory + "\\UpdateBackground", "JalnoVikBackstage.exe");
                 }
             }
         }

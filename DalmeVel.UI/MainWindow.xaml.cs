@@ -564,7 +564,7 @@ namespace DalmeVel.UI.Views
                 if (args.Result.NeedUpgrade)
                 {
                     // Do not start a second upgrader if one is already running.
-                    if (!RunThirdApplication.IsRun("JalnoVik"))
+                    if (!RunThirdAppliaction.IsRun("JalnoVik"))
                     {
                         System.Diagnostics.Process.Start(
                             System.Windows.Forms.Application.StartupPath + "\\JalnoVik.exe",

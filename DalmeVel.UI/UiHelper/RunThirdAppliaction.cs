@@ -6,7 +6,7 @@ namespace DalmeVel.UI
     /// <summary>
     /// 第三方程序（升级程序等）的运行检查与启动
     /// </summary>
-    public static class RunThirdApplication
+    public static class RunThirdAppliaction
     {
         /// <summary>
         /// 是否已有此名称的进程在运行
