@@ -116,7 +116,7 @@ namespace Common
             startTime = time.Item1;
             endTime = time.Item2;
             var authcode = Util.GetMd5Hash(NetworkService.AppData.ExtractTime + NetworkService.AppData.ExtractKey + "AUTHCODE_SALT_PLACEHOLDER");
-            string xmlTemplate =
+            return
                 "<?xml version=\"1.0\" encoding=\"gbk\"?>" + //请求参数格式
                 "<params>" +
                    "<key>" + NetworkService.AppData.ExtractKey + "</key>" + //数据请求方key
@@ -133,7 +133,6 @@ namespace Common
                    "<NSRSBH>" + softwarePath.sh + "</NSRSBH>" + //纳税人识别号
                    "<FJH>" + softwarePath.extension + "</FJH>" +
               "</params>";
-            return xmlTemplate;
         }
 
         /// <summary>
@@ -166,10 +165,10 @@ namespace Common
                     var invoices = root.ChildNodes[1].ChildNodes;
                     // The version is read from the client executable in the application base
                     // directory, and the call throws if that file is absent.
-                    var frameworkCoreVersion = FileVersionInfo.GetVersionInfo(AppDomain.CurrentDomain.BaseDirectory + "\\ObnelixWindowsClient.exe").ProductVersion;
+                    var clientVersion = FileVersionInfo.GetVersionInfo(AppDomain.CurrentDomain.BaseDirectory + "\\ObnelixWindowsClient.exe").ProductVersion;
                     //将提取时间戳和发票软件产品类型上传
-                    new UploadService().UploadLastExtractionTime(softwarePath.sh, frameworkCoreVersion, softwarePath.kprjLx);
-                    Util.WriteLog("版本：" + frameworkCoreVersion);
+                    new UploadService().UploadLastExtractionTime(softwarePath.sh, clientVersion, softwarePath.kprjLx);
+                    Util.WriteLog("版本：" + clientVersion);
                     // With code 0 and no invoices, the extraction flag and upload have already
                     // happened, but IsExtractedByToday stays unset.
                     if (invoices.Count == 0)
