@@ -48,7 +48,7 @@ namespace MelreMex.Sqlite
             // run first.
             sqlitepassword = Util.MD5Encrypt16("SQLITE_PASSWORD_PLACEHOLDER", new UTF8Encoding());
             SetConnectionString();
-            if (!File.Exists(AppDomain.CurrentDomain.BaseDirectory + "\\" + DataBase))
+            if (!File.Exists(localFolderPath + DataBase))
             {
                 SQLiteConnection.CreateFile(localFolderPath + DataBase);
             }
