@@ -143,14 +143,14 @@ namespace MelreMex
 
                 // This stays true if any software path extracted successfully, and then a single
                 // upload covers them all.
-                bool result = false;
+                bool anyExtracted = false;
                 // 开始提数
                 foreach (SoftwarePathInfo item in Util.SoftwarePaths)
                 {
                     Common.Extract extract = new Common.Extract(item, true, false);
                     if (extract.Result)
                     {
-                        result = true;
+                        anyExtracted = true;
                     }
                     //授权失败，则打印相关日志
                     if (extract.Code == "-999")
@@ -165,7 +165,7 @@ namespace MelreMex
                 }
 
                 // 上传
-                if (result)
+                if (anyExtracted)
                 {
                     (new UploadService()).UploadInvoice();
                 }
