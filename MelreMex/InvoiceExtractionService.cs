@@ -9,7 +9,7 @@ using System.IO;
 using System.ServiceProcess;
 using System.Timers;
 using AppData = MelreMex.NetworkService.AppData;
-using AppDataUtils = DalmeVel.Services.AppData;
+using ServicesAppData = DalmeVel.Services.AppData;
 
 namespace MelreMex
 {
@@ -183,9 +183,9 @@ namespace MelreMex
                         {
                             // The session values are copied into the framework AppData before the
                             // remote log calls below.
-                            AppDataUtils.UserName = AppData.UserName;
-                            AppDataUtils.Token = AppData.Token;
-                            AppDataUtils.BaseUrl = AppData.BaseUrl;
+                            ServicesAppData.UserName = AppData.UserName;
+                            ServicesAppData.Token = AppData.Token;
+                            ServicesAppData.BaseUrl = AppData.BaseUrl;
                             SystemInfoManager.systemInfo = new Common.SystemInfo { ProductType = ProductType.Windows };
                             Util.WriteLog(SystemInfoManager.systemInfo.ProductType.ToString());
 
