@@ -22,7 +22,7 @@ namespace Repositories.Sqlite
 
         private const string DataBase = "Obnelix.db";
 
-        private static string localFilePath;
+        private static string localFolderPath;
         private static string connectionString;
         private static string connectionStringWithoutPassword;
 
@@ -46,7 +46,7 @@ namespace Repositories.Sqlite
             connectionString = "Data Source=|DataDirectory|\\" + DataBase + ";Version=3;Pooling=true;FailIfMissing=false;Password=" + sqlitepassword;
             // The file is checked and created in the program's folder, the folder that
             // |DataDirectory| names when no data directory is set.
-            localFilePath = AppDomain.CurrentDomain.BaseDirectory.TrimEnd('\\', '/') + "\\";
+            localFolderPath = AppDomain.CurrentDomain.BaseDirectory.TrimEnd('\\', '/') + "\\";
         }  
 
         /// <summary>
@@ -75,9 +75,9 @@ namespace Repositories.Sqlite
                 //设置连接方式
                 SetConnectionString();
                 //判断数据库文件是否存在，不存在则创建
-                if (!File.Exists(localFilePath + DataBase))
+                if (!File.Exists(localFolderPath + DataBase))
                 {
-                    SQLiteConnection.CreateFile(localFilePath + DataBase);
+                    SQLiteConnection.CreateFile(localFolderPath + DataBase);
                 }
                 using (SQLiteConnection conn = new SQLiteConnection(connectionString))
                 {
@@ -129,9 +129,9 @@ namespace Repositories.Sqlite
                 //设置连接方式
                 SetConnectionString();
                 //判断数据库文件是否存在，不存在则创建
-                if (!File.Exists(localFilePath + DataBase))
+                if (!File.Exists(localFolderPath + DataBase))
                 {
-                    SQLiteConnection.CreateFile(localFilePath + DataBase);
+                    SQLiteConnection.CreateFile(localFolderPath + DataBase);
                 }
                 using (SQLiteConnection conn = new SQLiteConnection(connectionString))
                 {
@@ -229,9 +229,9 @@ namespace Repositories.Sqlite
             //设置连接方式
             SetConnectionString();
             //判断数据库文件是否存在，不存在则创建
-            if (!File.Exists(localFilePath + DataBase))
+            if (!File.Exists(localFolderPath + DataBase))
             {
-                SQLiteConnection.CreateFile(localFilePath + DataBase);
+                SQLiteConnection.CreateFile(localFolderPath + DataBase);
             }
             using (SQLiteConnection conn = new SQLiteConnection(connectionString))
             {
@@ -273,9 +273,9 @@ namespace Repositories.Sqlite
             //设置连接方式
             SetConnectionString();
             //判断数据库文件是否存在，不存在则创建
-            if (!File.Exists(localFilePath + DataBase))
+            if (!File.Exists(localFolderPath + DataBase))
             {
-                SQLiteConnection.CreateFile(localFilePath + DataBase);
+                SQLiteConnection.CreateFile(localFolderPath + DataBase);
             }
             using (SQLiteConnection conn = new SQLiteConnection(connectionString))
             {
@@ -315,9 +315,9 @@ namespace Repositories.Sqlite
             //设置连接方式
             SetConnectionString();
             //判断数据库文件是否存在，不存在则创建
-            if (!File.Exists(localFilePath + DataBase))
+            if (!File.Exists(localFolderPath + DataBase))
             {
-                SQLiteConnection.CreateFile(localFilePath + DataBase);
+                SQLiteConnection.CreateFile(localFolderPath + DataBase);
             }
             using (SQLiteConnection conn = new SQLiteConnection(connectionString))
             {
@@ -361,9 +361,9 @@ namespace Repositories.Sqlite
                 //设置连接方式
                 SetConnectionString();
                 //判断数据库文件是否存在，不存在则创建
-                if (!File.Exists(localFilePath + DataBase))
+                if (!File.Exists(localFolderPath + DataBase))
                 {
-                    SQLiteConnection.CreateFile(localFilePath + DataBase);
+                    SQLiteConnection.CreateFile(localFolderPath + DataBase);
                 }
                 using (SQLiteConnection conn = new SQLiteConnection(connectionString))
                 {
@@ -404,9 +404,9 @@ namespace Repositories.Sqlite
             //设置连接方式
             SetConnectionString();
             //判断数据库文件是否存在，不存在则创建
-            if (!File.Exists(localFilePath + DataBase))
+            if (!File.Exists(localFolderPath + DataBase))
             {
-                SQLiteConnection.CreateFile(localFilePath + DataBase);
+                SQLiteConnection.CreateFile(localFolderPath + DataBase);
             }
             using (SQLiteConnection conn = new SQLiteConnection(connectionString))
             {
