@@ -182,7 +182,7 @@ namespace Repositories.Sqlite
         }
 
         /// <summary>
-        /// 根据客户删除客户。
+        /// 根据客户ID删除客户。
         /// </summary>
         /// <param name="id">客户ID</param>
         /// <returns></returns>
