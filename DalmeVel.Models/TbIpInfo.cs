@@ -19,7 +19,7 @@ namespace DalmeVel.Models
         /// named keys below.
         /// </summary>
         [DataContract]
-        public class Response
+        public class Reponse
         {
             [DataMember(Name = "ip")]
             public string Ip { get; set; }
@@ -54,6 +54,6 @@ namespace DalmeVel.Models
         /// so readers must check for null.
         /// </summary>
         [DataMember(Name = "data")]
-        public Response Data { get; set; }
+        public Reponse Data { get; set; }
     }
 }
