@@ -117,7 +117,7 @@ namespace DalmeVel.Models
         /// </summary>
         public string qyyytrqzzsCode { get; set; }
         /// <summary>
-        /// 实缴资本
+        /// 申报周期
         /// </summary>
         public string sbzqCode { get; set; }
         /// <summary>
