@@ -13,7 +13,7 @@ namespace DalmeVel.Services
     /// 功能：
     /// 1.记录各种类型日志并上传至服务器
     /// 2.实现HttpClientDelegate接口的ReceiveResponse方法用于接收Http post返回数据并返回相应事件调用
-    /// 3.实现HTtpClientDelegate接口的HandleFailureResponse方法用于接收Http post请求失败的错误信息,并返回相应错误信息
+    /// 3.实现HttpClientDelegate接口的HandleFailureResponse方法用于接收Http post请求失败的错误信息,并返回相应错误信息
     /// </summary>
     public class LogRecordService : IHttpClientDelegate
     {
@@ -61,7 +61,7 @@ namespace DalmeVel.Services
 
         #region Public
         /// <summary>
-        /// HttpClientManager类中AsyncImplementWorker方法请求成功后返回接收数据方法
+        /// HttpClientManager类中HandleResponse方法请求成功后返回接收数据方法
         /// 
         /// 根据tagId返回对应的接收数据方法
         /// </summary>
@@ -183,7 +183,7 @@ namespace DalmeVel.Services
         }
 
         /// <summary>
-        /// HttpClientManager类中OpenReadCompletedCallback方法接收数据失败后调用
+        /// HttpClientManager类中HandleFailure方法接收数据失败后调用
         /// </summary>
         /// <param name="error">异常对象</param>
         /// <param name="tagId">请求标识Id</param>
