@@ -302,7 +302,7 @@ namespace DalmeVel.Services
         /// </summary>
         private LogRecordInfoRequest GetLogRecordRequest(LogRecordTypeCode logType, string content)
         {
-            LogRecordInfoRequest request = new LogRecordInfoRequest
+            return new LogRecordInfoRequest
             {
                 device = Device.Instance,
                 logs = new List<DalmeVel.Models.LogRecord>()
@@ -318,7 +318,6 @@ namespace DalmeVel.Services
                     }
                 }
             };
-            return request;
         }
 
         /// <summary>
@@ -359,8 +358,8 @@ namespace DalmeVel.Services
         {
             System.Threading.Tasks.Task.Factory.StartNew(() =>
             {
-                IpInfosApiService ips = new IpInfosApiService();
-                ips.AsyncGetTbIpInfosByJsonCompleted += (object sender, ServiceEventArgs<string> e) =>
+                IpInfosApiService ipInfosService = new IpInfosApiService();
+                ipInfosService.AsyncGetTbIpInfosByJsonCompleted += (object sender, ServiceEventArgs<string> e) =>
                 {
                     // Nothing is uploaded when the IP lookup returns a null result.
                     if (e.Result != null)
@@ -371,7 +370,7 @@ namespace DalmeVel.Services
                 };
                 // "myip" asks the IP service about the caller's own address, and its JSON reply
                 // becomes the log content.
-                ips.AsyncGetTbIpInfos("myip", DalmeVel.Services.IpInfosApiService.ReturnType.JSON);
+                ipInfosService.AsyncGetTbIpInfos("myip", DalmeVel.Services.IpInfosApiService.ReturnType.JSON);
             });
         }
         #endregion
