@@ -9,7 +9,7 @@ namespace DalmeVel
     /// </summary>
     public interface ICustomerManager
     {
-        CustomerDetail GetCustomerDetailByTexpayerID(string texpayerID);
+        CustomerDetail GetCustomerDetailByTexpayerID(string taxpayerID);
 
         List<string> GetLocalTaxpayerIDs();
     }

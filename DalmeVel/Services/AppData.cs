@@ -132,11 +132,11 @@ namespace DalmeVel.Services
             }
         }
 
-        private static bool isSbchecking = false;
+        private static bool isSbChecking = false;
         public static bool IsSbChecking 
         {
-            get { return AppData.isSbchecking; }
-            set { AppData.isSbchecking = value; }
+            get { return AppData.isSbChecking; }
+            set { AppData.isSbChecking = value; }
         }
 
         /// <summary>
