@@ -319,15 +319,15 @@ namespace DalmeVel.Services
             var result = false;
             if (DALSQLiteFactory.Instance.CreateCustomerStorageInstance().Update(customer))
             {
-                var customerExist = CustomerInfoService.Customers.Find(t => t.id == customer.id);
-                if (customerExist != null)
+                var cachedCustomer = CustomerInfoService.Customers.Find(t => t.id == customer.id);
+                if (cachedCustomer != null)
                 {
-                    customerExist.IsApplyByNetwork = customer.IsApplyByNetwork;
-                    customerExist.JxfpState = customer.JxfpState;
-                    customerExist.QcyeState = customer.QcyeState;
-                    customerExist.SbState = customer.SbState;
-                    customerExist.XxfpState = customer.XxfpState;
-                    customerExist.KhxxState = customer.KhxxState;
+                    cachedCustomer.IsApplyByNetwork = customer.IsApplyByNetwork;
+                    cachedCustomer.JxfpState = customer.JxfpState;
+                    cachedCustomer.QcyeState = customer.QcyeState;
+                    cachedCustomer.SbState = customer.SbState;
+                    cachedCustomer.XxfpState = customer.XxfpState;
+                    cachedCustomer.KhxxState = customer.KhxxState;
                 }
                 result = true;
             }
