@@ -344,7 +344,7 @@ namespace DalmeVel.Services
         /// <summary>
         /// Sync进项税发票
         /// </summary>
-        /// <param name="customerid">Registeredafter customer id.</param>
+        /// <param name="customerid">Customer id.</param>
         /// <param name="taxpayerId">Customer taxpayer id.</param>
         /// <param name="jxfps">进项税发票confirm list.</param>
         public void ImportAsync(string customerid, string taxpayerId, List<Jxfp> jxfps)
@@ -355,7 +355,7 @@ namespace DalmeVel.Services
 
             // The form-encoded text built here is used for logging and as the raw payload
             // argument. postData carries the same fields as name/value pairs.
-            string postJsonData = "khId=" + customerid + "&ssQj=" + AppData.TaxDate + "&cgfpList=";
+            string urlParams = "khId=" + customerid + "&ssQj=" + AppData.TaxDate + "&cgfpList=";
             // This overload looks up the tax classification from the customer detail, while the
             // other overload receives it as xydj. Both map "1", "2" and anything else to the three
             // line-item names in the same way.
@@ -414,7 +414,7 @@ namespace DalmeVel.Services
                     }
                 }
             }
-            postJsonData += JsonSerializer.Serialize(jxfps);
+            urlParams += JsonSerializer.Serialize(jxfps);
 
             NameValueCollection postData = new NameValueCollection();
             postData.Add("khId", customerid);
@@ -434,15 +434,15 @@ namespace DalmeVel.Services
 
             // The customer id is passed as paramId, so ReceiveResponse can update that customer's
             // state when the response arrives.
-            httpClientManager.CreateHttpClientForResponse(uri, HttpClientOperation.UploadValueAsync, postJsonData, postData,new List<string>(new string[]{customerid}), true);
+            httpClientManager.CreateHttpClientForResponse(uri, HttpClientOperation.UploadValueAsync, urlParams, postData,new List<string>(new string[]{customerid}), true);
             Logger.WriteLog(LogLevel.Debug,
-                LOG_FORMAT_TAG + LOG_IMPORT_JXFP_ASYNC_TAG + " ↑ " + postJsonData);
+                LOG_FORMAT_TAG + LOG_IMPORT_JXFP_ASYNC_TAG + " ↑ " + urlParams);
         }
 
         /// <summary>
         /// Sync进项税发票
         /// </summary>
-        /// <param name="customerid">Registeredafter customer id.</param>
+        /// <param name="customerid">Customer id.</param>
         /// <param name="taxpayerId">Customer taxpayer id.</param>
         /// <param name="jxfps">进项税发票confirm list.</param>
         /// <param name="xydj">增值税一般纳税人登记标志(1是；0不是).</param>
@@ -454,7 +454,7 @@ namespace DalmeVel.Services
             httpClientManager.HttpClientDelegate = this;
             httpClientManager.TagId = IMPORT_JXFP_ASYNC_TAG;
 
-            string postJsonData = "khId=" + customerid + "&ssQj=" + AppData.TaxDate + "&cgfpList=";
+            string urlParams = "khId=" + customerid + "&ssQj=" + AppData.TaxDate + "&cgfpList=";
 
             //进行转换
             for (int i = 0; i < jxfps.Count; i++)
@@ -501,7 +501,7 @@ namespace DalmeVel.Services
                     }
                 }
             }
-            postJsonData += JsonSerializer.Serialize(jxfps);
+            urlParams += JsonSerializer.Serialize(jxfps);
 
             // An empty list is reported as "未同步" without any request being sent.
             if (jxfps == null || jxfps.Count == 0)
@@ -518,10 +518,10 @@ namespace DalmeVel.Services
             postData.Add("cgfpList", JsonSerializer.Serialize(jxfps));
             Uri uri = new Uri(AppData.BaseUrl + API_IMPORT_JXFP_ASYNC_TAG);
 
-            httpClientManager.CreateHttpClientForResponse(uri, HttpClientOperation.UploadValueAsync, postJsonData, postData,
+            httpClientManager.CreateHttpClientForResponse(uri, HttpClientOperation.UploadValueAsync, urlParams, postData,
                 new List<string>(new string[] {customerid}), true);
             Logger.WriteLog(LogLevel.Debug,
-                LOG_FORMAT_TAG + LOG_IMPORT_JXFP_ASYNC_TAG + " ↑ " + postJsonData);
+                LOG_FORMAT_TAG + LOG_IMPORT_JXFP_ASYNC_TAG + " ↑ " + urlParams);
         }
 
         /// <summary>
@@ -535,15 +535,15 @@ namespace DalmeVel.Services
             httpClientManager.TagId = SEARCH_JXFP_ASYNC_TAG;
             // Search and query share the same endpoint and parameters. The only difference is the
             // tag, which chooses the post-processing applied in ReceiveResponse.
-            string postJsonData = "khId=" + customerId + "&ssQj=" + AppData.TaxDate;
+            string urlParams = "khId=" + customerId + "&ssQj=" + AppData.TaxDate;
             NameValueCollection postData = new NameValueCollection();
             postData.Add("khId", customerId);
             postData.Add("ssQj", AppData.TaxDate);
             Uri uri = new Uri(AppData.BaseUrl + API_SEARCH_JXFP_ASYNC_TAG);
             // No paramId is passed, because the search response needs no customer update.
-            httpClientManager.CreateHttpClientForResponse(uri, HttpClientOperation.UploadValueAsync, postJsonData, postData, null, true);
+            httpClientManager.CreateHttpClientForResponse(uri, HttpClientOperation.UploadValueAsync, urlParams, postData, null, true);
             Logger.WriteLog(LogLevel.Debug,
-                LOG_FORMAT_TAG + LOG_SEARCH_JXFP_ASYNC_TAG + " ↑ " + postJsonData);
+                LOG_FORMAT_TAG + LOG_SEARCH_JXFP_ASYNC_TAG + " ↑ " + urlParams);
         }
 
         /// <summary>
@@ -557,15 +557,15 @@ namespace DalmeVel.Services
             httpClientManager.TagId = QUERY_JXFP_ASYNC_TAG;
             // The period sent is always AppData.TaxDate, so results cover only the current tax
             // period.
-            string postJsonData = "khId=" + customerId+ "&ssQj=" + AppData.TaxDate;
+            string urlParams = "khId=" + customerId+ "&ssQj=" + AppData.TaxDate;
             NameValueCollection postData = new NameValueCollection();
             postData.Add("khId", customerId);
             postData.Add("ssQj", AppData.TaxDate);
             Uri uri = new Uri(AppData.BaseUrl + API_QUERY_JXFP_ASYNC_TAG);
 
-            httpClientManager.CreateHttpClientForResponse(uri, HttpClientOperation.UploadValueAsync, postJsonData, postData, null, true);
+            httpClientManager.CreateHttpClientForResponse(uri, HttpClientOperation.UploadValueAsync, urlParams, postData, null, true);
             Logger.WriteLog(LogLevel.Debug,
-                LOG_FORMAT_TAG + LOG_QUERY_JXFP_ASYNC_TAG + " ↑ " + postJsonData);
+                LOG_FORMAT_TAG + LOG_QUERY_JXFP_ASYNC_TAG + " ↑ " + urlParams);
         }
         #endregion
 
