@@ -323,16 +323,16 @@ namespace DalmeVel.Services
 
                 case IMPORT_GLCUST_ASYNC_TAG:
                     Logger.WriteLog(LogLevel.DEBUG, LOG_FORMAT_TAG + LOG_IMPORT_GLCUST_ASYNC_TAG + receivedData);
-                    var getInsertWldwResponse = JsonSerializer.Deserialize<ResponseBase>(receivedData);
+                    var importWldwResponse = JsonSerializer.Deserialize<ResponseBase>(receivedData);
                     // Passes on success only. A reply with success false goes to FailureResponse,
                     // which looks up its error code.
-                    if (getInsertWldwResponse != null && getInsertWldwResponse.success == true && ImportGLCustComplete != null)
+                    if (importWldwResponse != null && importWldwResponse.success == true && ImportGLCustComplete != null)
                     {
-                        ImportGLCustComplete(this, new ServiceEventArgs<bool>(getInsertWldwResponse.success));
+                        ImportGLCustComplete(this, new ServiceEventArgs<bool>(importWldwResponse.success));
                     }
                     else
                     {
-                        FailureResponse(getInsertWldwResponse, tagId);
+                        FailureResponse(importWldwResponse, tagId);
                     }
 
                     break;
