@@ -343,9 +343,9 @@ namespace DalmeVel.Services
                     // Subscribers get a null Ztinfo and must handle it.
                     if (getZtInfoResponse != null && getZtInfoResponse.success == true && getZtInfoResponse.data != null && SearchGetZtInfoComplete != null)
                     {
-                        // Ztinfo rewrites fields of the response object in place before it is
+                        // ToZtinfo rewrites fields of the response object in place before it is
                         // passed on.
-                        var ztInfo = Ztinfo(getZtInfoResponse);
+                        var ztInfo = ToZtinfo(getZtInfoResponse);
                         SearchGetZtInfoComplete(this, new ServiceEventArgs<Ztinfo>(ztInfo));
                     }
                     else
@@ -387,7 +387,7 @@ namespace DalmeVel.Services
                                         var getZtInfoResp = JsonSerializer.Deserialize<ZtInfoResponse>(JsonSerializer.SerializeDic(subResult));
                                         if (getZtInfoResp != null && getZtInfoResp.success == true && getZtInfoResp.data != null)
                                         {
-                                            var ztInfo = Ztinfo(getZtInfoResp);
+                                            var ztInfo = ToZtinfo(getZtInfoResp);
                                             // Failed sub-results are skipped without notice. The
                                             // list can be shorter than the request list, or empty,
                                             // and the event still fires.
@@ -1032,7 +1032,7 @@ namespace DalmeVel.Services
         /// Turns the server codes into display text by rewriting the response data in place, then
         /// returns that same object.
         /// </summary>
-        private Ztinfo Ztinfo(ZtInfoResponse ztInfoResponse)
+        private Ztinfo ToZtinfo(ZtInfoResponse ztInfoResponse)
         {
             //xqykjzz:小企业会计准则，qykjzd:企业会计制度，其他:企业会计准则
             if (ztInfoResponse.data.kjzdCode == "xqykjzz")
