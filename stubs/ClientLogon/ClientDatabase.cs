@@ -1,8 +1,8 @@
 // STAND-IN, not the real thing: the client's logon as far as Obnelix.db goes (the client is WPF
 // and does not run here). Prepares Obnelix.db in the program's folder (AppDomain base directory)
-// with the same classes the client uses: 011's DALSQLiteFactory creates the tables, with 004's
+// with the same classes the client uses: Repositories' DALSQLiteFactory creates the tables, with SelbeVan's
 // RepositoriesManager scripts in the place where it would have loaded them from SelbeVan.dll, and
-// the user is saved as 005's LoginService saves a remembered password (LoginService.Encrypt).
+// the user is saved as DalmeVel's LoginService saves a remembered password (LoginService.Encrypt).
 using System;
 using DalmeVel.Models;
 using DalmeVel.Services;
@@ -10,7 +10,7 @@ using Repositories;
 
 namespace SelbeVan.Utils
 {
-    // 004's RepositoriesManager.cs names this namespace; nothing of it is used.
+    // SelbeVan's RepositoriesManager.cs names this namespace; nothing of it is used.
 }
 
 namespace ClientLogon

@@ -1,5 +1,5 @@
 // STAND-IN, not the real thing: a small working replacement for the REST server, for the paths
-// that the invoice extraction service (009 MelreMex.exe, 001 MelreMex.Common) calls:
+// that the invoice extraction service (MelreMex.exe, MelreMex.Common) calls:
 //   sdp/yhxx/yhgl/userauthentication  form ciphertext, channel: checks the ciphertext against the
 //                                     users of the data file and hands out a token
 //   sap/fpxx/xxfp/importfpxxfromexcel form fpxxVOList: keeps and prints the invoices when every

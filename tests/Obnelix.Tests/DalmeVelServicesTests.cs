@@ -8,7 +8,7 @@ using Xunit;
 namespace Obnelix.Tests
 {
     /// <summary>
-    /// 005's services where they run without AppData (it holds a WPF Window, which Mono can't load):
+    /// DalmeVel's services where they run without AppData (it holds a WPF Window, which Mono can't load):
     /// reply handlers fed a server reply directly.
     /// </summary>
     [Collection("Obnelix.db")]

@@ -9,7 +9,7 @@ using Env = Obnelix.Tests.ExtractionServiceEnvironment;
 namespace Obnelix.Tests
 {
     /// <summary>
-    /// 001's Extract against the invoicing program's stand-in, storing into Obnelix.db's invoice
+    /// MelreMex.Common's Extract against the invoicing program's stand-in, storing into Obnelix.db's invoice
     /// tables as the service does.
     /// </summary>
     [Collection("Obnelix.db")]

@@ -8,7 +8,7 @@ using Env = Obnelix.Tests.ExtractionServiceEnvironment;
 namespace Obnelix.Tests
 {
     /// <summary>
-    /// 001's LogonService against the REST server replacement, which checks the ciphertext.
+    /// MelreMex.Common's LogonService against the REST server replacement, which checks the ciphertext.
     /// </summary>
     [Collection("Obnelix.db")]
     public class LogonTests

@@ -10,7 +10,7 @@ using Xunit;
 namespace Obnelix.Tests
 {
     /// <summary>
-    /// 011's storages on a real, keyed Obnelix.db in the test's folder, reached through
+    /// Repositories' storages on a real, keyed Obnelix.db in the test's folder, reached through
     /// DALSQLiteFactory.Instance as the program reaches them.
     /// </summary>
     [Collection("Obnelix.db")]

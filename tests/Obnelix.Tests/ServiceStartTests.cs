@@ -10,7 +10,7 @@ using Env = Obnelix.Tests.ExtractionServiceEnvironment;
 namespace Obnelix.Tests
 {
     /// <summary>
-    /// One start of 009's InvoiceExtractionService on an Obnelix.db holding a user: logon,
+    /// One start of MelreMex's InvoiceExtractionService on an Obnelix.db holding a user: logon,
     /// extraction from the installed invoicing program's stand-in, upload.
     /// </summary>
     [Collection("Obnelix.db")]

@@ -9,7 +9,7 @@ using Env = Obnelix.Tests.ExtractionServiceEnvironment;
 namespace Obnelix.Tests
 {
     /// <summary>
-    /// 001's UploadService sends the untreated invoices of Obnelix.db to the REST server
+    /// MelreMex.Common's UploadService sends the untreated invoices of Obnelix.db to the REST server
     /// replacement and marks them by its reply.
     /// </summary>
     [Collection("Obnelix.db")]
